@@ -1,0 +1,9 @@
+namespace DB.Interface
+{
+    public class FilterOption
+    {
+        public FilterOption()
+        {
+        }
+    }
+}

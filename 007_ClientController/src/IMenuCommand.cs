@@ -1,0 +1,8 @@
+namespace Client.Controller
+{
+    public interface IMenuCommand
+    {
+        bool CanAction();
+        void DoAction(object arg);
+    }
+}

@@ -1,0 +1,8 @@
+namespace BL.RadioDataHandler.Interface
+{
+    public enum MapItemType
+    {
+        Field,
+        EmbeddedRecSet,
+    }
+}

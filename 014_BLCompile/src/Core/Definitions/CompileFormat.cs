@@ -1,0 +1,8 @@
+namespace BL.Compile.Core.Definitions
+{
+    public enum CompileFormat
+    {
+        PBA,
+        XML
+    }
+}

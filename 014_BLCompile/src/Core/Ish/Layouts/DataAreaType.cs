@@ -1,0 +1,9 @@
+namespace BL.Compile.Core.Ish.Layouts
+{
+    public enum DataAreaType
+    {
+        Composite,
+        ListHeader,
+        ListEntry
+    }
+}

@@ -1,0 +1,8 @@
+namespace BL.Compile.Core.Ish.Layouts
+{
+    public enum ISHV2_ListType
+    {
+        ContainedList = 0,
+        DistributedList
+    }
+}

@@ -1,0 +1,11 @@
+namespace BL.Compile.Core.Ish.Layouts
+{
+    public enum ReferenceRelationship
+    {
+        Synchronization,
+        Selection,
+        PreviousNavigation,
+        NextNavigation,
+        Self
+    }
+}

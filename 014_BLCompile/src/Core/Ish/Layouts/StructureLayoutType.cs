@@ -1,0 +1,8 @@
+namespace BL.Compile.Core.Ish.Layouts
+{
+    public enum StructureLayoutType
+    {
+        Composite,
+        List
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Xml.Serialization;
+using System.Runtime;
+using BL.Compile.Data.Serialization;
+using BL.Compile.Definitions;
+
+namespace BL.Compile.Data
+{
+    /// <summary>
+    /// Field information per field per block parameters in BLDB, to be associated with CommonDBConstants--BlockLayoutRelationshipType and BinaryLayout
+    /// </summary>
+    [System.Serializable]
+    public class CPLBoolField : CPLIntField
+    {
+        public CPLBoolField()
+        {
+            BitSize = 1;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BL.Compile.Data
+{
+    public interface IFieldLayoutConverter
+    {
+        BL.Compile.Interface.ILayout Convert();
+    }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Collections;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
+using Pritatro.Common.CustomException;
+using System.ServiceModel;
+using Pritatro.CommonCPS.Server.EntityModel;
+
+namespace BL.Core.Interface
+{
+    public delegate bool ConPreCheckValue<T>(INode self, T value);
+    public delegate V ConProperty<V>(INode self);
+    public delegate string ConSelRecordAlias<T>(INode self, T value);
+    public delegate bool ConState(INode self);
+
+    public delegate bool ConValidateItem<T>(INode self, T value);
+    public delegate T ConValueConvertBack<T>(INode self, T inputValue);
+
+    public enum MessageLevel
+    {
+        Information = 0,
+        Warning,
+        ErrorAsWarning,
+        Error
+    }
+
+    public enum SetType
+    {
+        Structure,
+        TopSet,
+        EmbededSet
+    }
+
+    public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);
+
+    public delegate void NodeEventDelegate(INode node);
+
+    public enum DocMode
+    {
+        Configuration,
+        set
+    }
+
+    public static class DefaultSets
+    {
+        public const string VirtualModelSet   = "VirtualRadioModel";
+        public const string VirtualOptionsSet = "VirtualRadioOptions";
+        public const string RadioIdentitySet  = "Radios";
+
+        public const string ConfigurationsNode = "Configs";
+
+        public const string DeviceInfo = "DeviceInfo";
+
+        public const string ExtendedFields = "ExtendedFields";
+
+        public const string SetNameField = "SetName";
+    }
+
+    public static class ElementBasicType
+    {
+        public const string BoolField    = "BoolField";
+        public const string BinaryField  = "BinaryField";
+        public const string ListField    = "ListField";
+        public const string StringField  = "StringField";
+        public const string RangeField   = "RangeField";
+        public const string IntegerField = "IntegerField";
+        public const string DecimalField = "DecimalField";
+        public const string ReferField   = "ReferField";
+    }
+
+    public static class ElementAttri
+    {
+        public const string VALUE      = "Value";
+        public const string STRVALUE   = "StrValue";
+        public const string STRVALUEProperty   = "StrValueCultureInsensitive";
+        public const string CPVALUE    = "CPValue";
+        public const string NodeFullName = "FullName";
+        public const string CHILDREN   = "Children";
+        public const string CHOICES    = "ValidChoices";
+        public const string VALUE_CHOICE_MAP = "ValueChoiceMap";
+        public const string PREPENDLIST = "PrependList";
+        public const string ABSINDEX    = "AbsIndex";
+        public const string AllCHOICES = "AllChoices";
+        public const string REGEXP     = "RegExp";
+
+        public const string CurReferSetType = "CurReferSetType";
+
+        public const string SELRECORD  = "SelRecord";
+        public const string TOTALNUM   = "TotalNum";
+    }
+}

@@ -1,0 +1,9 @@
+using BL.Constructor.ModelTiering.Engine;
+
+namespace Converged.ModelTiering.Special
+{
+    public class OptionMismatchCheck : ASTRO.ModelTiering.Special.OptionMismatchCheck
+    {
+
+    }
+}

@@ -1,0 +1,4 @@
+namespace BL.Compile.Interface
+{
+    public delegate void CPOperationLogicFunc(ICPDocument blDoc, IFixupService sender);
+}

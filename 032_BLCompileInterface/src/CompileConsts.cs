@@ -1,0 +1,8 @@
+namespace BL.Compile.Interface
+{
+    public static class CompileConsts
+    {
+        public const int FixupStartOrder = 0;
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace BL.Compile.Interface.Converters {
+    using BL.Core.Interface;
+
+    public class MhzFrequencyConverter : CPFreqConverter {
+        public MhzFrequencyConverter()
+            : base(false) {
+
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BL.Compile.Interface.DataContract
+{
+    public enum ResetFieldResult
+    {
+        ResetDone, 
+        ResetFailed,
+        ResetByPassed      
+    }
+}

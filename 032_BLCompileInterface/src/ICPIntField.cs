@@ -1,0 +1,10 @@
+namespace BL.Compile.Interface
+{
+    public interface ICPIntField : ICPField
+    {
+        int IntValue
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace BL.Compile.Interface
+{
+    public interface ICPListEntry : ICPFieldContainer, ICPElement
+    {
+        void CopyFields(ICPListEntry entry);
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace BL.Compile.Interface
+{
+    public interface ICPObjectField : ICPField
+    {
+        bool CreateDefaultByteArray { get; set; }
+    }
+}

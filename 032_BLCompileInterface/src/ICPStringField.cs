@@ -1,0 +1,12 @@
+namespace BL.Compile.Interface
+{
+    public interface ICPStringField : ICPField
+    {
+        string Value
+        {
+            get;
+
+        }
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace BL.Compile.Interface
+{
+    public interface ICPUIntField : ICPField
+    {
+        int IntValue
+        {
+            get;
+
+        }
+    }
+}

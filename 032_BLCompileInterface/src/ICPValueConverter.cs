@@ -1,0 +1,8 @@
+namespace BL.Compile.Interface
+{
+    public interface ICPValueConverter
+    {
+        void Pack(ICPField cpField);
+        void Unpack(ICPField cpField);
+    }
+}

@@ -1,0 +1,8 @@
+namespace BL.Compile.Interface
+{
+    public interface ICallbackLoger
+    {
+        void Log(string msg);
+
+    }
+}

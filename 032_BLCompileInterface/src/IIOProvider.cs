@@ -1,0 +1,7 @@
+namespace BL.Compile.Interface
+{
+    public interface IIOProvider
+    {
+        void WriteAllBytes(byte[] data);
+    }
+}

@@ -1,0 +1,8 @@
+namespace BL.Compile.Interface
+{
+    public interface IIshItemName
+    {
+        int Type { get; }
+        int Id { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BL.Compile.Interface
+{
+
+    public delegate void OperationLogicFunc<Document>(Document blDoc, IFixupService sender);
+
+}

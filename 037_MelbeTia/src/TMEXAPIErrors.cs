@@ -1,0 +1,9 @@
+namespace MelbeTia
+{
+	/// <summary>
+	/// Summary description for TMEXAPIErrors.
+	/// </summary>
+	internal class TMEXAPIErrors
+	{
+	}
+}

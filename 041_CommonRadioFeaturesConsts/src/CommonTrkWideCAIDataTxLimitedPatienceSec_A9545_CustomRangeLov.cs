@@ -1,0 +1,13 @@
+namespace Common.RadioFeatures.Consts {
+	using System;
+	using BL.Constructor.Interface;
+	using System.Collections.Generic;
+	
+	/// <summary>
+	/// In this range, the code 0 is labelled ID_INFINITE instead of showing a number.
+	/// </summary>
+	[Serializable]
+	public sealed class CommonTrkWideCAIDataTxLimitedPatienceSec_A9545_CustomRangeLov {
+		public static KeyValuePair<string, int?> ID_INFINITE = new KeyValuePair<string, int?>("ID_INFINITE",(int)0);
+	}
+}

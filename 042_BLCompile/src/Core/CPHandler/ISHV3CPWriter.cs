@@ -1,0 +1,9 @@
+namespace BL.Compile.Core.CPHandler
+{
+    class ISHV3CPWriter
+    {
+        public ISHV3CPWriter()
+        {
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace NORTAVEL.Compile.Engine.CPVisitor
+{
+	internal delegate void DelCPItem( int index );
+}

@@ -1,0 +1,4 @@
+namespace SSLMangrComp.ConnectionLayer
+{
+    public delegate void ErrorReceivedHandle(ErrorReport error);
+}

@@ -1,0 +1,9 @@
+namespace SSLMangrComp.ConnectionLayer
+{
+    public interface IServerWorker
+    {
+        void Close();
+
+        void Read();
+    }
+}

@@ -1,0 +1,6 @@
+using SSLMangrComp.Packets;
+
+namespace SSLMangrComp.ConnectionLayer
+{
+    public delegate void PacketRecivedHandle(PacketBase packet);
+}

@@ -1,0 +1,12 @@
+namespace SSLMangrComp.Connectors
+{
+
+    internal interface IClientWatcher
+    {
+        void Connect(PNConnectionInfo connInfo);
+
+        void ShutdownClient();
+
+        void WriteData(byte[] dataToWrite);
+    }
+}

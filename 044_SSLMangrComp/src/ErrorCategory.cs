@@ -1,0 +1,14 @@
+using System.Runtime.Serialization.Json;
+using System.Runtime.InteropServices;
+
+namespace SSLMangrComp
+{
+    [ComVisible(true)]
+    public enum ErrorCategory:int
+    {
+        InternalError = 100,
+        LinkEstablishmentError =200,
+        ProtocolError =300,
+        CertificateError = 400
+    }
+}

@@ -1,0 +1,8 @@
+namespace SSLMangrComp.Packets
+{
+    public enum KeepAliveType
+    {
+        Request,
+        Ack
+    }
+}
