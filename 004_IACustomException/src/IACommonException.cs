@@ -19,7 +19,10 @@ namespace IACustomException
         }
 
         private IACommonException(SerializationInfo info, StreamingContext context)
-            : base(info, context) { }
+            : base(info, context)
+        {
+            errorCode = (IACommonErrorCode)info.GetValue("ErrorID1", typeof(IACommonErrorCode));
+        }
 
         public IACommonException(IACommonErrorCode errorID, Exception systemException)
             : base(systemException.Message, systemException)
