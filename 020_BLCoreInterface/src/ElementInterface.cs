@@ -20,7 +20,8 @@ namespace BL.Core.Interface
         Information = 0,
         Warning,
         ErrorAsWarning,
-        Error
+        Error,
+        Critical
     }
 
     public enum SetType

@@ -24,6 +24,15 @@ namespace BL.Utility
 
             return hex.ToString();
         }
+
+        /// <summary>
+        /// A codeplug frequency counts steps of 5 Hz: gives it in MHz, or in kHz when kiloHertz is set.
+        /// </summary>
+        public static double FrequencyConvertFromCP2GUI(object cpValue, bool kiloHertz)
+        {
+            double hertz = System.Convert.ToDouble(cpValue, System.Globalization.CultureInfo.InvariantCulture) * 5;
+            return hertz / (kiloHertz ? 1000.0 : 1000000.0);
+        }
         #endregion
     }
 }

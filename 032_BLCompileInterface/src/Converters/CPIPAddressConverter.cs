@@ -3,7 +3,7 @@ namespace BL.Compile.Interface.Converters {
     using System.Collections.Generic;
     using System.Globalization;
     using BL.Core.Interface;
-    using CommonDBConstants;
+    using Pritatro.CommonCPS.Server.CommonDBConstants;
 
     public class CPIPAddressConverter : AbstractBLValueConverter {
         public CPIPAddressConverter()

@@ -3,7 +3,7 @@ namespace BL.Compile.Interface.Converters {
     using System.Globalization;
     using System.Net;
     using BL.Core.Interface;
-    using CommonDBConstants;
+    using Pritatro.CommonCPS.Server.CommonDBConstants;
 
     public class CPIPAddressConverterThreeSection : AbstractBLValueConverter {
         public CPIPAddressConverterThreeSection()

@@ -1,7 +1,7 @@
 namespace BL.Compile.Interface.Converters {
     using BL.Core.Interface;
     using System;
-    using CommonDBConstants;
+    using Pritatro.CommonCPS.Server.CommonDBConstants;
 
         public class CPUUIDConverter : AbstractBLValueConverter {
 

@@ -2,7 +2,7 @@ namespace BL.Compile.Interface.Converters {
     using System;
     using System.Globalization;
     using BL.Core.Interface;
-    using CommonDBConstants;
+    using Pritatro.CommonCPS.Server.CommonDBConstants;
 
     public class FactorConverterForInteger : AbstractBLValueConverter {
 

@@ -1,0 +1,37 @@
+// Stand-in for the outside library Pritatro.Common.Communication.Pba: the PBA job file that the device layer reads from
+// and writes to a radio. Only the members that the parts reached so far use.
+namespace Pritatro.Common.Communication.Pba
+{
+    /// <summary>
+    /// A PBA job file.
+    /// </summary>
+    public class PbaObject
+    {
+        /// <summary>True when the job restores a backup onto the radio.</summary>
+        public bool IsRetoreJob { get; set; }
+
+        public CodeplugData CodeplugData { get; set; }
+    }
+
+    /// <summary>
+    /// The codeplug part of a PBA.
+    /// </summary>
+    public class CodeplugData
+    {
+        public string CPVersion { get; set; }
+    }
+
+    /// <summary>
+    /// A value that the radio checks before it takes a write.
+    /// </summary>
+    public class ValidationField
+    {
+    }
+
+    /// <summary>
+    /// A content package (e.g. a voice announcement package) of a PBA.
+    /// </summary>
+    public class Package
+    {
+    }
+}

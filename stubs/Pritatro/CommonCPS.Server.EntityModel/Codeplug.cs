@@ -1,0 +1,16 @@
+// Stand-in for the outside library Pritatro.CommonCPS.Server.EntityModel: the DB's radio and codeplug rows; only the
+// members that the parts use.
+namespace Pritatro.CommonCPS.Server.EntityModel
+{
+    public class Codeplug
+    {
+        public string CodeplugVersion { get; set; }
+
+        /// <summary>Bits of what changed since the last write.</summary>
+        public int? ChangeIndicator { get; set; }
+    }
+
+    public class Radio
+    {
+    }
+}
