@@ -97,7 +97,7 @@ namespace BL.Constructor.Attribute
 
         public FieldMap()
         {
-            askID = AccessElementIDType.AccessElementIDTypeNone;
+            askID = AccessElementIDType.UNDEFINED;
         }
         #region ID
 

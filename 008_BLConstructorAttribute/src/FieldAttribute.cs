@@ -99,7 +99,7 @@ namespace BL.Constructor.Attribute
 
 		public T[][] GetRangeSection<T>() where T : struct
 		{
-			if (FieldType == DBFieldType.Int.ToString() || FieldType == DBFieldType.Numeric.ToString())
+			if (FieldType == FieldTypes.Int.ToString() || FieldType == FieldTypes.Numeric.ToString())
 			{
 				double[] minArr;
 				if (string.IsNullOrEmpty(Min))

@@ -46,7 +46,7 @@ namespace BL.DBNodeOperation
         private static Dictionary<ProductFamily, string> GetImpactProductFamilyAndVersion(IField field, PACType pac)
         {
             Dictionary<ProductFamily, string> impactedProductFamilyAndVersion = new Dictionary<ProductFamily, string>();
-            FieldAttribute fieldAttribute = BLAttrService.Instance(pac).GetFieldAttribute(field.RecSet.Name, field.Name);
+            CPField fieldAttribute = BLAttrService.Instance(pac).GetFieldAttribute(field.RecSet.Name, field.Name);
             foreach (OriginalVersion originalVersion in fieldAttribute.OriginalVersions)
             {
                 AddProductAndFamilyVersion(impactedProductFamilyAndVersion, originalVersion.ProductFamily, originalVersion.Version);

@@ -172,6 +172,14 @@ namespace TELTERA.Metadata
             return DBFileFolder;
         }
 
+        /// <summary>
+        /// TELTERA radios hold no ASK fields, so there is no ASK field map.
+        /// </summary>
+        public override string RetrieveASKFieldMapPath()
+        {
+            return string.Empty;
+        }
+
         public override string RetrieveDataModelSettingsResPrefix()
         {
             return DataModelSettingsResPrefix;

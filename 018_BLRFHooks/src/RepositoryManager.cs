@@ -75,7 +75,7 @@ namespace BL.RFHooks
             {
                 return "FieldAttribute.";
             }
-            else if (type == MetaDataType.CProofLayout)
+            else if (type == MetaDataType.CProofLayout || type == MetaDataType.CPLayout)
             {
                 return "CompileData.CPLayout.";
             }
@@ -102,6 +102,14 @@ namespace BL.RFHooks
             else if (type == MetaDataType.DBFeatureSetRadio)
             {
                 return "DBFile.Radio.";
+            }
+            else if (type == MetaDataType.FixedSizeTable)
+            {
+                return "FixedSizeTable.";
+            }
+            else if (type == MetaDataType.VarSizedTable)
+            {
+                return "VarSizedTable.";
             }
             else
             {

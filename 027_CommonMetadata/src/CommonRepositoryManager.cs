@@ -81,6 +81,30 @@ namespace Common.Metadata
             return new List<Assembly>() { Assembly.LoadFrom(ConstraintAssemblyPath) };
         }
 
+        /// <summary>
+        /// The common metadata has no compile logic of its own.
+        /// </summary>
+        public override List<Assembly> GetCompileLogicAssemlies()
+        {
+            return new List<Assembly>();
+        }
+
+        /// <summary>
+        /// The common metadata has no read/write logic of its own.
+        /// </summary>
+        public override List<Assembly> GetCMDBLLSpecialLogicAssemlies()
+        {
+            return new List<Assembly>();
+        }
+
+        /// <summary>
+        /// The common metadata has no DB upgrade resolvers of its own.
+        /// </summary>
+        public override List<Assembly> GetDBUpgradeResolverAssemlies()
+        {
+            return new List<Assembly>();
+        }
+
         #region model tiering
         /// <summary>
         /// Retrieve model tiering resource prefix

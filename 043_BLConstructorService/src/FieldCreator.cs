@@ -63,8 +63,8 @@ namespace BL.Constructor.Service
                     {
                         blField = CreateBinaryField(field, fieldAttribute);
                     }
-                    else if (fieldAttribute.FieldType == FieldTypes.Range.ToString() ||
-                             fieldAttribute.FieldType == FieldTypes.Decimal.ToString()) 
+                    else if (fieldAttribute.FieldType == FieldTypes.Int.ToString() ||
+                             fieldAttribute.FieldType == FieldTypes.Numeric.ToString()) 
                     {
                         blField = CreateRangeField(field, fieldAttribute);
                     }
@@ -294,7 +294,7 @@ namespace BL.Constructor.Service
                 throw new Exception("The attribute of Range field is not found.");
             }
 
-            if (fieldAttribute.FieldType == FieldTypes.Range.ToString())
+            if (fieldAttribute.FieldType == FieldTypes.Int.ToString())
             {
                 IIntegerField intFieldCreated = ElementFactorySingleton.Factory.CreateField("IntegerField", field.Name) as IIntegerField;
                 if (intFieldCreated == null)
@@ -314,7 +314,7 @@ namespace BL.Constructor.Service
 
                 return intFieldCreated;
             }
-            else if (fieldAttribute.FieldType == FieldTypes.Decimal.ToString())
+            else if (fieldAttribute.FieldType == FieldTypes.Numeric.ToString())
             {
                 IDecimalField decFieldCreated = ElementFactorySingleton.Factory.CreateField("DecimalField", field.Name) as IDecimalField;
                 if (decFieldCreated == null)

@@ -1,19 +1,38 @@
-using System;
-using System.Globalization;
+using Pritatro.CommonCPS.Server.EntityModel;
 
 namespace BL.Utility
 {
     /// <summary>
-    /// Process-wide settings and version helpers of the BL.
+    /// How the feature code runs: normally, or under one of the test set-ups.
+    /// </summary>
+    public enum TestModeEnum
+    {
+        None,
+        Constructor,
+        ControlledTestMode,
+        FakeData
+    }
+
+    /// <summary>
+    /// Process-wide settings and helpers of the BL.
     /// </summary>
     public static class GlobalUtility
     {
         /// <summary>
-        /// The test mode that the process runs in; None in the product.
+        /// The test set-up the process runs under; None when it runs normally.
         /// </summary>
         public static TestModeEnum FeatureTestMode { get; set; }
 
         #region public method
+        /// <summary>
+        /// Compares two codeplug versions ("R15.00.00"): less than 0 when the first is older, 0 when they are the
+        /// same, more than 0 when it is newer. An empty version is the default version.
+        /// </summary>
+        public static int CompareVersion(string version1, string version2)
+        {
+            return new BLVersion(version1).CompareTo(new BLVersion(version2));
+        }
+
         /// <summary>
         /// Drops the letters before a version's first digit: "R15.00.00" gives "15.00.00".
         /// </summary>
@@ -29,42 +48,6 @@ namespace BL.Utility
             }
 
             return version.Substring(start);
-        }
-
-        /// <summary>
-        /// Compares two versions ("R15.00.00", "15.1") part by part as numbers, without their tags; a missing
-        /// part counts 0 and an empty version is the lowest. Less than 0 when the first is older.
-        /// </summary>
-        public static int CompareVersion(string first, string second)
-        {
-            string[] a = SplitVersion(first);
-            string[] b = SplitVersion(second);
-            if (a.Length == 0 || b.Length == 0)
-                return a.Length.CompareTo(b.Length);
-
-            for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
-            {
-                int x = i < a.Length ? ParsePart(a[i]) : 0;
-                int y = i < b.Length ? ParsePart(b[i]) : 0;
-                if (x != y)
-                    return x.CompareTo(y);
-            }
-
-            return 0;
-        }
-        #endregion
-
-        #region private method
-        private static string[] SplitVersion(string version)
-        {
-            string plain = RemoveVersionTag(version);
-            return string.IsNullOrEmpty(plain) ? new string[0] : plain.Trim().Split('.');
-        }
-
-        private static int ParsePart(string part)
-        {
-            int value;
-            return int.TryParse(part, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
         }
         #endregion
     }

@@ -1,5 +1,7 @@
 // Stand-in for the outside library Pritatro.Common.Communication.Pba: the PBA job file that the device layer reads from
 // and writes to a radio. Only the members that the parts reached so far use.
+using Pritatro.Common.Communication.CommonUtil;
+
 namespace Pritatro.Common.Communication.Pba
 {
     /// <summary>
@@ -33,5 +35,29 @@ namespace Pritatro.Common.Communication.Pba
     /// </summary>
     public class Package
     {
+    }
+
+    /// <summary>
+    /// A value read from a radio that a write is checked against.
+    /// </summary>
+    public class ValidationInfo
+    {
+    }
+
+    /// <summary>
+    /// What a job writes back to the device's records.
+    /// </summary>
+    public class UpdateDeviceData
+    {
+    }
+
+    /// <summary>
+    /// The outcome of an upgrade: the device and the PBA to write.
+    /// </summary>
+    public class RadioUpgradeResult
+    {
+        public DeviceInfo DeviceInfo { get; set; }
+
+        public PbaObject Pba { get; set; }
     }
 }

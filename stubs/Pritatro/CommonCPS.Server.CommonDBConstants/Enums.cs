@@ -1,39 +1,52 @@
 // Stand-in for the outside library Pritatro.CommonCPS.Server.CommonDBConstants: the enums that the parts name.
+using System;
+
 namespace Pritatro.CommonCPS.Server.CommonDBConstants
 {
     /// <summary>
-    /// Radio families, one bit each; a set of families is their sum.
+    /// Product families, one bit each; a set or field names the families it is in with their sum.
     /// </summary>
-    [System.Flags]
+    [Flags]
     public enum ProductFamily
     {
+        None = 0,
+        XTSSeries = 0x01,
+        P25Portable = 0x02,
+        MTM5000 = 0x04,
+        SF_AP = 0x08,
+        All = ~0,
         Unknown = 0,
         PROD_UNKNOWN = 0,
-        XTS = 0x1,
-        APX_HIGH = 0x2,
-        APX_LOW = 0x4,
-        APX_320_MESH_INFRASTRUCTURE = 0x8,
-        Converged = 0x10,
-        TELTERA = 0x20,
-        BlueCopper = 0x40,
-        Phoenix = 0x80,
-        DENALI = 0x100,
-        MOTO_DIGITAL = 0x200,
-        XPR_7550E = 0x400,
-        MTP = 0x800,
-        MOTORELAY = 0x1000,
-        XIR_M = 0x2000,
-        XIR_PMXN = 0x4000,
-        CDM = 0x8000,
-        VL = 0x10000,
-        PROD_ALLFAMILY = 0x1FFFF
+        XTS = 0x10,
+        APX_HIGH = 0x20,
+        APX_LOW = 0x40,
+        APX_320_MESH_INFRASTRUCTURE = 0x80,
+        Converged = 0x100,
+        TELTERA = 0x200,
+        BlueCopper = 0x400,
+        Phoenix = 0x800,
+        DENALI = 0x1000,
+        MOTO_DIGITAL = 0x2000,
+        XPR_7550E = 0x4000,
+        MTP = 0x8000,
+        MOTORELAY = 0x10000,
+        XIR_M = 0x20000,
+        XIR_PMXN = 0x40000,
+        CDM = 0x80000,
+        VL = 0x100000,
+        PROD_ALLFAMILY = ~0
     }
 
+    /// <summary>
+    /// The nature of a record set, as the metadata names it (DBNode.Nature).
+    /// </summary>
     public enum NatureType
     {
-        Normal,
+        None,
         Virtual,
         RadioSpecific,
+        NATURE_TYPE_INNERLOAD,
+        NATURE_TYPE_INNERSEED,
         Global,
         LowestGlobal,
         Implicit,
@@ -44,12 +57,17 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         ForTieredOut
     }
 
+    /// <summary>
+    /// Product lines: each has its own metadata, attributes and constraint libraries.
+    /// </summary>
     public enum PACType
     {
+        Unknown,
         ASTRO,
         LTR,
         TELTERA,
         Converged,
+        PAC,
         CPS,
         RDx,
         CPGx,
