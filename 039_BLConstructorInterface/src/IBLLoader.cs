@@ -22,7 +22,30 @@ namespace BL.Constructor.Interface
         /// FLASHPORT/UPGRADE 3, DEPOT 4, PACK 5.
         /// </summary>
         DEPOT,
-        PACK
+        PACK,
+        None = NONE,
+        New = NEW,
+        Other,
+        Template,
+        Create,
+        CreateForCompile,
+        AddOne,
+        Default,
+        ResetAll,
+        NewRadio,
+        NewRecords,
+        NewFile,
+        CloneRadio,
+        OnNewDoc,
+        Construct,
+        PCI,
+        SetIntoDataBase,
+        SetIntoFlex,
+        Unpacking,
+        Pack_CP,
+        PCR_ImportPBAFile,
+        ActionTypeNormalConstruct,
+        ActionTypeOpenForErrorFix
     }
 
     /// <summary>

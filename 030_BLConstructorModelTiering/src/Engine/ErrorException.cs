@@ -17,6 +17,7 @@ namespace BL.Constructor.ModelTiering.Engine
 		}
 
 		internal ErrorException(long MessageId, string Message)
+			: base(Message)
 		{
 			_message = Message;
 			_messageId = MessageId;
@@ -26,6 +27,7 @@ namespace BL.Constructor.ModelTiering.Engine
 		/// _messageId stays 0 here.
 		/// </summary>
 		internal ErrorException(string Message)
+			: base(Message)
 		{
 			_message = Message;
 		}
