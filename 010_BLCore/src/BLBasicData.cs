@@ -298,7 +298,7 @@ namespace BL.Core
         IList<KeyFieldData> keyFieldCollection;
         public void ValidateRecSetShallCheckKeyFields(BLRecSet recSet, INode triggerNode)
         {
-            if (recSet.DocOperationMode == RecSetOperationMode.None)
+            if (recSet.DocOperationMode == OperationMode.Construct)
                 throw new CommonException(CommonErrorCode.CALLING_SEQUENCE_ERROR, "calling sequence error.");
 
             if (!this.ShallCheck)

@@ -178,7 +178,7 @@ namespace BL.Core
                 int IValue = (Parent as IRecord).RecNum + tempDefaultValue;
                 if (IValue != tempDefaultValue)
                 {
-                    IValue = DefaultValueExtension.GetDefautValue(this, string.Empty, (int)IValue);
+                    IValue = DefaultValueExtension.GetDefautValue<int>(this, string.Empty, IValue, null);
                 }
 
                 tempDefaultValue = IValue;

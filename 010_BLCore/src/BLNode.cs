@@ -778,7 +778,7 @@ namespace BL.Core
                         }
                         
                         object v = null;
-                        setError = this.CallConstraint<object>(sel.ConActiveValueSetter, ConsMethodAttributes.ActiveValueSetter, ref v, new object[] { triggerNode }, ConstraintLevel.Root);
+                        setError = this.CallConstraint<object>(sel.ConActiveValueSetter, Attri.ActiveValueSetter, ref v, new object[] { triggerNode }, ConstraintLevel.Root);
                     }
 
                     // setError starts true and is replaced only by CallConstraint's run flag. The
@@ -825,7 +825,7 @@ namespace BL.Core
                     }
 
                     object v = null;
-                    bool setError = CallConstraint<object>(sel.ConPassiveValueSetter, ConsMethodAttributes.PassiveValueSetter, ref v, ConstraintLevel.Root);
+                    bool setError = CallConstraint<object>(sel.ConPassiveValueSetter, Attri.PassiveValueSetter, ref v, ConstraintLevel.Root);
                     if (setError == true)
                     {
                         if ((vtDependList == null) || (!vtDependList.HasNode))
@@ -1133,7 +1133,7 @@ namespace BL.Core
        internal void AddDepInternal(BLNode dep)
        {
            string checkProperty = ConManager.LastConsMethodInfoCheckProperty;
-           if (checkProperty == ConsMethodAttributes.PassiveValueSetter || checkProperty == ConsMethodAttributes.ActiveValueSetter)
+           if (checkProperty == Attri.PassiveValueSetter || checkProperty == Attri.ActiveValueSetter)
            {
                dep.AddValueSetterSensitiveNode(this);
            }
@@ -1294,7 +1294,7 @@ namespace BL.Core
         #region valueSetter
         public ConsMethodInfo ConValidAll
         {
-            get { return RetrieveSingleConsMethodInfo(ConsMethodAttributes.ValidAll); }
+            get { return RetrieveSingleConsMethodInfo(Attri.VALID_AllInOne); }
         }
 
         /// <summary>
@@ -1735,7 +1735,7 @@ namespace BL.Core
                 
                     if (returnValue && ConApplicable != null &&
                     ConApplicable.Count > 0 &&
-                    CallConstraintSetPerAndRelationship(ConApplicable, ConsMethodAttributes.Applicable, ref returnValue,
+                    CallConstraintSetPerAndRelationship(ConApplicable, Attri.APPLICABLE, ref returnValue,
                         ConstraintLevel.Root))
                     {
                         calld = true;
@@ -1793,29 +1793,29 @@ namespace BL.Core
             }
         }
 
-        [Constraint(ConsMethodAttributes.Applicable)]
+        [Constraint(Attri.APPLICABLE)]
         public IList<ConsMethodInfo> ConApplicable
         {
-            get { return RetrieveMulitpleConsMethodInfo(ConsMethodAttributes.Applicable); }
+            get { return RetrieveMulitpleConsMethodInfo(Attri.APPLICABLE); }
         }
 
-        [Constraint(ConsMethodAttributes.PackPBAUsed)]
+        [Constraint(Attri.PackPBAUsed)]
         public ConsMethodInfo ConPackPBAUsed
         {
-            get { return RetrieveSingleConsMethodFromMultiplePerDataContext(ConsMethodAttributes.PackPBAUsed); }
+            get { return RetrieveSingleConsMethodFromMultiplePerDataContext(Attri.PackPBAUsed); }
         }
 
-        [Constraint(ConsMethodAttributes.Visible)]
+        [Constraint(Attri.VISIBLE)]
         public IList<ConsMethodInfo> ConVisible
         {
-            get { return RetrieveMulitpleConsMethodInfo(ConsMethodAttributes.Visible); }
+            get { return RetrieveMulitpleConsMethodInfo(Attri.VISIBLE); }
         }
 
 
-        [Constraint(ConsMethodAttributes.Valid)]
+        [Constraint(Attri.VALID)]
         public IList<ConsMethodInfo> ConValid
         {
-            get { return RetrieveMulitpleConsMethodInfo(ConsMethodAttributes.Valid); }
+            get { return RetrieveMulitpleConsMethodInfo(Attri.VALID); }
         }
 
         internal bool CheckIfHasMVOApplicableCons()
@@ -1826,7 +1826,7 @@ namespace BL.Core
             }
 
             List<ConsMethodInfo> lst = null;
-            _blNodeInternal._consDataHighPerformance.TryGetValue(ConsMethodAttributes.Applicable, out lst);
+            _blNodeInternal._consDataHighPerformance.TryGetValue(Attri.APPLICABLE, out lst);
             if ((lst == null) || (lst.Count == 0))
             {
                 return false;
@@ -2028,8 +2028,8 @@ namespace BL.Core
                     _blNodeInternal._consDataHighPerformance[item.Key].Add(item.Value);
                 }
 
-                if (_blNodeInternal._consDataHighPerformance.ContainsKey(ConsMethodAttributes.PassiveValueSetter) ||
-                    _blNodeInternal._consDataHighPerformance.ContainsKey(ConsMethodAttributes.ActiveValueSetter))
+                if (_blNodeInternal._consDataHighPerformance.ContainsKey(Attri.PassiveValueSetter) ||
+                    _blNodeInternal._consDataHighPerformance.ContainsKey(Attri.ActiveValueSetter))
                 {
                     _blNodeInternal._bTriggerSensitive = true;
                 }
@@ -2105,7 +2105,7 @@ namespace BL.Core
                 {
                     bool value = true;
                     if (
-                        CallConstraint(ConPackPBAUsed, ConsMethodAttributes.PackPBAUsed, ref value,
+                        CallConstraint(ConPackPBAUsed, Attri.PackPBAUsed, ref value,
                             ConstraintLevel.Root))
                     {
                         return value;
@@ -2447,7 +2447,7 @@ namespace BL.Core
         public virtual IDictionary<string, object> ComparablePropertyInfo()
         {
             Dictionary<string, object> properties = new Dictionary<string, object>();
-            properties.Add(ConsMethodAttributes.Valid, Valid);
+            properties.Add(Attri.VALID, Valid);
 
             return properties;
         }
@@ -2478,7 +2478,7 @@ namespace BL.Core
             if ((conLst != null) && (conLst.Count > 0))
             {
                 bool target = true;
-                if (CallConstraintSetPerAndRelationship(conLst, ConsMethodAttributes.Valid, ref target))
+                if (CallConstraintSetPerAndRelationship(conLst, Attri.VALID, ref target))
                 {
                     result = target;
                 }
@@ -2526,7 +2526,7 @@ namespace BL.Core
                 }
 
 
-                if (returnValue && ConVisible != null && ConVisible.Count > 0 && CallConstraintSetPerAndRelationship(ConVisible, ConsMethodAttributes.Visible, ref returnValue, ConstraintLevel.Root))
+                if (returnValue && ConVisible != null && ConVisible.Count > 0 && CallConstraintSetPerAndRelationship(ConVisible, Attri.VISIBLE, ref returnValue, ConstraintLevel.Root))
                 {
                     calld = true;
                 }

@@ -1801,9 +1801,9 @@ namespace BL.Core
         {
             IList<IRecord> addedRecords = new List<IRecord>();
 
-            foreach (IRecord newRecord in newTopRecords)
+            foreach (IRecord newTopRecord in newTopRecords)
             {
-                if (newRecord.RecSet.Name != this.Name)
+                if (newTopRecord.RecSet.Name != this.Name)
                 {
                     throw new CommonException(CommonErrorCode.NotSupportedOperation, "Document operation error");
                 }
@@ -1811,11 +1811,11 @@ namespace BL.Core
                 //first try to to find the copied record to support undo/redo
                 //to find out the real added record
                 //after undo/redo, then uuid will not be changed.
-                BLRecord foundRecord = this.recArray.SingleOrDefault(record => record.UUID == newRecord.UUID);
+                BLRecord foundRecord = this.recArray.SingleOrDefault(record => record.UUID == newTopRecord.UUID);
 
                 if (null == foundRecord)
                 {
-                    addedRecords.Add(newRecord);
+                    addedRecords.Add(newTopRecord);
                 }
             }
 
@@ -3318,7 +3318,7 @@ namespace BL.Core
 
                 #region ID:/BLCore/Main/BLRecSet.cs.6Heading
 
-                SetKeyFieldsMgr.ValidateRecSetShallCheckKeyFields(this);
+                SetKeyFieldsMgr.ValidateRecSetShallCheckKeyFields(this, this);
                 #endregion ID:/BLCore/Main/BLRecSet.cs.6Heading
 
                 #region ID:/BLCore/Main/BLRecSet.cs.7Heading

@@ -63,7 +63,7 @@ namespace BL.Core
                     //only single table - resolution fix.
                     if ((AvaiRefSetTypeLst != null)
                         && (AvaiRefSetTypeLst.Count == 1)
-                        && TopRecSet.IsContainsRecset(AvaiRefSetTypeLst[0]))
+                        && (TopRecSet as IRecSetInternal).IsContainsRecset(AvaiRefSetTypeLst[0]))
                     {
                         return false;
                     }

@@ -150,7 +150,7 @@ namespace BL.Core
                 string tmpValue2 = string.Format(CultureInfo.InvariantCulture, tmpValue, recNum);
                 if (tmpValue2 != tmpValue)
                 {
-                    tmpValue2 = DefaultValueExtension.GetDefautValue(this, tmpValue, recNum, null);
+                    tmpValue2 = DefaultValueExtension.GetDefautValue<string>(this, tmpValue, recNum, null);
                 }
 
                 tempDefaultValue = tmpValue2;

@@ -309,7 +309,7 @@ namespace BL.Core
             {
                 return;
             }
-            if (mi.ConstraintExceptionType.HasFlag(ConstraintExceptionType.AllowSendMessage))
+            if (mi.ConstraintExceptionType.HasFlag(ConsExceptionType.WarningMessage_FromValidation))
             {
                 return;
             }
@@ -332,7 +332,7 @@ namespace BL.Core
 
             if (node.IsVirtualOrRadioSpecific && ((node as IFieldHelper).ConPassiveValueSetter!=null ))
             {
-                if (mi.ConstraintExceptionType.HasFlag(ConstraintExceptionType.PassiveSetterFromValueGetter))
+                if (mi.ConstraintExceptionType.HasFlag(ConsExceptionType.AccessValueOfVirtualFieldWiValueSetter))
                 {
                     return;
                 }
@@ -374,7 +374,7 @@ namespace BL.Core
             {
                 return;
             }
-            if (mi.ConstraintExceptionType.HasFlag(ConstraintExceptionType.AllowDependsOutRecSet))
+            if (mi.ConstraintExceptionType.HasFlag(ConsExceptionType.DependSetsAreSelfControlled))
             {
                 return;
             }
@@ -514,7 +514,7 @@ namespace BL.Core
             {
                 if (curNode.FullRelPath != checkNode.FullRelPath)
                 {
-                    if (mi.ConstraintExceptionType.HasFlag(ConstraintExceptionType.AllowUpdatingOutDependsSet))
+                    if (mi.ConstraintExceptionType.HasFlag(ConsExceptionType.FieldValueSetterTrySetOtherFieldsValue))
                     {
                         return;
                     }
@@ -564,7 +564,7 @@ namespace BL.Core
                 {
                     return;
                 }
-                if (consMethodInfo.ConstraintExceptionType.HasFlag(ConstraintExceptionType.DependLargeSet))
+                if (consMethodInfo.ConstraintExceptionType.HasFlag(ConsExceptionType.LowPerformance_HostAndDependLargeSet))
                 {
                     return;
                 }

@@ -15,7 +15,10 @@ namespace BL.Core
         SetupDependency = 0x01,
 
         [EnumMember]
-        Edit = 0x02
+        Edit = 0x02,
+
+        Constructing = Construct,
+        AdminMode = Construct
     }
 
 

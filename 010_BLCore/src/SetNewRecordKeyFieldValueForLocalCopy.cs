@@ -196,7 +196,7 @@ namespace BL.Core
 
     public static class DefaultValueExtension
     {
-        public static int RetrieveIntFieldDefaultValue(BLIntegerField intField, IList<object> excludesValue)
+        public static int RetrieveIntFieldDefaultValue(this BLIntegerField intField, IList<object> excludesValue)
         {
             if (intField.IsKeyField)
             {
@@ -214,7 +214,7 @@ namespace BL.Core
             return intField.Default;
         }
 
-        public static string RetreiveKeyStringFieldDefaultValue(BLStringField strField, IList<object> excludesValue)
+        public static string RetreiveKeyStringFieldDefaultValue(this BLStringField strField, IList<object> excludesValue)
         {
             if (strField.IsKeyField || strField.IsValueKeyFieldDefault)
             {

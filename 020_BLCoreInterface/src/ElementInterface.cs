@@ -20,14 +20,46 @@ namespace BL.Core.Interface
         Information = 0,
         Warning,
         ErrorAsWarning,
-        Error
+        Error,
+
+        // the names the BL nodes post their messages with
+        CPSError = Error,
+        WARN = Warning,
+        Period1Warning = Warning,
+        MVOInapplicable = ErrorAsWarning
     }
 
     public enum SetType
     {
         Structure,
         TopSet,
-        EmbededSet
+        EmbededSet,
+
+        // the names the set types are read under: the fixed structure ("Configs"), a top set, a set embedded in a record
+        Configuration = Structure,
+        FIXED = Structure,
+        DefinedTable = Structure,
+        GENERIC = Structure,
+        Set = TopSet,
+        Constructor = TopSet,
+        Normal = TopSet,
+        Global = TopSet,
+        Real = TopSet,
+        Field = EmbededSet,
+        EmbedwithRecord = EmbededSet,
+        Embedded = EmbededSet,
+        EMBEDDED = EmbededSet,
+        History = EmbededSet,
+        Local = EmbededSet,
+        Value = EmbededSet,
+        // set types of their own
+        Virtual,
+        VIRTUAL = Virtual,
+        Option,
+        ConstraintSet,
+        Complete,
+        BypassIndexedSearch,
+        BaseSet
     }
 
     public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);
@@ -37,7 +69,26 @@ namespace BL.Core.Interface
     public enum DocMode
     {
         Configuration,
-        set
+        set,
+
+        // the names the document modes are read under: a whole configuration, or one set
+        CPS = Configuration,
+        ConfigMode = Configuration,
+        Normal = Configuration,
+        EditDoc = Configuration,
+        PackMode = Configuration,
+        Single = Configuration,
+        Data = Configuration,
+        MVO = Configuration,
+        RFDE = Configuration,
+        Set = set,
+        EmPro = set,
+        DCMMode = set,
+        Template = set,
+        PolicyManager = set,
+        // document modes of their own
+        Offsite,
+        DOCUMENT_READONLY
     }
 
     public static class DefaultSets

@@ -21,6 +21,12 @@ namespace BL.Core.Interface
         FullActions = SetMVODynamic|ResetTieredOutFields,
         [EnumMemberAttribute]
         SpellingCheck = 0x04,
+
+        _Nothing = None,
+        UnpackMVODynamicFields = SetMVODynamic,
+        UnpackTieredOutValues = ResetTieredOutFields,
+        _All = FullActions,
+        _SpellCheck = SpellingCheck
     }
 
     [DataContractAttribute]
@@ -32,7 +38,10 @@ namespace BL.Core.Interface
         [EnumMemberAttribute]
         ResetWeakTypeTieredOutFields = 0x01,
         [EnumMemberAttribute]
-        FullActions = ResetWeakTypeTieredOutFields
+        FullActions = ResetWeakTypeTieredOutFields,
+
+        ResetWeakType = ResetWeakTypeTieredOutFields,
+        _All = FullActions
     }
 
     /// <summary>

@@ -165,7 +165,22 @@ namespace BL.Core.Interface
         [EnumMemberAttribute]
         CrossMVOSet,
         [EnumMemberAttribute]
-        Full
+        Full,
+
+        // the names the levels are read under
+        CONSTRAINTNONE = None,
+        Critical = None,
+        Root = Set,
+        FieldType = Set,
+        Value = Set,
+        Record = IntraTopSet,
+        InternalSet = IntraTopSet,
+        NotInternalSetAndDependSimpleTopRecSet = CrossSet,
+        MVORecord = CrossMVOSet,
+        BasedOnSelfDepFieldValue = CrossMVOSet,
+        Document = Full,
+        MIN_MAX = Full,
+        FixConstraintNewRelease = Full
     }
     
 

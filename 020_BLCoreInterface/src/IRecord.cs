@@ -19,7 +19,21 @@ namespace BL.Core.Interface
         [EnumMemberAttribute]
         New = 0x02,
         [EnumMemberAttribute]
-        Pool = 0x04
+        Pool = 0x04,
+
+        // the names the records' origin is read under: loaded or existing, newly added, taken from the pool
+        Normal = None,
+        NONE = None,
+        Loading = None,
+        Extend = None,
+        Deleted = None,
+        Added = New,
+        RecordSet = New,
+        Copied = New,
+        Constructor = New,
+        Selected = Pool,
+        RefSet = Pool,
+        System = Pool
     }
 
     [ServiceContract]

@@ -34,6 +34,9 @@ namespace BL.Core.Interface
         [EnumMemberAttribute]
         IPAddr = 0x01,
         [EnumMemberAttribute]
-        Localized = 0x02
+        Localized = 0x02,
+
+        General = GeneralString,
+        Localization = Localized
     }
 }

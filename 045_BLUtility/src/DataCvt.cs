@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Text;
 
 namespace BL.Utility
@@ -23,6 +25,38 @@ namespace BL.Utility
             }
 
             return hex.ToString();
+        }
+        /// <summary>
+        /// Writes a whole number into the byte array, most significant byte first, filling the whole array.
+        /// </summary>
+        public static void ConvertNum2ByteArray(object value, byte[] data)
+        {
+            ulong number = unchecked((ulong)System.Convert.ToInt64(value, CultureInfo.InvariantCulture));
+            for (int i = data.Length - 1; i >= 0; i--)
+            {
+                data[i] = (byte)(number & 0xFF);
+                number >>= 8;
+            }
+        }
+
+        /// <summary>
+        /// Reads the byte array as a whole number, most significant byte first, and gives it as the number type.
+        /// </summary>
+        public static object ConvertByteArray2Num(byte[] data, Type numberType)
+        {
+            ulong number = 0;
+            if (data != null)
+            {
+                foreach (byte b in data)
+                {
+                    number = (number << 8) | b;
+                }
+            }
+
+            if (numberType == typeof(ulong))
+                return number;
+
+            return System.Convert.ChangeType(unchecked((long)number), numberType, CultureInfo.InvariantCulture);
         }
         #endregion
     }

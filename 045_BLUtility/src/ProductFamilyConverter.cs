@@ -1,0 +1,28 @@
+using BL.Utility;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
+
+namespace CommonUtility
+{
+    /// <summary>
+    /// Finds the product line of a product family.
+    /// </summary>
+    public class ProductFamilyConverter
+    {
+        private static readonly ProductFamilyConverter instance = new ProductFamilyConverter();
+
+        public static ProductFamilyConverter Instance
+        {
+            get { return instance; }
+        }
+
+        #region public method
+        /// <summary>
+        /// The product line that holds the family; Unknown when none does.
+        /// </summary>
+        public PACType ToPacType(ProductFamily productFamily)
+        {
+            return productFamily.Convert();
+        }
+        #endregion
+    }
+}
