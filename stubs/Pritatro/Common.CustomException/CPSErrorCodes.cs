@@ -72,6 +72,7 @@ namespace Pritatro.Common.CustomException
         InvalidCons,
         InvalidConsCall,
         InvalidDocMode,
+        InvalidImmediateCheck,
         InvalidModeOperation,
         InvalidOperation,
         InvalidParameters,
@@ -92,5 +93,16 @@ namespace Pritatro.Common.CustomException
         Unknown,
         VALIDATION_FAILED_TO_GET_RECORD,
         WrongTypeOfRecordSet
+    }
+
+    /// <summary>
+    /// Codes of the errors of the BL document model.
+    /// </summary>
+    public enum CommonErrorCodes
+    {
+        ERR_CPS_GENERAL_ERROR,
+        ERR_BLL_CONSTRAINTS_ERROR,
+        ERR_BLL_DOC_ELEM_NOTFOUND,
+        ERR_BLL_DOC_ISNULL
     }
 }
