@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace BL.Compile.Core.CPVisitor
 {
+    using Interface = BL.Compile.Interface;
+
     /// <summary>
     /// Complete one cp with validate, that is to say, add missing default big element like record and so on.
     /// At the same time, a little validating and format will be made cause a dummy.cp has more details

@@ -1,5 +1,5 @@
 using BL.Compile.Core.Ish.Layouts;
-using CommonError;
+using CommonError = Pritatro.Common.CustomException;
 using System;
 using System.Text;
 

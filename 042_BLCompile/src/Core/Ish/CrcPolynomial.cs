@@ -18,27 +18,3 @@ namespace BL.Compile.Core.Ish
         V16Silicon = 1,
     }
 }
-
-namespace BL.Compile.Core
-{
-    /// <summary>
-    /// Provides CRC polynomial information.
-    /// </summary>
-    public interface ICrcPolynomial
-    {
-        /// <summary>
-        /// Gets polynomial value.
-        /// </summary>
-        int Value { get; }
-
-        /// <summary>
-        /// Gets length, in bits, of polynomial.
-        /// </summary>
-        int Length { get; }
-
-        /// <summary>
-        /// Gets description of polynomial.
-        /// </summary>
-        string Description { get; }
-    }
-}

@@ -1,7 +1,7 @@
 using BL.Compile.Interface;
 using BL.Compile.Core.Ish.Layouts;
 using BL.Compile.Core.Ish.Loggers;
-using CommonDBConstants;
+using CommonDBConstants = Pritatro.CommonCPS.Server.CommonDBConstants;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-namespace NORTAVEL.Compile.Engine
+namespace BL.Compile.Engine
 {
 	public static class ISHConstants
 	{

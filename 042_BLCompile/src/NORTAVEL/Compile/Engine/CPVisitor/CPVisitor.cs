@@ -1,4 +1,4 @@
-namespace NORTAVEL.Compile.Engine.CPVisitor
+namespace BL.Compile.Engine.CPVisitor
 {
 	internal delegate void DelCPItem( int index );
 }

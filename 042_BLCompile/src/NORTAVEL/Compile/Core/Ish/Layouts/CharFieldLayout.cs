@@ -1,10 +1,10 @@
-namespace NORTAVEL.Compile.Core.Ish.Layouts
+namespace BL.Compile.Core.Ish.Layouts
 {
-    using NORTAVEL.Compile.Core.Encodings;
-    using NORTAVEL.Compile.Core.Ish.Collections;
-    using NORTAVEL.Compile.Core.Ish.Fields;
-    using NORTAVEL.Compile.Core.Utility;
-    using NORTAVEL.Compile.Engine.Encodings;
+    using BL.Compile.Core.Encodings;
+    using BL.Compile.Core.Ish.Collections;
+    using BL.Compile.Core.Ish.Fields;
+    using BL.Compile.Core.Utility;
+    using BL.Compile.Engine.Encodings;
     using System;
     using System.Collections.Generic;
     using System.IO;

@@ -1,4 +1,4 @@
-namespace NORTAVEL.Compile.Core.Ish.Layouts
+namespace BL.Compile.Core.Ish.Layouts
 {
     public class CompositeLayout : StructureLayout
     {

@@ -1,7 +1,7 @@
-namespace NORTAVEL.Compile.Core.Ish.Layouts
+namespace BL.Compile.Core.Ish.Layouts
 {
-    using NORTAVEL.Compile.Core.Ish.Collections;
-    using NORTAVEL.Compile.Interface;
+    using BL.Compile.Core.Ish.Collections;
+    using BL.Compile.Interface;
     using System;
 
     public class DataAreaLayout : Layout, IChildLayout<StructureLayout>, ILayout

@@ -1,13 +1,13 @@
-using NORTAVEL.Compile.Core.Ish;
-using NORTAVEL.Compile.Core.Ish.Collections;
-using NORTAVEL.Compile.Core.Ish.Fields;
-using NORTAVEL.Compile.Core.Utility;
-using NORTAVEL.Compile.Interface;
+using BL.Compile.Core.Ish;
+using BL.Compile.Core.Ish.Collections;
+using BL.Compile.Core.Ish.Fields;
+using BL.Compile.Core.Utility;
+using BL.Compile.Interface;
 using System;
 using System.Collections.Generic;
-using NORTAVEL.Compile.Definitions;
+using BL.Compile.Definitions;
 
-namespace NORTAVEL.Compile.Core.Ish.Layouts
+namespace BL.Compile.Core.Ish.Layouts
 {
     public sealed class DynamicItemReferenceFieldLayout : FieldLayout
     {

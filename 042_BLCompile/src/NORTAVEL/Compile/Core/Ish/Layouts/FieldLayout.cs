@@ -1,8 +1,8 @@
-namespace NORTAVEL.Compile.Core.Ish.Layouts
+namespace BL.Compile.Core.Ish.Layouts
 {
-    using NORTAVEL.Compile.Core.Ish.Collections;
-    using NORTAVEL.Compile.Core.Utility;
-    using NORTAVEL.Compile.Interface;
+    using BL.Compile.Core.Ish.Collections;
+    using BL.Compile.Core.Utility;
+    using BL.Compile.Interface;
     using System;
 
     public abstract class FieldLayout : Layout, IFieldLayout, IChildLayout<DataAreaLayout>, ILayout

@@ -1,4 +1,4 @@
-namespace NORTAVEL.Compile.Core.Ish.Loggers
+namespace BL.Compile.Core.Ish.Loggers
 {
     public interface IPartitionLogger
     {

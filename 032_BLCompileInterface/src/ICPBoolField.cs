@@ -1,0 +1,9 @@
+namespace BL.Compile.Interface
+{
+    /// <summary>
+    /// A CP field that holds a bool.
+    /// </summary>
+    public interface ICPBoolField : ICPField
+    {
+    }
+}
