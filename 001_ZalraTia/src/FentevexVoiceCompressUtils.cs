@@ -4,20 +4,20 @@ using ZalraTia.SimplePlayer;
 namespace ZalraTia
 {
     // Callback Type for async update progress
-    public delegate void TORNEVANVoiceAnnouncementCompressProgress(TORNEVANVoiceAnnouncementProgress progress);
+    public delegate void ACPVoiceAnnouncementCompressProgress(ACPVoiceAnnouncementProgress progress);
 
     // Callback type for async compress completed
-    public delegate void TORNEVANVoiceAnnouncementCompressCompleted(TORNEVANVoiceAnnoucementCompleted result);
+    public delegate void ACPVoiceAnnouncementCompressCompleted(ACPVoiceAnnoucementCompleted result);
 
     // Callback type for user prompt user action
-    public delegate void TORNEVANVoiceAnnouncementCompressAskUser(TORNEVANVoiceAnnouncementPromptRequest request);
+    public delegate void ACPVoiceAnnouncementCompressAskUser(ACPVoiceAnnouncementPromptRequest request);
 
     // Possible users choices
-    public enum TORNEVANVoiceCompressPromptResponse 
+    public enum ACPVoiceCompressPromptResponse 
     {
         /// <summary>
         /// Declaration order fixes the values: OVERWRITE_ALL_FILES is 2 here but 0 in
-        /// TORNEVANVoiceCompressOverwriteOptions, so don't cast between the two.
+        /// ACPVoiceCompressOverwriteOptions, so don't cast between the two.
         /// </summary>
         OVERWRITE_FILE,
         SKIP_FILE,
@@ -43,7 +43,7 @@ namespace ZalraTia
     }
 
     // Options to take on exisitng output files
-    public enum TORNEVANVoiceCompressOverwriteOptions 
+    public enum ACPVoiceCompressOverwriteOptions 
     {
         OVERWRITE_ALL_FILES,
         PROMPT_BEFORE_OVERWRITE,
@@ -51,7 +51,7 @@ namespace ZalraTia
     }
 
     // Exception codes raised by Inflate - Deflate
-    public enum TORNEVANInflateDeflateCodes
+    public enum ACPInflateDeflateCodes
     {
         /// <summary>
         /// Success is value 0, and every later member is an error.

@@ -19,6 +19,7 @@ namespace ZalraTia
         /// Stored as a byte: PCM is 0 and AMR is 1, so the member order matters.
         /// </summary>
         PCM,
-        AMR
+        AMR,
+        Unsupported
     };
 }

@@ -121,7 +121,7 @@ namespace ZalraTia.SimplePlayer{
                 else if (fileType == ACPAUDIOFILETYPE.AUDIO_FILE_FENTEVEX_VF2)
                 {
                     ACPVoiceAnnouncementInflateDeflate zipper = new ACPVoiceAnnouncementInflateDeflate();
-                    if (zipper.InflateFile(filename, tempWavFile) == VA_COMPLETION_CODES.VA_COMPLETE_OK)
+                    if (zipper.InflateFile(filename, tempWavFile) == ACPInflateDeflateCodes.VOICE_FILE_CONVERT_SUCCESS)
                     {
                         sp.SoundLocation = tempWavFile;
                         sp.Load();

@@ -1,6 +1,6 @@
 namespace ZalraTia.SimplePlayer
 {
-    public enum TORNEVANSimpleAudioPlayerCompleteCodes
+    public enum ACPSimpleAudioPlayerCompleteCodes
     {
         /// <summary>
         /// The first member, value 0, means playback started. The others give why it did not.
