@@ -71,6 +71,7 @@ namespace ZalraTia
     public class ACPVoiceAnnouncementInflateDeflate
     {
         private const double MAX_VOICE_ANNOUNCEMENT_SECONDS = 3.0;
+        private static readonly string PATH_SEPARATOR = Path.DirectorySeparatorChar.ToString();
 
         #region Local Parameter Classes
         private class ACPVoiceAnnouncementCompressParam
@@ -347,8 +348,8 @@ namespace ZalraTia
 
                 if (!errorOcurred)
                 {
-                    inFile = p.InputDirectory.EndsWith("\\") ? p.InputDirectory : p.InputDirectory + "\\";
-                    outFile = p.OutputDirectory.EndsWith("\\") ? p.OutputDirectory : p.OutputDirectory + "\\";
+                    inFile = p.InputDirectory.EndsWith(PATH_SEPARATOR) ? p.InputDirectory : p.InputDirectory + PATH_SEPARATOR;
+                    outFile = p.OutputDirectory.EndsWith(PATH_SEPARATOR) ? p.OutputDirectory : p.OutputDirectory + PATH_SEPARATOR;
 
                     for (index = 0; index < filesInPcmFormat.Count; index++)
                     {
@@ -456,7 +457,7 @@ namespace ZalraTia
 
                 if (!errorOcurred)
                 {
-                    outFile = p.OutputDirectory.EndsWith("\\") ? p.OutputDirectory : p.OutputDirectory + "\\";
+                    outFile = p.OutputDirectory.EndsWith(PATH_SEPARATOR) ? p.OutputDirectory : p.OutputDirectory + PATH_SEPARATOR;
 
                     for (index = 0; index < voiceDataList.Count; index++)
                     {
@@ -815,7 +816,7 @@ namespace ZalraTia
             List<String> result = new List<string>();
             String[] fileList;
 
-            Regex re = new Regex(@".*\\((.*)\." + extension + ")");
+            Regex re = new Regex(@".*[\\/]((.*)\." + extension + ")");
             try
             {
                 fileList = Directory.GetFiles(directory, "*."+ extension);
