@@ -3,7 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-APT_PACKAGES="mono-complete xvfb"
+APT_PACKAGES="mono-complete xvfb gcc make libopencore-amrnb-dev"
 missing=""
 for p in $APT_PACKAGES; do
     dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"
@@ -15,6 +15,8 @@ fi
 
 dotnet restore Security.sln
 dotnet build Security.sln --no-restore -c Debug -m:1 -nologo -v:q
+# The native AMR codec stand-in (stubs/ACPVoiceCompressionLib) into bin/libACPVoiceCompressionLib.so.
+make -s -C stubs/ACPVoiceCompressionLib
 
 RUNNER="$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3" -name xunit.console.exe -path '*net48*' | head -1)"
 cd bin
