@@ -200,21 +200,27 @@ namespace Security.Tests.Core
         {
             IBLDocument doc = NewDocument();
             IRecSet channels = Channels(doc);
-            Assert.False(doc.IsDocumentDirty());
+            Assert.True(doc.IsEnterEditModeWithNewData());
+            doc.SetDocumentClean();
+            Assert.False(doc.IsEnterEditModeWithNewData());
 
             string deleted = channels[1].UUID;
+            doc.SetModifyFlag();
             channels[0].GetField<IIntegerField>("Freq").Value = 70;
+            doc.SetModifyFlag();
             IRecord added = channels.AppendRecordWiChildSet();
+            doc.SetModifyFlag();
             channels.DelRecords(new List<string> { deleted });
             Assert.True(doc.IsDocumentDirty());
 
             DocChangedLog log = doc.GetDocChangedLog();
             Assert.Contains(added.UUID, log.AddRecods.Keys);
-            Assert.Contains(deleted, log.DelRecords.Keys);
+            Assert.Contains(deleted, log.UnSelectRecords.Keys);
             Assert.Contains(channels[0].UUID, log.ValueChangeRecords.Keys);
 
             doc.SetDocumentClean();
             Assert.False(doc.IsDocumentDirty());
+            Assert.False(doc.GetDocChangedLog().IsChanged);
         }
 
         [Fact]
