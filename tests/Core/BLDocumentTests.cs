@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using BL.Core;
 using BL.Core.Interface;
 using BL.Core.Service;
 using Pritatro.Common.CustomException;
@@ -240,6 +241,120 @@ namespace Security.Tests.Core
             Assert.All(invalid.OfType<IField>(), n => Assert.NotNull(n.InvalidError));
             Assert.Contains(channels[1].GetField("Freq"), doc.GetInvalidNodeListFromRecord(channels[1]));
             Assert.DoesNotContain(channels[1].GetField("Freq"), doc.GetInvalidNodeListFromRecord(channels[0]));
+        }
+
+        [Fact]
+        public void DocumentModesGovernWhatMayBeEdited()
+        {
+            IBLDocument doc = NewDocument();
+            IRecSet channels = Channels(doc);
+            IIntegerField freq0 = channels[0].GetField<IIntegerField>("Freq");
+            IIntegerField freq1 = channels[1].GetField<IIntegerField>("Freq");
+            Assert.True(factory.IsDocumentReadyForEdit(doc));
+
+            IBLDocumentInternal inner = (IBLDocumentInternal)doc;
+            freq0.ForceValueInRange = true;
+            freq0.Value = 150;
+            Assert.Equal(10, freq0.Value);
+            inner.EnterEditSuspendModeValidateOnly();
+            freq0.Value = 150;
+            Assert.Equal(150, freq0.Value);
+            inner.ExitEditSuspendModeValidateOnly();
+
+            inner.BeginRestrictEdit(channels[0]);
+            freq0.Value = 20;
+            Assert.Throws<CommonException>(() => freq1.Value = 20);
+            inner.EndRestrictEdit();
+            freq1.Value = 20;
+            Assert.Equal(20, freq1.Value);
+
+            BLDocument locked = (BLDocument)doc;
+            locked.Lock();
+            CommonException other = null;
+            var thread = new System.Threading.Thread(() => other = Assert.Throws<CommonException>(() => locked.Lock()));
+            thread.Start();
+            thread.Join();
+            locked.Unlock();
+            Assert.Equal(CommonErrorCode.MulitpleThreadGetLocked, other.ErrorCode);
+
+            factory.BeginConstructDocument(doc);
+            Assert.False(doc.IsEditMode);
+            Assert.False(factory.IsDocumentReadyForEdit(doc));
+            factory.BeginEditDocument(doc);
+            Assert.True(doc.IsEditMode);
+        }
+
+        [Fact]
+        public void DocumentSavedToXmlLoadsBackWithItsRecordsAndValues()
+        {
+            IBLDocument doc = NewDocument();
+            Channels(doc)[1].GetField<IIntegerField>("Freq").Value = 77;
+            Channels(doc)[1].GetField<IListField>("Power").Value = "High";
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+
+            factory.SerializeDocumentToXmlFile(doc, file, true);
+            IBLDocument loaded = factory.DeserializeDocumentFromXml(File.ReadAllText(file));
+            factory.BeginEditDocument(loaded);
+
+            Assert.True(File.Exists(file + ".format.xml"));
+            Assert.Equal(2, Channels(loaded).TotalNum);
+            Assert.Equal(Channels(doc)[1].UUID, Channels(loaded)[1].UUID);
+            Assert.Equal(77, Channels(loaded)[1].GetField<IIntegerField>("Freq").Value);
+            Assert.Equal("High", Channels(loaded)[1].GetField<IListField>("Power").Value);
+            Assert.Equal(DocMode.Configuration, loaded.DocMode);
+            Assert.Equal(ProductFamily.XTSSeries, loaded.ProductLine);
+        }
+
+        [Fact]
+        public void ClonedDocumentIsEditedApartFromItsSource()
+        {
+            IBLDocument doc = NewDocument();
+            Channels(doc)[0].GetField<IIntegerField>("Freq").Value = 33;
+
+            IBLDocument clone = factory.CloneDocument(doc);
+            Channels(clone)[0].GetField<IIntegerField>("Freq").Value = 44;
+            Channels(clone).AppendRecordWiChildSet();
+
+            Assert.True(clone.IsEditMode);
+            Assert.Equal(33, Channels(doc)[0].GetField<IIntegerField>("Freq").Value);
+            Assert.Equal(44, Channels(clone)[0].GetField<IIntegerField>("Freq").Value);
+            Assert.Equal(2, Channels(doc).TotalNum);
+            Assert.Equal(3, Channels(clone).TotalNum);
+        }
+
+        [Fact]
+        public void DocumentIsComparedWithItsBackupAndWithAnotherDocument()
+        {
+            IBLDocument doc = NewDocument();
+            IBLDocument other = factory.CloneDocument(doc);
+            DocumentBackUpResult backup = factory.DoBackUpDocument(doc);
+
+            IIntegerField freq = Channels(doc)[1].GetField<IIntegerField>("Freq");
+            freq.Value = 66;
+
+            CompareResult changed = Assert.Single(factory.CmpDocumentWithBackUpData(doc, backup), r => r.Node is IField);
+            Assert.Same(freq, changed.Node);
+            Assert.Equal(10, changed.OldValues["Value"]);
+            Assert.Equal(66, changed.NewValues["Value"]);
+
+            CompareResult fromOther = Assert.Single(factory.CmpDocumentWithOtherDocument(doc, other), r => r.Node is IField);
+            Assert.Same(freq, fromOther.Node);
+        }
+
+        [Fact]
+        public void SummaryCountsTheSetsRecordsAndFields()
+        {
+            IBLDocument doc = NewDocument();
+            Channels(doc)[0].GetRecSetByAbsOrRelPath("Scan").AppendRecordWiChildSet();
+
+            int sets, records, fields;
+            string detail;
+            factory.GetSummaryDataOfDocument(doc, out sets, out records, out fields, out detail);
+
+            Assert.Equal(3, sets);
+            Assert.Equal(4, records);
+            Assert.Equal(7, fields);
+            Assert.Contains("Channels", detail);
         }
     }
 }
