@@ -297,6 +297,8 @@ namespace Security.Tests.Core
             factory.BeginEditDocument(loaded);
 
             Assert.True(File.Exists(file + ".format.xml"));
+            File.Delete(file);
+            File.Delete(file + ".format.xml");
             Assert.Equal(2, Channels(loaded).TotalNum);
             Assert.Equal(Channels(doc)[1].UUID, Channels(loaded)[1].UUID);
             Assert.Equal(77, Channels(loaded)[1].GetField<IIntegerField>("Freq").Value);
