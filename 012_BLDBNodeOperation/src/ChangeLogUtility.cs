@@ -618,8 +618,8 @@ namespace BL.DBNodeOperation
                     UUID = parentRecord.UUID,
                     Timestamp = parentRecord.Timestamp
                 };
+                RecordToDBNodeUtil.HandleCommonPropertyValue(parentRecord, parent);
             }
-            RecordToDBNodeUtil.HandleCommonPropertyValue(parentRecord, parent);
 
             child = new RecordSummary()
             {

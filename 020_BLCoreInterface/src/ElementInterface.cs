@@ -60,7 +60,14 @@ namespace BL.Core.Interface
         ConstraintSet,
         Complete,
         BypassIndexedSearch,
-        BaseSet
+        BaseSet,
+        // the names the change log and the model tiering read: the fixed structure, a top set, an embedded set, and
+        // a group of sets
+        CONSTANT = Structure,
+        DL = TopSet,
+        TopLevel = TopSet,
+        eEmbed = EmbededSet,
+        eGroup
     }
 
     public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);
@@ -89,7 +96,13 @@ namespace BL.Core.Interface
         PolicyManager = set,
         // document modes of their own
         Offsite,
-        DOCUMENT_READONLY
+        DOCUMENT_READONLY,
+        // the names the constructor, the change log and the model tiering read: a whole configuration on line, a
+        // document kept off line, one aligned with the DB
+        CONFIG = Configuration,
+        eOnline = Configuration,
+        eOffline,
+        AlignDB
     }
 
     public static class DefaultSets

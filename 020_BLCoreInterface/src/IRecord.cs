@@ -33,7 +33,13 @@ namespace BL.Core.Interface
         Constructor = New,
         Selected = Pool,
         RefSet = Pool,
-        System = Pool
+        System = Pool,
+        // the names the model tiering reads for records it adds, and a record that is no sub record of its parent
+        Add = New,
+        eCreateClass = New,
+        ePersistent = New,
+        [EnumMemberAttribute]
+        NOT_SUB_REC = 0x08
     }
 
     [ServiceContract]
