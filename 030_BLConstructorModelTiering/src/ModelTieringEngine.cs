@@ -825,6 +825,9 @@ namespace BL.Constructor.ModelTiering.Engine
         ControlByModel = 4,
         ControlByOther = 8,
         ControlByProductFamily = 16,
+        // shown as hidden or as a label only
+        HIDDEN = 32,
+        LABEL = 64
     }
 
     public enum Token

@@ -153,18 +153,18 @@ namespace BL.Constructor.ModelTiering.Engine
         /// <summary>
         /// "MMmm" of the engine's version list as a version.
         /// </summary>
-        private static Version ToVersion(string ver)
+        private static System.Version ToVersion(string ver)
         {
             int number;
             if (ver != null && ver.Length == 4 && int.TryParse(ver, NumberStyles.None, CultureInfo.InvariantCulture, out number))
             {
-                return new Version(number / 100, number % 100);
+                return new System.Version(number / 100, number % 100);
             }
 
             return new BLVersion(ver).version;
         }
 
-        private static bool CompareWith(Match token, Version version)
+        private static bool CompareWith(Match token, System.Version version)
         {
             int[] tokenParts = { ParsePart(token.Groups[2].Value), ParsePart(token.Groups[3].Value), ParsePart(token.Groups[4].Value) };
             int[] versionParts = { version.Major, version.Minor, Math.Max(version.Build, 0) };

@@ -92,7 +92,15 @@ namespace Pritatro.Common.CustomException
         Unexpected,
         Unknown,
         VALIDATION_FAILED_TO_GET_RECORD,
-        WrongTypeOfRecordSet
+        WrongTypeOfRecordSet,
+        // the model tiering's
+        FailedToApplyMVO,
+        FailedToGetFPSEnabledOptions,
+        FailedToGetHoption,
+        FailedToGetMVOEntry,
+        FailedToValidateModelnumber,
+        FailtoFillMissedRecords,
+        GetMethodFailed
     }
 
     /// <summary>

@@ -39,6 +39,14 @@ namespace Pritatro.CommonCPS.Server.EntityModel
             return CompareTo(obj as BLVersion);
         }
 
+        /// <summary>
+        /// True when both have the same major and middle (minor) numbers, whatever follows.
+        /// </summary>
+        public bool EqualsMajMid(BLVersion other)
+        {
+            return other != null && version.Major == other.version.Major && version.Minor == other.version.Minor;
+        }
+
         public override bool Equals(object obj)
         {
             BLVersion other = obj as BLVersion;

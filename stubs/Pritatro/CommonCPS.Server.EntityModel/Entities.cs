@@ -12,6 +12,10 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     [Serializable]
     public class HOption
     {
+        /// <summary>The option's name in the option catalogue (HOptions).</summary>
+        public string OptionID { get; set; }
+
+        public string OptionTag { get; set; }
     }
 
     /// <summary>

@@ -21,6 +21,9 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         public RegionName Region { get; set; }
 
         public List<HOption> Options { get; set; }
+
+        /// <summary>The flash size of the radio, where the model names one.</summary>
+        public string FlashSize { get; set; }
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 {
     public class OptionDesc
     {
-        public int OptionID { get; set; }
+        public string OptionID { get; set; }
 
         public string OptionTag { get; set; }
 

@@ -474,8 +474,8 @@ namespace BL.Constructor.ModelTiering
             }
             else
             {
-                blField.IsForceMVODynamic = mte.ModelTieringData.IsDefaultValueMVODynamic == MVODynamicType.ForReset;
-                blField.IsMVODynamic = mte.ModelTieringData.IsDefaultValueMVODynamic == MVODynamicType.Dynamic || mte.ModelTieringData.IsDefaultValueMVODynamic == MVODynamicType.ForReset;
+                blField.IsForceMVODynamic = mte.ModelTieringData.IsDefaultValueMVODynamic == MVODynamicType.Force;
+                blField.IsMVODynamic = mte.ModelTieringData.IsDefaultValueMVODynamic == MVODynamicType.Support || mte.ModelTieringData.IsDefaultValueMVODynamic == MVODynamicType.Force;
             }
 
             (blField as INodeInternal).IsPotentialMVOStaticTieredOut = mte.ModelTieringData.HasVisiblity;
