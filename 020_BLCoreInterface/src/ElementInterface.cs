@@ -21,13 +21,13 @@ namespace BL.Core.Interface
         Warning,
         ErrorAsWarning,
         Error,
+        Critical,
 
         // the names the BL nodes post their messages with
         CPSError = Error,
         WARN = Warning,
         Period1Warning = Warning,
-        MVOInapplicable = ErrorAsWarning,
-        Critical
+        MVOInapplicable = ErrorAsWarning
     }
 
     public enum SetType
@@ -61,13 +61,13 @@ namespace BL.Core.Interface
         Complete,
         BypassIndexedSearch,
         BaseSet,
-        // the names the change log and the model tiering read: the fixed structure, a top set, an embedded set, and
-        // a group of sets
+        // read by the model tiering: a group of sets
+        eGroup,
+        // the names the change log and the model tiering read: the fixed structure, a top set, an embedded set
         CONSTANT = Structure,
         DL = TopSet,
         TopLevel = TopSet,
-        eEmbed = EmbededSet,
-        eGroup
+        eEmbed = EmbededSet
     }
 
     public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);
@@ -97,12 +97,12 @@ namespace BL.Core.Interface
         // document modes of their own
         Offsite,
         DOCUMENT_READONLY,
-        // the names the constructor, the change log and the model tiering read: a whole configuration on line, a
-        // document kept off line, one aligned with the DB
-        CONFIG = Configuration,
-        eOnline = Configuration,
+        // read by the model tiering: a document kept off line, one aligned with the DB
         eOffline,
-        AlignDB
+        AlignDB,
+        // the names the constructor, the change log and the model tiering read for a whole configuration
+        CONFIG = Configuration,
+        eOnline = Configuration
     }
 
     public static class DefaultSets
