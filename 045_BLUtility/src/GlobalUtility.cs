@@ -32,6 +32,23 @@ namespace BL.Utility
         {
             return new BLVersion(version1).CompareTo(new BLVersion(version2));
         }
+
+        /// <summary>
+        /// Drops the letters before a version's first digit: "R15.00.00" gives "15.00.00".
+        /// </summary>
+        public static string RemoveVersionTag(string version)
+        {
+            if (string.IsNullOrEmpty(version))
+                return version;
+
+            int start = 0;
+            while (start < version.Length && !char.IsDigit(version[start]))
+            {
+                start++;
+            }
+
+            return version.Substring(start);
+        }
         #endregion
     }
 }

@@ -23,6 +23,15 @@ namespace CommonUtility
         {
             return productFamily.Convert();
         }
+
+        /// <summary>
+        /// The family of the name that the device layer reports; Unknown where there is none.
+        /// </summary>
+        public static ProductFamily FromCCCProductFamily(string family)
+        {
+            ProductFamily result;
+            return System.Enum.TryParse(family, out result) && System.Enum.IsDefined(typeof(ProductFamily), result) ? result : ProductFamily.Unknown;
+        }
         #endregion
     }
 }

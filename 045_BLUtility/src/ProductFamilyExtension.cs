@@ -15,7 +15,9 @@ namespace BL.Utility
         /// </summary>
         private static readonly Dictionary<PACType, ProductFamily> pacFamilies = new Dictionary<PACType, ProductFamily>
         {
-            { PACType.PAC, ProductFamily.XTSSeries | ProductFamily.P25Portable | ProductFamily.MTM5000 | ProductFamily.SF_AP }
+            { PACType.PAC, ProductFamily.XTSSeries | ProductFamily.P25Portable | ProductFamily.MTM5000 | ProductFamily.SF_AP },
+            { PACType.TELTERA, ProductFamily.TELTERA },
+            { PACType.ABCPlus, ProductFamily.Converged }
         };
 
         #region public method

@@ -14,7 +14,27 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         P25Portable = 0x02,
         MTM5000 = 0x04,
         SF_AP = 0x08,
-        All = ~0
+        All = ~0,
+        Unknown = 0,
+        PROD_UNKNOWN = 0,
+        XTS = 0x10,
+        APX_HIGH = 0x20,
+        APX_LOW = 0x40,
+        APX_320_MESH_INFRASTRUCTURE = 0x80,
+        Converged = 0x100,
+        TELTERA = 0x200,
+        BlueCopper = 0x400,
+        Phoenix = 0x800,
+        DENALI = 0x1000,
+        MOTO_DIGITAL = 0x2000,
+        XPR_7550E = 0x4000,
+        MTP = 0x8000,
+        MOTORELAY = 0x10000,
+        XIR_M = 0x20000,
+        XIR_PMXN = 0x40000,
+        CDM = 0x80000,
+        VL = 0x100000,
+        PROD_ALLFAMILY = ~0
     }
 
     /// <summary>
@@ -26,7 +46,15 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         Virtual,
         RadioSpecific,
         NATURE_TYPE_INNERLOAD,
-        NATURE_TYPE_INNERSEED
+        NATURE_TYPE_INNERSEED,
+        Global,
+        LowestGlobal,
+        Implicit,
+        INNER,
+        REFERENCED,
+        StrictReferenceSetForImport,
+        OutOfBoxConfiguration,
+        ForTieredOut
     }
 
     /// <summary>
@@ -39,7 +67,23 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         LTR,
         TELTERA,
         Converged,
-        PAC
+        PAC,
+        CPS,
+        RDx,
+        CPGx,
+        CM500,
+        CSA,
+        ABCPlus,
+        ASTRO25,
+        AnalysisTool,
+        APX_Minitor,
+        APX_Select,
+        XTSPAC,
+        XTSPACType,
+        VHF_UHFPACType,
+        Mix_VHF_UHFPACType,
+        PCPACType,
+        PCRPAC
     }
 
     public enum RegionName
