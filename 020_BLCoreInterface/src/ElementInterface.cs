@@ -53,6 +53,7 @@ namespace BL.Core.Interface
         History = EmbededSet,
         Local = EmbededSet,
         Value = EmbededSet,
+        Sub = EmbededSet,
         // set types of their own
         Virtual,
         VIRTUAL = Virtual,

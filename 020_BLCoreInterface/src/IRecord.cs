@@ -31,6 +31,7 @@ namespace BL.Core.Interface
         RecordSet = New,
         Copied = New,
         Constructor = New,
+        PerformanceTuning = New,
         Selected = Pool,
         RefSet = Pool,
         System = Pool,

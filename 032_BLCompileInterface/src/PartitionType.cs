@@ -8,7 +8,18 @@ namespace BL.Compile.Interface
         Security,
         HardwareAndTuning,
         internalData,
-        Cfs
+        Cfs,
+
+        // the names the compiler reads the partitions under
+        Normal = Application,
+        Secure = Security,
+        Tuning = HardwareAndTuning,
+        Unknown = None,
+        Invalid = None,
+        // partitions of their own
+        Program,
+        Boot,
+        Factory
     }
 
 }

@@ -5,5 +5,9 @@ namespace BL.Compile.Interface
         UnResolved,
         Resolved,
         Unexpected,         //不应该执行到这儿，设计有可能不合理
+        // the names the compiler reads the statuses under
+        Unresolved = UnResolved,
+        ResolvedNormal = Resolved,
+        BombedOut = Unexpected,
     }
 }

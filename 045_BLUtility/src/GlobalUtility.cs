@@ -16,7 +16,7 @@ namespace BL.Utility
     /// <summary>
     /// Process-wide settings and helpers of the BL.
     /// </summary>
-    public static class GlobalUtility
+    public static partial class GlobalUtility
     {
         /// <summary>
         /// The test set-up the process runs under; None when it runs normally.

@@ -35,5 +35,9 @@ namespace BL.Compile.Definitions
         {
             LogManager.GetLogger("Compile_Logger").Error(msg);
         }
+        public static void Error(string msg, System.Exception ex)
+        {
+            LogManager.GetLogger("Compile_Logger").Error(msg + ex);
+        }
     }
 }

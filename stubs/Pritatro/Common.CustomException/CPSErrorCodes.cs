@@ -100,7 +100,9 @@ namespace Pritatro.Common.CustomException
         FailedToGetMVOEntry,
         FailedToValidateModelnumber,
         FailtoFillMissedRecords,
-        GetMethodFailed
+        GetMethodFailed,
+        // the compiler's
+        GENERAL_UNHANDLED_EXCEPTION_ERROR
     }
 
     /// <summary>

@@ -34,7 +34,10 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         XIR_PMXN = 0x40000,
         CDM = 0x80000,
         VL = 0x100000,
-        PROD_ALLFAMILY = ~0
+        PROD_ALLFAMILY = ~0,
+        ALL = ~0,
+        APX = 0x200000,
+        CPG = 0x400000
     }
 
     /// <summary>

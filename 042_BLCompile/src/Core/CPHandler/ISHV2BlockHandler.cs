@@ -87,7 +87,7 @@ namespace BL.Compile.Core.CPHandler
         public override long PackExtListHeader(IshItemContext itCtx, LogHelper logHelper, int listCount, IshItemName firstListletName)
         {
             PartitionIOProvider provider = itCtx.ioProvider;
-            string itemName = itCtx.ishType.Value;
+            string itemName = itCtx.ishType.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
             string itemTypeDescription = itCtx.ishType.Name;
             int itemDataSize = itCtx.itemDataSize;
             int headerListCount = itCtx.headerRecordsCount;

@@ -119,6 +119,24 @@ namespace BL.Compile.Core.Ish
             return ishType;
         }
 
+        /// <summary>
+        /// Returns the ISH type of the given name that a layout of this partition declares, or null.
+        /// </summary>
+        public IshType Find(string name)
+        {
+            foreach (Layouts.StructureLayout layout in this.layouts)
+            {
+                foreach (IshType ishType in layout.IshTypes)
+                {
+                    if (ishType.Name == name)
+                    {
+                        return ishType;
+                    }
+                }
+            }
+            return null;
+        }
+
         public void Dispose()
         {
             this.Dispose(true);

@@ -9,7 +9,7 @@ namespace BL.Compile.Core.Utility
     using BL.Compile.Interface;
     using BL.Compile.Interface.DataContract;
 
-    internal class IshItemHelper
+    internal static class IshItemHelper
     {
         internal static ItemStructureType GetItemStructureType(IshType ishType)
         {
@@ -130,7 +130,7 @@ namespace BL.Compile.Core.Utility
             return count;
         }
 
-        internal static int CalculateListletsRequired(ListLayout listLayout, int count)
+        internal static int CalculateListletsRequired(this ListLayout listLayout, int count)
         {
             if (0 == listLayout.ListletCapacity)
             {
@@ -187,7 +187,7 @@ namespace BL.Compile.Core.Utility
         /// </summary>
         /// <param name="ishType"></param>
         /// <returns></returns>
-        internal static int GetNextTypeId(IshType ishType, ICPRecord cpRec)
+        internal static int GetNextTypeId(this IshType ishType, ICPRecord cpRec)
         {
             //When ccd file is decompiled, is not always the same from original ccd file. issue
             //CPRecord doesn't contain Ishname so all ishitems are substituted with new ones from position 0. 
@@ -200,7 +200,7 @@ namespace BL.Compile.Core.Utility
             return cpRec.IshItem.Id;
         }
 
-        internal static int GetNextTypeId(IshType ishType)
+        internal static int GetNextTypeId(this IshType ishType)
         {
             IshTypeIdTracker tracker = GetTypeIdTracker(ishType);
             
@@ -228,7 +228,7 @@ namespace BL.Compile.Core.Utility
         /// </summary>
         /// <param name="dataAreaLayout">The data area layout.</param>
         /// <returns></returns>
-        public static bool IsDynamicSizeData(DataAreaLayout dataAreaLayout)
+        public static bool IsDynamicSizeData(this DataAreaLayout dataAreaLayout)
         {
             // decide whether it is user define data 
                 // consider there is only one field in the listlet
@@ -254,7 +254,7 @@ namespace BL.Compile.Core.Utility
         /// <returns>
         /// 	<c>true</c> if blk dynamic is size list; otherwise, <c>false</c>.
         /// </returns>
-        public static bool IsDynamicSizeData(StructureLayout blkLayout)
+        public static bool IsDynamicSizeData(this StructureLayout blkLayout)
         {
             BL.Compile.Core.Ish.Layouts.ListLayout listLayout =
               blkLayout as BL.Compile.Core.Ish.Layouts.ListLayout;
@@ -271,7 +271,7 @@ namespace BL.Compile.Core.Utility
         /// </summary>
         /// <param name="entry">The entry.</param>
         /// <returns></returns>
-        public static int GetDynamicListletSize(ICPListEntry entry)
+        public static int GetDynamicListletSize(this ICPListEntry entry)
         {
             // get the using field offset.
             return (int)(entry.CPFields[0].CPValue as ByteArrayValue).Data.Length;
@@ -282,7 +282,7 @@ namespace BL.Compile.Core.Utility
         /// </summary>
         /// <param name="entries">The entries.</param>
         /// <returns></returns>
-        public static int GetDynamicListFullSize(List<ICPListEntry> entries)
+        public static int GetDynamicListFullSize(this List<ICPListEntry> entries)
         {
             long size = 0;
             entries.ForEach(s => size += (s.CPFields[0].CPValue as ByteArrayValue).Data.Length);

@@ -5,6 +5,10 @@ namespace BL.Compile.Core.Ish.Layouts
         Unicode,
         Ascii,
         Bcd,
-        Bch
+        Bch,
+        // the names the char layouts read them under
+        ASCII = Ascii,
+        BCD = Bcd,
+        BCH = Bch
     }
 }

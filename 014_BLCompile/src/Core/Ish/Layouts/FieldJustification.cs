@@ -4,5 +4,9 @@ namespace BL.Compile.Core.Ish.Layouts
     {
         Left,
         Right,
+        // the names the layouts read them under
+        RIGHT = Right,
+        // a justification of its own
+        None
     }
 }

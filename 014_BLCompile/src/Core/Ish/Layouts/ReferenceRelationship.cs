@@ -6,6 +6,8 @@ namespace BL.Compile.Core.Ish.Layouts
         Selection,
         PreviousNavigation,
         NextNavigation,
-        Self
+        Self,
+        // a relationship of its own: a reference to the item that holds this one
+        ReferenceUp
     }
 }

@@ -3,6 +3,8 @@ namespace BL.Compile.Core.Ish.Layouts
     public enum StructureLayoutType
     {
         Composite,
-        List
+        List,
+        // the name the list layout reads it under
+        DynamicStructure = List
     }
 }
