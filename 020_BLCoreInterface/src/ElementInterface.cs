@@ -100,9 +100,19 @@ namespace BL.Core.Interface
         // read by the model tiering: a document kept off line, one aligned with the DB
         eOffline,
         AlignDB,
+        // a set document whose virtual model and option sets the constructor adds
+        Fleet,
         // the names the constructor, the change log and the model tiering read for a whole configuration
         CONFIG = Configuration,
-        eOnline = Configuration
+        eOnline = Configuration,
+        Full = Configuration,
+        FullDocument = Configuration,
+        View = Configuration,
+        // the names the constructor reads for a set document, and for a read-only one
+        Edit = set,
+        Local = set,
+        SET = set,
+        ViewDocument = DOCUMENT_READONLY
     }
 
     public static class DefaultSets

@@ -38,6 +38,9 @@ namespace BL.Core.Interface
         Add = New,
         eCreateClass = New,
         ePersistent = New,
+        // the names the constructor reads for records that a user or the constructor adds
+        ByUser = New,
+        Aggregation = New,
         [EnumMemberAttribute]
         NOT_SUB_REC = 0x08
     }

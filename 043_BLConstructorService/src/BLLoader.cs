@@ -520,7 +520,7 @@ namespace BL.Constructor.Service
                 IBLDocument doc = AppendDefaultRadioStructure2Configuration(configDoc, mvoEntry);
                 doc.SetOriginalVersion(curPac);
                 AppendVirtualRadionInfoStructure(configDoc, mvoEntry);
-                configDoc.AddOneRecordForVirtualOptionModel(mvoEntry);
+                VirtualSetUtility.AddOneRecordForVirtualOptionModel(configDoc, mvoEntry);
                 IRecord newRecord = doc.RadioSet.AppendRecordWiChildSet();
                 #region Apply MVO update for new added record
                 mvoHandlerInstance.ApplyMVOForNewRecord(newRecord, mvoEntry, ActionTypes.AddOne);

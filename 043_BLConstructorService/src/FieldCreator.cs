@@ -140,7 +140,7 @@ namespace BL.Constructor.Service
                 fieldAttribute.OriginalVersions.ForEach(x => { blField.PackUsedProductFamily |= x.ProductFamily; });
             }
             blField.IsDefaultSensitiveIfTieredOut = false;           
-            ProductFamily curPacFamily = Extension.GetProductFamiliesEnum(curPac);
+            ProductFamily curPacFamily = curPac.GetProductFamiliesEnum();
             if (fieldAttribute.OriginalVersions != null)
             {
             foreach (OriginalVersion item in fieldAttribute.OriginalVersions)

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BL.Constructor.ModelTiering;
+using NORTAVEL.Constructor.ModelTiering;
 
 namespace BL.Constructor.Service
 {

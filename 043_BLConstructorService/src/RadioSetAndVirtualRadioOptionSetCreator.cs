@@ -5,6 +5,7 @@ using BL.Constructor.ModelTiering;
 using BL.Core.Interface;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
+using Record = Pritatro.CommonCPS.Server.EntityModel.Record;
 
 namespace BL.Constructor.Service
 {

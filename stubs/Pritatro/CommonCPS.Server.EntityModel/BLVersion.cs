@@ -47,6 +47,14 @@ namespace Pritatro.CommonCPS.Server.EntityModel
             return other != null && version.Major == other.version.Major && version.Minor == other.version.Minor;
         }
 
+        /// <summary>
+        /// The release this version belongs to: its major and middle numbers only.
+        /// </summary>
+        public BLVersion Trim()
+        {
+            return new BLVersion { version = new Version(version.Major, version.Minor) };
+        }
+
         public override bool Equals(object obj)
         {
             BLVersion other = obj as BLVersion;

@@ -56,6 +56,11 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         [XmlArrayItem("Node")]
         public List<DBNode> ChildNodesList { get; set; }
+
+        public void AddChild(DBNode child)
+        {
+            ChildNodesList.Add(child);
+        }
     }
 
     /// <summary>
@@ -145,6 +150,13 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         [XmlAttribute]
         public bool UseMVODefault { get; set; }
+
+        /// <summary>A field the program computes, not the user: not editable.</summary>
+        [XmlAttribute]
+        public bool IsVirtual { get; set; }
+
+        /// <summary>IsVirtual for CPS mode, where it differs.</summary>
+        public bool? CPSIsVirtual { get; set; }
     }
 
     [Serializable]
