@@ -28,6 +28,7 @@ using Pritatro.Common.Logging;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.ConstructorLogic;
 using Pritatro.CommonCPS.Server.EntityModel;
+using Codeplug = BL.Compile.Core.Ish.Codeplug;
 using ConstraintLevel = BL.Core.Interface.ConstraintLevel;
 using BL.Compile.Service.Utility;
 using Pritatro.Common.Performance;

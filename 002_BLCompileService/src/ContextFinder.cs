@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BL.Core.Interface;
-using BL.Core.Attribute;
 using BL.RFHooks;
 using BL.Compile.Core;
 using BL.Compile.Data.DataContract;

@@ -14,6 +14,7 @@ using BL.Utility;
 using BL.Constructor.Service;
 using BL.Constructor.Interface;
 using BL.Constructor.Attribute;
+using CPField = BL.Compile.Metadata.CPField;
 
 namespace BL.Compile.Service.BLVisitors
 {

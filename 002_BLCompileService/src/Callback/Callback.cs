@@ -4,6 +4,7 @@ using BL.Compile.Metadata;
 using BL.Compile.Metadata.Service;
 using BL.Core.Interface;
 using BL.Utility;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using System;
 using System.Collections.Generic;

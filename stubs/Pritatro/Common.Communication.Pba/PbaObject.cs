@@ -7,18 +7,19 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A PBA job file.
     /// </summary>
-    public class PbaObject
+    public partial class PbaObject
     {
         /// <summary>True when the job restores a backup onto the radio.</summary>
         public bool IsRetoreJob { get; set; }
 
+        [System.Xml.Serialization.XmlElement("Codeplug")]
         public CodeplugData CodeplugData { get; set; }
     }
 
     /// <summary>
     /// The codeplug part of a PBA.
     /// </summary>
-    public class CodeplugData
+    public partial class CodeplugData
     {
         public string CPVersion { get; set; }
     }
@@ -26,7 +27,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A value that the radio checks before it takes a write.
     /// </summary>
-    public class ValidationField
+    public partial class ValidationField
     {
     }
 

@@ -37,7 +37,8 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         PROD_ALLFAMILY = ~0,
         ALL = ~0,
         APX = 0x200000,
-        CPG = 0x400000
+        CPG = 0x400000,
+        CommonHash = ~0
     }
 
     /// <summary>

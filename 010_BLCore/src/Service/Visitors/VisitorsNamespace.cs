@@ -1,0 +1,9 @@
+namespace BL.Core.Service.Visitors
+{
+    /// <summary>
+    /// BL.Compile.Service imports this namespace and uses none of its members: it holds this empty marker type only.
+    /// </summary>
+    internal static class VisitorsNamespace
+    {
+    }
+}

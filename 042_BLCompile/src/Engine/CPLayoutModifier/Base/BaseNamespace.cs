@@ -1,0 +1,9 @@
+namespace BL.Compile.Engine.CPLayoutModifier.Base
+{
+    /// <summary>
+    /// BL.Compile.Service imports this namespace and uses none of its members: it holds this empty marker type only.
+    /// </summary>
+    internal static class BaseNamespace
+    {
+    }
+}
