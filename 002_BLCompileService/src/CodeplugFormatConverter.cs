@@ -10,6 +10,7 @@ using BL.Compile.Core.Ish;
 using BL.Compile.Definitions;
 
 using Pritatro.Common.Communication.CommonUtil;
+using IshItem = Pritatro.Common.Communication.CommonUtil.IshItem;
 
 namespace BL.Compile.Service
 {

@@ -30,6 +30,8 @@ using Pritatro.Common.CustomException;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using BL.RFHooks;
+using Codeplug = BL.Compile.Core.Ish.Codeplug;
+using IshItem = Pritatro.Common.Communication.CommonUtil.IshItem;
 
 
 namespace BL.Compile.Service
@@ -38,7 +40,7 @@ namespace BL.Compile.Service
     {
         public object GetFieldCPValueFromBLDocument(IBLDocument Doc, string FieldPath)
         {
-            IMVOHandler handler = MVOHandlerFactory.Instance(Doc.ProductLine.Convert());
+            IMVOHanlder handler = MVOHandlerFactory.Instance(Doc.ProductLine.Convert());
 
             CompileExecutor compiler = new CompileExecutor(
           new CompileContext(Doc, null, CompileActivity.Packing, null) { MVOEntry = handler.GetMVOEntryFromBLDocument(Doc) });

@@ -6,6 +6,8 @@ using BL.Compile.Definitions;
 using BL.Compile.Interface;
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.Communication.Pba;
+using IshItem = Pritatro.Common.Communication.CommonUtil.IshItem;
+using IshItemCollection = Pritatro.Common.Communication.CommonUtil.IshItemCollection;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,6 +10,7 @@ namespace BL.Compile.Service
     {
         NotExist,
         TopSet,
-        EmbeddedSet
+        EmbeddedSet,
+        PerSet = EmbeddedSet
     }
 }

@@ -54,6 +54,9 @@ namespace BL.Core.Interface
         Local = EmbededSet,
         Value = EmbededSet,
         Sub = EmbededSet,
+        Embedded_Set = EmbededSet,
+        Top = TopSet,
+        Top_Level = TopSet,
         // set types of their own
         Virtual,
         VIRTUAL = Virtual,

@@ -180,7 +180,9 @@ namespace BL.Core.Interface
         BasedOnSelfDepFieldValue = CrossMVOSet,
         Document = Full,
         MIN_MAX = Full,
-        FixConstraintNewRelease = Full
+        FixConstraintNewRelease = Full,
+        Level0 = None,
+        Level5 = Full
     }
     
 

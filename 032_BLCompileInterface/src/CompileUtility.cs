@@ -33,7 +33,7 @@ namespace BL.Compile.Interface
         /// Strips every numeric "[n]" but leaves "[%d]", since that is not digits. For example
         /// "A[2]/B[3]" becomes "A/B".
         /// </summary>
-        public static string RemoveIndex(string path)
+        public static string RemoveIndex(this string path)
         {
             return System.Text.RegularExpressions.Regex.Replace(path, @"\[\d+\]", "");
         }
@@ -72,7 +72,7 @@ namespace BL.Compile.Interface
         /// Swaps only the text inside the last brackets, e.g. "A[1]/B[5]" with 7 gives "A[1]/B[7]".
         /// Without a bracket pair, Substring throws ArgumentOutOfRangeException.
         /// </summary>
-        public static string ReplaceLastIndex(string rsName, int parentIndex)
+        public static string ReplaceLastIndex(this string rsName, int parentIndex)
         {
             int begIndex = rsName.LastIndexOf("[", StringComparison.Ordinal) + 1;
             int endIndex = rsName.LastIndexOf("]", StringComparison.Ordinal);
@@ -102,7 +102,7 @@ namespace BL.Compile.Interface
         /// </summary>
         /// <param name="path"></param>
         /// <returns></returns>
-        public static string GetRecSetNameFromFullPath(string path)
+        public static string GetRecSetNameFromFullPath(this string path)
         {
             // With no "/" LastIndexOf gives -1, idx becomes 0, and the whole path is returned.
             int idx = path.LastIndexOf(PathSeparator, StringComparison.Ordinal) + 1;
@@ -115,7 +115,7 @@ namespace BL.Compile.Interface
         /// </summary>
         /// <param name="path"></param>
         /// <returns></returns>
-        public static int GetParentIndexByFullName(string path)
+        public static int GetParentIndexByFullName(this string path)
         {
             // Reads the last bracket pair in the path. With no brackets the length is -1 and
             // Substring throws ArgumentOutOfRangeException.
@@ -152,7 +152,7 @@ namespace BL.Compile.Interface
         /// <summary>
         /// Only an index at the very end is removed: "A[1]/B[2]" becomes "A[1]/B".
         /// </summary>
-        public static string RemoveLastIndex(string path)
+        public static string RemoveLastIndex(this string path)
         {
             return System.Text.RegularExpressions.Regex.Replace(path, @"\[\d+\]$", "");
         }
@@ -175,7 +175,7 @@ namespace BL.Compile.Interface
         /// </summary>
         /// <param name="recset"></param>
         /// <returns></returns>
-        public static bool IsRecsetInStructure(IRecSet recset)
+        public static bool IsRecsetInStructure(this IRecSet recset)
         {
             return IsRecsetInStructure(recset.FullName);
         }
@@ -183,17 +183,17 @@ namespace BL.Compile.Interface
         /// <summary>
         /// "[%d]" is the placeholder for an index not yet filled, as opposed to a numeric index.
         /// </summary>
-        public static bool IsRecsetInStructure(string fullName)
+        public static bool IsRecsetInStructure(this string fullName)
         {
             return fullName.Contains("[%d]");
         }
 
-        public static string AppendBLPathSeperator(string path)
+        public static string AppendBLPathSeperator(this string path)
         {
             return path + PathSeparator;
         }
 
-        public static string[] TrimSpaceForStringArray(string[] arr)
+        public static string[] TrimSpaceForStringArray(this string[] arr)
         {
             return TrimStringArray(arr, ' ');
         }

@@ -5,5 +5,9 @@ namespace BL.Compile.Interface
         CPRecord2BLRecord,
         CPListEntry2BLRecord,
         BLRecord2CPItem,
+        // the names the callback factory reads them under
+        CPRecordResolverCallback = CPRecord2BLRecord,
+        CPListEntryResolverCallback = CPListEntry2BLRecord,
+        BLRecordResolverCallback = BLRecord2CPItem,
     }
 }

@@ -253,7 +253,7 @@ namespace BL.Compile.Service.BLVisitors
         internal static bool IsNeededtoFixup(IRecSet recset)
         {
             // should not auto-fixup in CPS-tool, it is only for laptool
-            List<FixupSetDesc> setsToFixup = RecsetSetting.GetRecsetSettings(((IDocument)recset.Document).ProductLine.Convert()).FixupMinNumInvalidSets;
+            List<FixupSetDesc> setsToFixup = RecsetSetting.GetRecsetSettings(((IBLDocument)recset.Document).ProductLine.Convert()).FixupMinNumInvalidSets;
             if (setsToFixup != null && setsToFixup.Count > 0)
             {
                 return setsToFixup.Exists (delegate(FixupSetDesc x)

@@ -24,7 +24,7 @@ namespace BL.Compile.Service.Callback
         internal CallbackFactory(ProductFamily productFamily, String cpVersion)
         {
             this.productFamily = productFamily;
-            this.PACType = BL.Utility.Extension.Convert(this.productFamily);
+            this.PACType = BL.Utility.ProductFamilyExtension.Convert(this.productFamily);
             this.CPVersion = cpVersion;
 
             List<Assembly> list = RFHandlerServiceFactory.Instance.GetRFHandlerService(productFamily).GetRepositoryManager().GetCompileLogicAssemlies();

@@ -23,7 +23,7 @@ namespace BL.Compile.Service.Callback
         internal CallbackManager(ProductFamily productFamily, List<Assembly> pacAssemblies)
         {
             _productFamily = productFamily;
-            _currentPACType = BL.Utility.Extension.Convert(_productFamily);
+            _currentPACType = BL.Utility.ProductFamilyExtension.Convert(_productFamily);
             _pacAssemblies = pacAssemblies;
             BaseFolder = Path.GetDirectoryName(Assembly.GetAssembly(GetType()).Location);
             LoadCommonCallbackAssemblies();

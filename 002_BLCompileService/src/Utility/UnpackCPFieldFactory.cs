@@ -7,9 +7,9 @@ using BL.Compile.Definitions.CPElement;
 
 namespace BL.Compile.Service.Utility
 {
-    class UnpackCPFieldFactory
+    static class UnpackCPFieldFactory
     {
-        public static ICPField CreateCPField(FieldLayout fld)
+        public static ICPField CreateCPField(this FieldLayout fld)
         {
             ICPField theCPField = null;
             

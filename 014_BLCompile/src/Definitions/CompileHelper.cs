@@ -10,7 +10,7 @@ using Trace = System.Diagnostics.Trace;
 
 namespace BL.Compile.Definitions
 {
-    public class CompileHelper
+    public static class CompileHelper
     {
         public static ProductFamily ParseProductFamily(string strProductFamily)
         {
@@ -30,7 +30,7 @@ namespace BL.Compile.Definitions
             return productFamily;
         }
 
-        public static bool IsProductFamilyCompatibleWithDoc(ProductFamily pf, IBLDocument doc)
+        public static bool IsProductFamilyCompatibleWithDoc(this ProductFamily pf, IBLDocument doc)
         {
             return ((pf & doc.ProductLine) != 0);
         }
@@ -64,7 +64,7 @@ namespace BL.Compile.Definitions
         /// this is used to provide a external data like [Radios] [Configs] to be compiled,
         /// The logger should only compile data by Ish setNames
         /// </summary>
-        public static bool IsNotRootSet(string name)
+        public static bool IsNotRootSet(this string name)
         {
             if (name != "Radios" && name != "Configs")
             {

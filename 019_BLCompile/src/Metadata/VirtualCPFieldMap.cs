@@ -10,6 +10,7 @@ namespace BL.Compile.Metadata
     {
         Bool = 1,
         Int,
+        Integer = Int,
         String,
         Refer
     }

@@ -211,5 +211,7 @@ namespace Pritatro.Common.Communication.Pba
         public uint LengthInBits { get; set; }
 
         public byte[] Content { get; set; }
+
+        public bool BypassMissing { get; set; }
     }
 }

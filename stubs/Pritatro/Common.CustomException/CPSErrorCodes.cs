@@ -36,7 +36,13 @@ namespace Pritatro.Common.CustomException
         StringField_StringLength,
         UNINITIALIZED,
         ValueInvalidOfTieredOutWiDefaultDif,
-        ValueInvalidOfTieredOutWiDefaultDif_NotResideCurSw
+        ValueInvalidOfTieredOutWiDefaultDif_NotResideCurSw,
+        // the compiler's
+        Unknown,
+        CPSFailedToPack,
+        ParseBinaryOperationErrorCode,
+        Bin2BinFixupErrorCode,
+        Xml2BinFixupErrorCode
     }
 
     /// <summary>
@@ -102,7 +108,19 @@ namespace Pritatro.Common.CustomException
         FailtoFillMissedRecords,
         GetMethodFailed,
         // the compiler's
-        GENERAL_UNHANDLED_EXCEPTION_ERROR
+        GENERAL_UNHANDLED_EXCEPTION_ERROR,
+        BCPSCompileCodesplugToInstanceException,
+        BCPSCompileProducePlfException,
+        CPSFailedToCompile,
+        CPSFailedToDecompile,
+        CPSFailedToUnpack,
+        ErrorBLAPI,
+        ErrorCodeValidateRadioSpecificFieldFailed,
+        InvalidBLDocumentToPack,
+        PBACompileException,
+        SpellingCheckFailed,
+        UnknownException,
+        UnsupportedCPVersion
     }
 
     /// <summary>

@@ -22,6 +22,7 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         APX_LOW = 0x40,
         APX_320_MESH_INFRASTRUCTURE = 0x80,
         Converged = 0x100,
+        [DefinedPACType(PACType.TELTERA)]
         TELTERA = 0x200,
         BlueCopper = 0x400,
         Phoenix = 0x800,
@@ -38,7 +39,14 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         ALL = ~0,
         APX = 0x200000,
         CPG = 0x400000,
-        CommonHash = ~0
+        CommonHash = ~0,
+        IDEN = 0x800000,
+        LearJet = 0x1000000,
+        Dragon = 0x2000000,
+        Connect = 0x4000000,
+        _QUANTAR = 0x8000000,
+        _MTORADIO = 0x10000000,
+        _APXCP = 0x20000000
     }
 
     /// <summary>
@@ -87,7 +95,8 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         VHF_UHFPACType,
         Mix_VHF_UHFPACType,
         PCPACType,
-        PCRPAC
+        PCRPAC,
+        CPS7
     }
 
     public enum RegionName

@@ -10,7 +10,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     /// are optional when it is read. An empty or unreadable text gives the default version.
     /// </summary>
     [Serializable]
-    public class BLVersion : IComparable<BLVersion>, IComparable
+    public partial class BLVersion : IComparable<BLVersion>, IComparable
     {
         public static readonly Version DefaultVersion = new Version(0, 0);
 

@@ -10,7 +10,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     /// Model, version and options of a radio.
     /// </summary>
     [Serializable]
-    public class MVOEntry
+    public partial class MVOEntry
     {
         public ProductFamily Productfamily { get; set; }
 

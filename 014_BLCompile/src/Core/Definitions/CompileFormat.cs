@@ -3,6 +3,8 @@ namespace BL.Compile.Core.Definitions
     public enum CompileFormat
     {
         PBA,
-        XML
+        XML,
+        NA,
+        EEPROM
     }
 }

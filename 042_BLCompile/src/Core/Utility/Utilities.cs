@@ -15,9 +15,9 @@ using BL.Compile.Core.DiffLib;
 
 namespace BL.Compile.Core.Utility
 {
-    public class Utilities
+    public static class Utilities
     {
-        public static ushort ReadUInt16FromStream(ByteBufferStream stream)
+        public static ushort ReadUInt16FromStream(this ByteBufferStream stream)
         {
             byte[] buffer = new byte[2];
             if (stream.Read(buffer, 0, 2) != 2)

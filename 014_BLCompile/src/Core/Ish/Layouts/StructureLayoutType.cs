@@ -5,6 +5,7 @@ namespace BL.Compile.Core.Ish.Layouts
         Composite,
         List,
         // the name the list layout reads it under
-        DynamicStructure = List
+        DynamicStructure = List,
+        CompositeBlock = Composite
     }
 }
