@@ -21,7 +21,23 @@ namespace ASK.Interface
         ADVANCED_SYSTEM_KEY = 0,
         ADVANCED_WACN_KEY,
         ADVANCED_CONV_SYSTEM_KEY,
-        NONE = 0xFF
+        NONE = 0xFF,
+        SystemID = ADVANCED_SYSTEM_KEY,
+        WACNID = ADVANCED_WACN_KEY,
+        REGULAR = 3,
+        WACN,
+        CustomerProgram,
+        AdvancedCustomer,
+        Normal
+    }
+
+    /// <summary>
+    /// Owner advanced key type of a radio (IRadioSecurityData.OwnerAdvancedKeyType)
+    /// </summary>
+    public enum OwnerKeyType
+    {
+        OwnerKeyTypeSystemID = KeyType.SystemID,
+        OwnerKeyTypeWacnID = KeyType.WACNID
     }
 
     public enum AskSystemType
@@ -30,7 +46,10 @@ namespace ASK.Interface
         CONVENTIONAL,
         BROADBANDONLY,
         CONVENTIONALBROADBAND,
-        TRUNKINGBROADBAND
+        TRUNKINGBROADBAND,
+        Trunking = TRUNCKING,
+        ASTRO = 5,
+        CNS
     }
 
     public enum AskSystemSubType
@@ -40,7 +59,8 @@ namespace ASK.Interface
         TYPEII,
         DVRS,
         ASTRO25,
-        QCII
+        QCII,
+        NonOlngTrsbs
     }
 
     public enum AskTrkSysCoverageType
@@ -49,6 +69,8 @@ namespace ASK.Interface
         SmartZone = 0x03,
         SmartZoneOmniLink = 0x07,
         IntraWACNRoaming = 0x05,
-        InterWACNRoaming = 0x06
+        InterWACNRoaming = 0x06,
+        WIDEAREA = 0x01,
+        ZCIDCwacnIDCsiteID = 0x02
     }
 }

@@ -193,6 +193,7 @@ namespace ASK.Interface
         //Radio Write Protect Bit
         WRITE_PROTECT_RADIO_ELEMENT,
         LAST_FIELD_ELEMENT = 80,
+        RADIO_ID,
     }
 
     /// <summary>
@@ -206,6 +207,12 @@ namespace ASK.Interface
         OTAP_CLONE = 10,
         BLUETOOTH_READ_WRITE = 16,
         BLUETOOTH_CLONE = 32,
+        RADIO_CLONE_WRITE = 64,
+        RADIO_CLONE_READ = 128,
+        RADIO_OPTION_PARTIAL_WRITE = 256,
+        RADIO_ASK_WRITE = 512,
+        ASK_COMMS_OP_WRITE_USB = 1024,
+        ASK_COMMS_OP_WRITE_IP = 2048,
     }
 
     /// <summary>

@@ -32,5 +32,9 @@ namespace ASK.Interface
         LEGACY_SW,
         HARDWARE,
         UNSPECIFIED,
+        None,
+        AnyAdvanced,
+        OwnerAdvanced,
+        OPTION_IMMEDIATE_WRITE,
     }
 }

@@ -56,6 +56,9 @@ namespace ASK.Interface
         HARDWARE,
         LEGACY_KEY_FILE,
         AZMAN,
+        ASK,
+        LEGACY = LEGACY_KEY_FILE,
+        MERGED,
     }
 
     /// <summary>
@@ -66,6 +69,10 @@ namespace ASK.Interface
         LIMITED_ACC,
         UNLM_ACC,
         UNLM_ACC_WITHOUT_WP,
+        UNLIMITED,
+        UNLIMITED_AND_WRITE_PROTECTED,
+        FullAccess,
+        KeyManagement,
     }
 
     /// <summary>

@@ -4,6 +4,15 @@ namespace MelbeTia
 {
 	public class TMEXAPI
 	{
+        /// <summary>TRUE returned by the TMEX API.</summary>
+        public const short TRUE = TMEXConstants.TRUE;
+        /// <summary>FALSE returned by the TMEX API.</summary>
+        public const short FALSE = TMEXConstants.FALSE;
+        /// <summary>Invalid session handle.</summary>
+        public const int SESSION_INVALID = TMEXConstants.INVALID_SESSIONHANDLE;
+        /// <summary>Invalid file handle, also the highest error return of the file API.</summary>
+        public const short TMEX_ERROR = TMEXConstants.INVALID_FILEHANDLE;
+
         public static short TMReadFile(Int32 session_handle, byte[] state_buffer, short file_handle, byte[] read_buffer, short buff_size)
         {
             if (IntPtr.Size == 4)
