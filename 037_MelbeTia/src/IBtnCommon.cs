@@ -2000,7 +2000,8 @@ namespace MelbeTia
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    fileEntry[i] = (Byte)fnames[i];
+                    // names shorter than 4 characters are padded with blanks
+                    fileEntry[i] = (Byte)(i < fnames.Length ? fnames[i] : ' ');
                 }
                 fileEntry[4] = byte.Parse(ext);
             }
