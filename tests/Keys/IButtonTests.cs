@@ -1,0 +1,132 @@
+using System;
+using System.Linq;
+using System.Text;
+using MelbeTia;
+using Xunit;
+
+namespace Security.Tests.Keys
+{
+    public class IButtonTests
+    {
+        private static readonly byte[] Version = { 0x00, 0x00, 0x00, 0x00, 0x01, 0x00 };
+        private static readonly byte[] Community = { 0x01, 0x00 };
+
+        private static readonly byte[] Ds1994 = { 0x04, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66 };
+        private static readonly byte[] Ds1996 = { 0x0C, 0x01, 0x02, 0x03, 0x04, 0x05, 0x06 };
+        private static readonly byte[] Ds1963 = { 0x18, 0x0A, 0x0B, 0x0C, 0x0D, 0x0E, 0x0F };
+
+        /// <summary>Opens the DS1994 on the reader as a non-company button and initialises it (formatted, clock
+        /// alarm the given days ahead).</summary>
+        private static SglBtnWrapper InitialisedButton(short days)
+        {
+            var button = new SglBtnWrapper();
+            button.OpenNonTorlalioBtn(0);
+            button.InitButton(Version, Community, "user", "", "<init-auth-code-2>", days, 'D', 'R', false);
+            return button;
+        }
+
+        [Fact]
+        public void CompanyButtonInitialisationIsRefusedByTheAuthorisationFileCheck()
+        {
+            IButtonReader.Attach(Ds1994);
+            var button = new SglBtnWrapper();
+            button.OpenNonTorlalioBtn(0);
+
+            var refused = Assert.Throws<Exception>(() =>
+                button.InitButton(Version, Community, "user", "", "<init-auth-code-1>", 30, 'D', 'R', false));
+
+            Assert.StartsWith("[D22]", refused.Message);
+            Assert.False(button.DoesFileExist("MAPF.0"));
+            button.CloseButton();
+        }
+
+        [Fact]
+        public void KeyFilesWrittenToAButtonAreReadBack()
+        {
+            IButtonReader.Attach(Ds1994);
+            SglBtnWrapper button = InitialisedButton(30);
+            byte[] keys = Encoding.ASCII.GetBytes("418 0 FULL\n950 1 PROGRAM-ONLY WITH A LONG ACCESS NAME\n");
+            byte[] small = { 1, 2, 3 };
+
+            button.WriteFile("SKEY.0", (short)keys.Length, keys);
+            button.WriteFile("AB.1", (short)small.Length, small);
+
+            short size = 0;
+            byte[] read;
+            button.ReadFile("SKEY.0", ref size, out read);
+            Assert.Equal(keys, read);
+
+            // the same file through 037's own page reading
+            short pageSize = 0, startPage = 0;
+            button.ReadFileAtPage("SKEY.0", ref pageSize, ref startPage, out read);
+            Assert.Equal(keys, read);
+            Assert.True(startPage > 0);
+
+            button.ReadFile("AB.1", ref size, out read);
+            Assert.Equal(small, read);
+
+            button.DeleteFile("AB.1");
+            Assert.False(button.DoesFileExist("AB.1"));
+            Assert.True(button.DoesFileExist("SKEY.0"));
+            button.CloseButton();
+        }
+
+        [Fact]
+        public void PagesWrittenByTheWrapperAreReadAsAFile()
+        {
+            IButtonReader.Attach(Ds1994);
+            SglBtnWrapper button = InitialisedButton(30);
+            byte[] data = Encoding.ASCII.GetBytes("written page by page through the scratchpad");
+
+            Assert.True(button.WriteFileAtPage("PAGE.2", data.Length, 3, data));
+
+            short size = 0;
+            byte[] read;
+            button.ReadFile("PAGE.2", ref size, out read);
+            Assert.Equal(data, read);
+            button.CloseButton();
+        }
+
+        [Fact]
+        public void ButtonsAreFoundByFamilyAndBySerial()
+        {
+            IButtonReader.Attach(Ds1994, Ds1963, Ds1996);
+            var reader = new MultiBtnWrapper();
+            reader.CreateButton();
+
+            Assert.True(reader.FindFirstBtn(0x0C));
+            byte[] found = reader.GetROMSerialNum();
+            Assert.Equal(Ds1996, found.Take(7).ToArray());
+            Assert.EndsWith("0605040302010c", reader.GetROMSerialNumString());
+
+            byte[] ds1963 = null;
+            while (reader.FindNextBtn())
+            {
+                if (reader.GetROMSerialNum()[0] == 0x18)
+                    ds1963 = reader.GetROMSerialNum();
+            }
+            Assert.NotNull(ds1963);
+
+            Assert.True(reader.FindBtn(ds1963));
+            Assert.Equal(ds1963, reader.GetROMSerialNum());
+
+            byte[] absent = (byte[])ds1963.Clone();
+            absent[3] ^= 0xFF;
+            Assert.False(reader.FindBtn(absent));
+            reader.CloseButton();
+        }
+
+        [Fact]
+        public void DaysLeftAreCountedToTheExpiryAlarm()
+        {
+            IButtonReader.Attach(Ds1994);
+            SglBtnWrapper button = InitialisedButton(45);
+
+            short daysLeft = 0;
+            button.GetNumDaysLeft(ref daysLeft);
+
+            Assert.Equal(45, daysLeft);
+            button.CloseButton();
+        }
+    }
+}
