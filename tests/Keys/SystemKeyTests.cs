@@ -107,5 +107,45 @@ namespace Security.Tests.Keys
             Assert.False(updated);
             Assert.Null(codeplug.AskProgLog);
         }
+        [Fact]
+        public void LegacyKeyFilesGiveUnlimitedNonAskKeys()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllText(file, "1A2\n");
+                ISystemKeyManager manager = SystemKeyManager.GetInstance();
+
+                List<SystemKeyPermissionData> read = manager.ReadLegacySoftwareKeys(new[] { file });
+                manager.LoadUserKeys(read);
+
+                Assert.Equal(OwnerSystem, read.Single().SystemID);
+                Assert.True(manager.IsFieldEditable(AccessElementIDType.TRK_PER_TG_STRAP_ELEMENT, KeyType.Normal, OwnerSystem, false));
+                Assert.False(manager.IsFieldEditable(AccessElementIDType.TRK_PER_TG_STRAP_ELEMENT, KeyType.Normal, OwnerSystem, true));
+                Assert.False(manager.IsUnLimitedASKLoaded(OwnerSystem, KeyType.Normal, false));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void HardwareKeysAreNotReadFromAButtonWithoutAuthorisationFile()
+        {
+            IButtonReader.Attach(new byte[] { 0x04, 0x21, 0x22, 0x23, 0x24, 0x25, 0x26 });
+            var button = new MelbeTia.SglBtnWrapper();
+            button.OpenNonTorlalioBtn(0);
+            button.InitButton(new byte[] { 0, 0, 0, 0, 1, 0 }, new byte[] { 1, 0 }, "user", "", "<init-auth-code-2>", 30, 'D', 'R', false);
+            byte[] keys = System.Text.Encoding.ASCII.GetBytes("418 0 FULL\n");
+            button.WriteFile("SKEY.0", (short)keys.Length, keys);
+            string serial = button.GetROMSerialNumString();
+            button.CloseButton();
+
+            var refused = Assert.Throws<Exception>(() => SystemKeyManager.GetInstance().ReadHardwareKeys());
+
+            Assert.Contains(serial, refused.Message);
+            Assert.True(refused.Data.Contains("ErrorCode"));
+        }
     }
 }
