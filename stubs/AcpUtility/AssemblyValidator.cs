@@ -1,6 +1,7 @@
 // Stand-in for the outside library AcpUtility: AssemblyValidator, the caller check that ASKLib runs
-// before it hands out system keys. Only the program's own assemblies may call: those loaded from the folder that
-// holds this library. Any other caller (a dynamic assembly, one loaded from elsewhere) is refused.
+// before it hands out system keys (TornevanUtility's, which MelbeTia runs, is the same check). Only the
+// program's own assemblies may call: those loaded from the folder that holds this library. Any other caller (a
+// dynamic assembly, one loaded from elsewhere) is refused.
 using System;
 using System.IO;
 using System.Reflection;
@@ -19,8 +20,11 @@ namespace AcpUtility
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsCallerAuthorized()
         {
-            Assembly caller = Assembly.GetCallingAssembly();
+            return Check(Assembly.GetCallingAssembly());
+        }
 
+        internal static bool Check(Assembly caller)
+        {
             if (!IsProgramAssembly(caller))
             {
                 throw new SecurityException("Caller is not authorized: " + caller.FullName);
