@@ -21,13 +21,13 @@ namespace BL.Core.Interface
         Warning,
         ErrorAsWarning,
         Error,
+        Critical,
 
         // the names the BL nodes post their messages with
         CPSError = Error,
         WARN = Warning,
         Period1Warning = Warning,
-        MVOInapplicable = ErrorAsWarning,
-        Critical
+        MVOInapplicable = ErrorAsWarning
     }
 
     public enum SetType
@@ -60,7 +60,14 @@ namespace BL.Core.Interface
         ConstraintSet,
         Complete,
         BypassIndexedSearch,
-        BaseSet
+        BaseSet,
+        // read by the model tiering: a group of sets
+        eGroup,
+        // the names the change log and the model tiering read: the fixed structure, a top set, an embedded set
+        CONSTANT = Structure,
+        DL = TopSet,
+        TopLevel = TopSet,
+        eEmbed = EmbededSet
     }
 
     public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);
@@ -89,7 +96,13 @@ namespace BL.Core.Interface
         PolicyManager = set,
         // document modes of their own
         Offsite,
-        DOCUMENT_READONLY
+        DOCUMENT_READONLY,
+        // read by the model tiering: a document kept off line, one aligned with the DB
+        eOffline,
+        AlignDB,
+        // the names the constructor, the change log and the model tiering read for a whole configuration
+        CONFIG = Configuration,
+        eOnline = Configuration
     }
 
     public static class DefaultSets
