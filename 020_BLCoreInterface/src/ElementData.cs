@@ -98,6 +98,11 @@ namespace BL.Core.Interface
     public class ConstraintSettingClassAttribute : System.Attribute
     {
         public ConstraintSettingClassAttribute() { }
+        // A class that names its set alone reads its own top record only.
+        public ConstraintSettingClassAttribute(string setName)
+            : this(setName, ConstraintLevel.Internal)
+        {
+        }
         public ConstraintSettingClassAttribute(string setName, ConstraintLevel constraintLevel)
         {
             this.SetName = setName;

@@ -26,6 +26,7 @@ namespace BL.Core.Interface
         // the names the BL nodes post their messages with
         CPSError = Error,
         WARN = Warning,
+        Warn = Warning,
         Period1Warning = Warning,
         MVOInapplicable = ErrorAsWarning
     }

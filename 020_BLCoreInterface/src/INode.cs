@@ -180,7 +180,26 @@ namespace BL.Core.Interface
         BasedOnSelfDepFieldValue = CrossMVOSet,
         Document = Full,
         MIN_MAX = Full,
-        FixConstraintNewRelease = Full
+        FixConstraintNewRelease = Full,
+
+        // the levels the constraint libraries declare their classes with: a class that reads its own top record only
+        // (_Internal) runs at record level, one that reads other sets (_External) at cross-set level
+        Internal = IntraTopSet,
+        INTERNAL = IntraTopSet,
+        LevelInternal = IntraTopSet,
+        ConstraintLevelInternal = IntraTopSet,
+        InternalCrossColumnBasedSharing = IntraTopSet,
+        RecordLevel = IntraTopSet,
+        FIELD = IntraTopSet,
+        External = CrossSet,
+        EXTERNAL = CrossSet,
+        LevelExternal = CrossSet,
+        ConstraintLevelExternal = CrossSet,
+        ExternalColumnBasedSharing = CrossSet,
+        GlobalTrunked = CrossSet,
+        Intra_Trunked = CrossSet,
+        Microcosm = CrossSet,
+        RF = CrossSet
     }
     
 

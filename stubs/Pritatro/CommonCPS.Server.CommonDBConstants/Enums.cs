@@ -34,6 +34,19 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         XIR_PMXN = 0x40000,
         CDM = 0x80000,
         VL = 0x100000,
+        TypeII = 0x200000,
+        ASTRO25 = 0x400000,
+        ASTRO = 0x800000,
+        VHT = 0x1000000,
+        IMPRES = 0x2000000,
+        PORTABLE_CP_RADIO = 0x4000000,
+        PWS_SPS = 0x8000000,
+        Hermes = 0x10000000,
+        L_SERIES = 0x20000000,
+        ASTRO25Plus = 0x40000000,
+        Astro25 = ASTRO25,
+        Astro = ASTRO,
+        Common = ~0,
         PROD_ALLFAMILY = ~0
     }
 

@@ -1,0 +1,8 @@
+// Stand-in for the outside library Pritatro.CommonCPS.Server.Derivation.CPS_TRBOData: the constraint libraries import the namespace and
+// call none of its members, so it holds one empty marker type.
+namespace Pritatro.CommonCPS.Server.Derivation.CPS_TRBOData
+{
+    internal static class CPS_TRBODataNamespace
+    {
+    }
+}
