@@ -191,6 +191,7 @@ namespace BL.Core.Interface
         InternalCrossColumnBasedSharing = IntraTopSet,
         RecordLevel = IntraTopSet,
         FIELD = IntraTopSet,
+        Frontpanel = IntraTopSet,
         External = CrossSet,
         EXTERNAL = CrossSet,
         LevelExternal = CrossSet,

@@ -26,5 +26,22 @@ namespace Common.RadioFeatures.Constraints
                 return false;
             }
         }
+
+        /// <summary>
+        /// Check if the model is a portable (handheld) radio: its model number starts with H, as H51VCH9PW7AN does.
+        /// </summary>
+        /// <param name="virtualRadioModelSet">The radio model record</param>
+        /// <returns>true/false</returns>
+        public static bool IsPortable(IRecord virtualRadioModelSet)
+        {
+            if (null == virtualRadioModelSet)
+            {
+                return false;
+            }
+
+            IStrField virtualRadioModelNumberField = virtualRadioModelSet.GetField("RadInfoGeneralModelNumber_A8539") as IStrField;
+            return virtualRadioModelNumberField != null && !string.IsNullOrEmpty(virtualRadioModelNumberField.Value)
+                && virtualRadioModelNumberField.Value.StartsWith("H", System.StringComparison.Ordinal);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using BL.Core.Interface;
 using BL.Utility.NumUtility;
 using Pritatro.CommonCPS.Server;
+using CommonDBConstants = Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 
 namespace Common.RadioFeatures.Constraints.CommonTypeIIFNEMessageAlias

@@ -4,6 +4,7 @@ using BL.Utility;
 
 using Pritatro.Common.CustomException;
 using Pritatro.CommonCPS.Server;
+using CommonDBConstants = Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 
 using Common.RadioFeatures.Constraints.Utility;

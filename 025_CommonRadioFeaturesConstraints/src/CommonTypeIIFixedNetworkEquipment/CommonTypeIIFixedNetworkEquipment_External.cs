@@ -84,7 +84,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIIFixedNetworkEquipment
 
             var modelRecord = self.GetRadioIdentityModelOptionRecord("VirtualRadioModel");
             var isUHFDetected = false;
-            if (Common.RadioFeatures.Constraints.Utility.UtilityMack.IsFreon(modelRecord))
+            if (Common.RadioFeatures.Constraints.UtilityMack.IsFreon(modelRecord))
             {
                 isUHFDetected = ((optionRecord as INode).GetChild("RadInfoLabtoolQA00572UHFRange2_A42595") as IBoolField).Value;
             }

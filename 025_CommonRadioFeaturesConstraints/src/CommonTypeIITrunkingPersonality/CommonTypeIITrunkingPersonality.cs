@@ -15,8 +15,8 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingPersonality
     /// </summary>
     /// <param name="self"></param>
     /// <returns></returns>
-    [HostNode(Property.Applicable, "TrkPerPreferredSitesPreferredStatus_A8734"),
-    HostNode(Property.Applicable, "TrkPerPreferredSitesSiteID_A9151"),
+    [HostNode(Attri.APPLICABLE, "TrkPerPreferredSitesPreferredStatus_A8734"),
+    HostNode(Attri.APPLICABLE, "TrkPerPreferredSitesSiteID_A9151"),
     ReferSet("CommonTypeIITrunkingSystem"),
     ReferSet("CommonTypeIIFixedNetworkEquipment")]
     public static bool ConTrkSysAmssIsSmartZoneEnabled(INode self)
@@ -30,7 +30,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingPersonality
     /// </summary>
     /// <param name="self"></param>
     /// <returns></returns>
-    [HostNode(Property.Applicable, "TrkPerPreferredSitesSystemID_A19466"),
+    [HostNode(Attri.APPLICABLE, "TrkPerPreferredSitesSystemID_A19466"),
     ReferSet("CommonTypeIITrunkingSystem"),
     ReferSet("CommonTypeIIFixedNetworkEquipment")]
     public static bool ConSystemIDBasedOnSystemTypeAndCovType(INode self)
@@ -64,7 +64,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingPersonality
     /// </summary>
     /// <param name="self">TrkPerPreferredSitesSiteID_A9151</param>
     /// <returns></returns>
-    [HostNode(Property.Valid, "TrkPerPreferredSitesSiteID_A9151")]
+    [HostNode(Attri.VALID, "TrkPerPreferredSitesSiteID_A9151")]
     public static bool conValidateSiteIDRangeBasedOnProtocolType(INode self)
     {
       IIntegerField siteid = self as IIntegerField;
@@ -83,7 +83,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingPersonality
     /// </summary>
     /// <param name="self">TrkPerPreferredSitesSystemID_A19466</param>
     /// <returns></returns>
-    [HostNode(Property.Valid, "TrkPerPreferredSitesSystemID_A19466")]
+    [HostNode(Attri.VALID, "TrkPerPreferredSitesSystemID_A19466")]
     public static bool conValidateRangeForPrefSiteSystemIDBasedOnSystemType(INode self)
     {
       IIntegerField systemID = self as IIntegerField;

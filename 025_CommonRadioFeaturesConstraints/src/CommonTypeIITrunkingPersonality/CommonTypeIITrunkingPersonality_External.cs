@@ -1357,7 +1357,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingPersonality
         {
             IIntegerField curField = self as IIntegerField;
             var virtualRadioModelRecord = self.GetRadioIdentityModelOptionRecord("VirtualRadioModel");
-            if (Common.RadioFeatures.Constraints.Utility.UtilityMack.IsAPX4000XH(virtualRadioModelRecord))
+            if (Common.RadioFeatures.Constraints.UtilityMack.IsAPX4000XH(virtualRadioModelRecord))
             {
                 if ((int)curField.Value == 0 || (int)curField.Value > 60)
                 {

@@ -59,8 +59,8 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         /// </summary>
         /// <param name="self">The self.</param>
         /// <returns>The result.</returns>
-        [HostNode(AAParamNames.Applicable, "TrkSysTypeIIChannelSetupShuffledBandPlan_A9128")]
-        [HostNode(AAParamNames.Applicable, "TrkSysGeneralUnitID_A12651")]
+        [HostNode(Attri.APPLICABLE, "TrkSysTypeIIChannelSetupShuffledBandPlan_A9128")]
+        [HostNode(Attri.APPLICABLE, "TrkSysGeneralUnitID_A12651")]
         [ReferSet("Radios", Optional = true)]
         public static bool ApplicableIfHasRadio(INode self)
         {
@@ -113,7 +113,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         /// </summary>
         /// <param name="self">The current node.</param>
         /// <returns>The result.</returns>
-        [HostNode(AAParamNames.Applicable, "TrkSysFeaturesEmergencyAlarmRxIndicator_A7932")]
+        [HostNode(Attri.APPLICABLE, "TrkSysFeaturesEmergencyAlarmRxIndicator_A7932")]
         [ReferSet("EmergencyWide")]
         public static bool ConEmerAlrmRxIndicTypeNotNoIndic(INode self)
         {
@@ -265,7 +265,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         /// </summary>
         /// <param name="self">The self.</param>
         /// <returns>The result</returns>
-        [HostNode(AAParamNames.Applicable, "TrkSysFeaturesHearClear_A36422")]
+        [HostNode(Attri.APPLICABLE, "TrkSysFeaturesHearClear_A36422")]
         [ReferSet("DVRSWide")]
         public static bool ConDVRSIsEnAndTrkHearClearApp(INode self)
         {
@@ -308,14 +308,14 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         /// </summary>
         /// <param name="self">The self.</param>
         /// <returns>The result</returns>
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyDESXLTxRxDefault_A7833")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyDynamicAGKeySelect_A7914")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyDynamicTalkgroupKeySelect_A7918")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyFailsoftKeySelect_A8012")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyInterconnectKeySelect_A8298")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyPatchKeySelect_A8694")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyPrivateCallKeySelect_A8757")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeySystemWideKeySelect_A9253")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyDESXLTxRxDefault_A7833")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyDynamicAGKeySelect_A7914")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyDynamicTalkgroupKeySelect_A7918")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyFailsoftKeySelect_A8012")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyInterconnectKeySelect_A8298")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyPatchKeySelect_A8694")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyPrivateCallKeySelect_A8757")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeySystemWideKeySelect_A9253")]
         [ReferSet("SecureWide")]
         public static bool ConSecOperationIsHardware(INode self)
         {
@@ -329,10 +329,10 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         /// </summary>
         /// <param name="self">The self.</param>
         /// <returns>The result</returns>
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyFailsoftSecureClearStrapping_43479")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyPrivateCallSecureClearStrapping_43477")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyInterconnectSecureClearStrapping_43478")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyDynamicSecureClearStrapping_43489")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyFailsoftSecureClearStrapping_43479")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyPrivateCallSecureClearStrapping_43477")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyInterconnectSecureClearStrapping_43478")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyDynamicSecureClearStrapping_43489")]
         [ReferSet("SecureWide")]
         [ProductCPVersion(Version = "17.00.00")]
         public static bool ConSecOperationIsHardwareForSecureClearStrapping(INode self)
@@ -346,10 +346,10 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         /// </summary>
         /// <param name="self">The self.</param>
         /// <returns>The result</returns>
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyFailsoftKeySelect_A8012")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyInterconnectKeySelect_A8298")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyPatchKeySelect_A8694")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeyPrivateCallKeySelect_A8757")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyFailsoftKeySelect_A8012")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyInterconnectKeySelect_A8298")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyPatchKeySelect_A8694")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyPrivateCallKeySelect_A8757")]
         [ReferSet("VirtualRadioOptions")]
         [ProductCPVersion(Version = "-17.00.00")]
         public static bool ConHWOrADPAndTrkSysTypeApco_Radio(INode self)
@@ -367,7 +367,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         /// </summary>
         /// <param name="self">The self.</param>
         /// <returns>bool value to describe if the constraint is false or true</returns>
-        [HostNode(AAParamNames.Applicable, "TrkSysSecureMultikeySystemWideKeySelect_A9253")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeySystemWideKeySelect_A9253")]
         [ReferSet("VirtualRadioOptions")]
         public static bool ConHWOrADPAndTrkSysTypeApco_Radio_SystemWideKeySelect(INode self)
         {
@@ -388,8 +388,8 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         /// </summary>
         /// <param name="self">The self.</param>
         /// <returns>The result</returns>
-        [HostNode(AAParamNames.Applicable, "TrkSysGeneralNonAdjacentSiteSearch_A8568")]
-        [HostNode(AAParamNames.Applicable, "TrkSysSiteAliasSiteAliasEnable_A9148")]
+        [HostNode(Attri.APPLICABLE, "TrkSysGeneralNonAdjacentSiteSearch_A8568")]
+        [HostNode(Attri.APPLICABLE, "TrkSysSiteAliasSiteAliasEnable_A9148")]
         [ReferSet("CommonTypeIIFixedNetworkEquipment")]
         public static bool ConTrkSysIfAmssIsSmartZone(INode self)
         {

@@ -14,7 +14,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
   [ConstraintSettingClass("CommonTypeIITrunkingSystem", ConstraintLevel.INTERNAL)]
   public static class CommonTypeIITrunkingSystem_Internal
   {
-    [HostNode(Property.Applicable, "TrkSysFeaturesICUAAutoResetTimesec_A7515")]
+    [HostNode(Attri.APPLICABLE, "TrkSysFeaturesICUAAutoResetTimesec_A7515")]
     public static bool ConTrkInCallRstTypeIsNotManual(INode self)
     {
       return (self.GetSibling("TrkSysFeaturesICUAReset_A8249") as IListField).Value != Consts.CommonTrkSysFeaturesICUAReset_A8249_Lov.ID_MANUAL.Key;
@@ -26,7 +26,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// </summary>
     /// <param name="self">refer to anchor node's setting. NodeKey {name = CommonTypeIITrunkingSystem, key = 0}</param>
     /// <returns>Return the value of 'Enable' submenu, TRKS>>FEATURES>>GENERAL>>REMOTE MONITOR_1>>ENABLE</returns>
-    [HostNode(Property.Applicable, "TrkSysFeaturesTxBaseTimeSec_A9512")]
+    [HostNode(Attri.APPLICABLE, "TrkSysFeaturesTxBaseTimeSec_A9512")]
     public static bool ConTrkSysTypeIIAndTrkRemoteMonTraceEn(INode self)
     {
       return (self.GetSibling("TrkSysFeaturesEnable_A7968") as IBoolField).Value;
@@ -42,7 +42,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// true-> Strapping is not set to ID_CLEAR
     /// false -> Strapping is set to ID_CLEAR
     /// </returns>
-    [HostNode(Property.Applicable, "TrkSysSecureMultikeyFailsoftKeySelect_A8012")]
+    [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyFailsoftKeySelect_A8012")]
     [ProductCPVersion(Version = "17.00.00")]
     public static bool ConFailSoftSecureClearStrappingIsNotClear(INode self)
     {
@@ -61,7 +61,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// true-> Strapping is not set to ID_CLEAR
     /// false -> Strapping is set to ID_CLEAR
     /// </returns>
-    [HostNode(Property.Applicable, "TrkSysSecureMultikeyPrivateCallKeySelect_A8757")]
+    [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyPrivateCallKeySelect_A8757")]
     [ProductCPVersion(Version = "17.00.00")]
     public static bool ConPrivateCallSecureClearStrappingIsNotClear(INode self)
     {
@@ -80,7 +80,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// true-> Strapping is not set to ID_CLEAR
     /// false -> Strapping is set to ID_CLEAR
     /// </returns>
-    [HostNode(Property.Applicable, "TrkSysSecureMultikeyInterconnectKeySelect_A8298")]
+    [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyInterconnectKeySelect_A8298")]
     [ProductCPVersion(Version = "17.00.00")]
     public static bool ConInterconnectSecureClearStrappingIsNotClear(INode self)
     {
@@ -97,10 +97,10 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// <para>Return the value of the dynamic regrouping is enabled or not, 
     /// which identify by TRKS>>Features>>DynamicRegrouping>>Enable submenu</para>
     /// </returns>
-    [HostNode(Property.Applicable, "TrkSysFeaturesZone_A9717")]
-    [HostNode(Property.Applicable, "TrkSysFeaturesChannel_A7647")]
-    [HostNode(Property.Applicable, "TrkSysSecureMultikeyDynamicAGKeySelect_A7914")]
-    [HostNode(Property.Applicable, "TrkSysSecureMultikeyDynamicTalkgroupKeySelect_A7918")]
+    [HostNode(Attri.APPLICABLE, "TrkSysFeaturesZone_A9717")]
+    [HostNode(Attri.APPLICABLE, "TrkSysFeaturesChannel_A7647")]
+    [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyDynamicAGKeySelect_A7914")]
+    [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyDynamicTalkgroupKeySelect_A7918")]
     public static bool ConTrkSysDynRegrIsEnabled(INode self)
     {
       return (self.GetSibling("TrkSysFeaturesDynamicRegroupingEnable_A7969") as IBoolField).Value;
@@ -116,8 +116,8 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// true-> Strapping is not set to ID_CLEAR
     /// false -> Strapping is set to ID_CLEAR
     /// </returns>
-    [HostNode(Property.Applicable, "TrkSysSecureMultikeyDynamicTalkgroupKeySelect_A7918")]
-    [HostNode(Property.Applicable, "TrkSysSecureMultikeyDynamicAGKeySelect_A7914")]
+    [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyDynamicTalkgroupKeySelect_A7918")]
+    [HostNode(Attri.APPLICABLE, "TrkSysSecureMultikeyDynamicAGKeySelect_A7914")]
     [ProductCPVersion(Version = "17.00.00")]
     public static bool ConDynamicSecureClearStrappingIsNotClear(INode self)
     {
@@ -132,7 +132,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// <returns>
     /// false if Dynamic Regrouping field is ON and the value is None, otherwise true
     /// </returns>
-    [HostNode(Property.Valid_PrependValue, "TrkSysFeaturesZone_A9717")]
+    [HostNode(Attri.VALID_PREPEND_VALUE, "TrkSysFeaturesZone_A9717")]
     public static bool ConTrkSysDynRegroupZoneIsValid(INode self, string value)
     {
       if (((self.GetSibling("TrkSysFeaturesDynamicRegroupingEnable_A7969") as IBoolField).Value &&
@@ -151,7 +151,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// <returns>
     /// false if Dynamic Regrouping field is ON and the value is None, otherwise true
     /// </returns>
-    [HostNode(Property.Valid_PrependValue, "TrkSysFeaturesChannel_A7647")]
+    [HostNode(Attri.VALID_PREPEND_VALUE, "TrkSysFeaturesChannel_A7647")]
     public static bool ConTrkSysDynRegroupChannelIsValid(INode self, string value)
     {
       if (((self.GetSibling("TrkSysFeaturesDynamicRegroupingEnable_A7969") as IBoolField).Value && value ==
@@ -168,7 +168,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// </summary>
     /// <param name="self">TRKS_AFFTYPE field</param>
     /// <returns>false to disable and gray out the field when PPS is not set</returns>
-    [HostNode(Property.Editable, "TRKS_AFFTYPE")]
+    [HostNode(Attri.EDITABLE, "TRKS_AFFTYPE")]
     public static bool AffiliationType_Editable(INode self)
     {
       return (self.GetSibling("TRKS_PPSPT") as IBoolField).Value;
@@ -177,7 +177,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
     /// Constraint to check that if PPS is false then value to this field will be set to Auto
     /// </summary>
     /// <param name="self">TRKS_AFFTYPE field</param>
-    [HostNode(Property.PassiveValueSetter, "TRKS_AFFTYPE")]
+    [HostNode(Attri.PassiveValueSetter, "TRKS_AFFTYPE")]
     public static void AffiliationType_ValueSetter(INode self)
     {
       if (!AffiliationType_Editable(self))

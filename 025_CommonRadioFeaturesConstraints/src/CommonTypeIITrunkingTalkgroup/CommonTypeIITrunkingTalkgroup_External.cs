@@ -104,7 +104,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingTalkgroup
         /// </summary>
         /// <param name="self">The node.</param>
         /// <param name="trigger">The trigger.</param>
-        [HostNode(AAParamNames.ActiveValueSetter, "RecSet")]
+        [HostNode(Attri.ActiveValueSetter, "RecSet")]
         [Trigger(SetName = "CommonTypeIITrunkingPersonality", FieldName = "TrkPerGeneralSystem_A9237")]
         [ReferSet("CommonTypeIITrunkingPersonality")]
         [ReferSet("CommonTypeIITrunkingSystem")]

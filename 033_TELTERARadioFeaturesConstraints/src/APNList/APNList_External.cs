@@ -11,7 +11,7 @@ namespace TELTERA.RadioFeatures.Constraints.APNList
         #region ConSimpleIsVisible
 
         [ReferSet(TELTERANodeName.TELTERARadios)]
-        [HostNode(TELTERANodeName.RecSet, TELTERARadiosConsts.JSON_VISIBLE)]
+        [HostNode(TELTERARadiosConsts.JSON_VISIBLE, TELTERANodeName.RecSet)]
         public static bool ConSimpleIsVisible(INode self)
         {
             IRecord curRadio = self.GetRecSetOfTopLevel(TELTERANodeName.TELTERARadios)[0];

@@ -7,11 +7,11 @@ namespace TELTERA.RadioFeatures.Constraints.APNList
     [ConstraintSettingClass("APN", ConstraintLevel.InternalCrossColumnBasedSharing)]
     public static class APNList_Internal
     {
-        [HostNode(TELTERAApnListConsts.APN_TELTERA_CARRIER, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERAApnListConsts.APN_TELTERA_MCC, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERAApnListConsts.APN_TELTERA_MNC, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERAApnListConsts.APN_TELTERA_APN, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERAApnListConsts.APN_TELTERA_TYPE, ConstraintJsonKeyDef.ConJsonKey_Validity)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAApnListConsts.APN_TELTERA_CARRIER)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAApnListConsts.APN_TELTERA_MCC)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAApnListConsts.APN_TELTERA_MNC)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAApnListConsts.APN_TELTERA_APN)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAApnListConsts.APN_TELTERA_TYPE)]
         [ReferSet(TELTERANodeName.APN)]
         public static bool conMandatoryStrFieldsValidity(INode self)
         {

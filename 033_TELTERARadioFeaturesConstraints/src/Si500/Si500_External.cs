@@ -11,7 +11,7 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
         #region ConSi500IsVisible
 
         [ReferSet(TELTERANodeName.TELTERARadios)]
-        [HostNode(TELTERANodeName.RecSet, TELTERARadiosConsts.JSON_VISIBLE)]
+        [HostNode(TELTERARadiosConsts.JSON_VISIBLE, TELTERANodeName.RecSet)]
         public static bool ConSi500IsVisible(INode self)
         {
             IRecSet recRadios = self.GetRecSetOfTopLevel(TELTERANodeName.TELTERARadios);

@@ -6,7 +6,7 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
     [ConstraintSettingClass("Si500", ConstraintLevel.InternalCrossColumnBasedSharing)]
     public class Si500_Internal
     {
-        [HostNode(TELTERASi500Consts.PRE_BUFFERING_AUDIO, ConstraintJsonKeyDef.ConJsonKey_PassiveValueSetter)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_PassiveValueSetter, TELTERASi500Consts.PRE_BUFFERING_AUDIO)]
         #region ConSetPreBufferingAudio
         public static void ConSetPreBufferingAudio(INode self)
         {
@@ -25,10 +25,10 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
         /// </summary>
         /// <param name="self"></param>
         /// <returns></returns>
-        [HostNode(TELTERASi500Consts.MESSAGING, ConstraintJsonKeyDef.ConJsonKey_Visible)]
-        [HostNode(TELTERASi500Consts.STATUS_APP, ConstraintJsonKeyDef.ConJsonKey_Visible)]
-        [HostNode(TELTERASi500Consts.PRIVATE_CALL_TELEPHONY_KEYPAD, ConstraintJsonKeyDef.ConJsonKey_Visible)]
-        [HostNode(TELTERASi500Consts.MCS, ConstraintJsonKeyDef.ConJsonKey_Visible)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Visible, TELTERASi500Consts.MESSAGING)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Visible, TELTERASi500Consts.STATUS_APP)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Visible, TELTERASi500Consts.PRIVATE_CALL_TELEPHONY_KEYPAD)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Visible, TELTERASi500Consts.MCS)]
         public static bool ConIsApplicationOptionsVisibile(INode self)
         {
             IListField pairedRadioType = self.GetSibling(TELTERAAccConsts.PAIRED_RADIO_TYPE) as IListField;
@@ -42,7 +42,7 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
         /// </summary>
         /// <param name="self"></param>
         /// <returns></returns>
-        [HostNode(TELTERASi500Consts.PRE_BUFFERING_AUDIO, ConstraintJsonKeyDef.ConJsonKey_Editable)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Editable, TELTERASi500Consts.PRE_BUFFERING_AUDIO)]
         public static bool ConPreBufferingAudioIsEditable(INode self)
         {
             IListField VideoRecord = self.GetSibling(TELTERASi500Consts.RECORDING) as IListField;
@@ -54,7 +54,7 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
 
         #region ConEncodingEditable
 
-        [HostNode(TELTERASi500Consts.ENCODING, ConstraintJsonKeyDef.ConJsonKey_Editable)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Editable, TELTERASi500Consts.ENCODING)]
         public static bool ConEncodingEditable(INode self)
         {
            return false;
@@ -63,8 +63,8 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
 
         #region ConPhotoCaptureFeatureIsEnabled
 
-        [HostNode(TELTERASi500Consts.SIZE, ConstraintJsonKeyDef.ConJsonKey_Applicable)]
-        [HostNode(TELTERASi500Consts.ENCODING, ConstraintJsonKeyDef.ConJsonKey_Applicable)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Applicable, TELTERASi500Consts.SIZE)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Applicable, TELTERASi500Consts.ENCODING)]
         public static bool ConPhotoCaptureFeatureIsEnabled(INode self)
         {
             IBoolField photoCaptureEnable = self.GetSibling(TELTERASi500Consts.PHOTO_CAPTURE) as IBoolField;
@@ -72,10 +72,10 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
         }
         #endregion
         #region Program Buttons float value
-        [HostNode(TELTERAAccProgramButtonsConsts.P1_SHORT_PRESS, ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity)]
-        [HostNode(TELTERAAccProgramButtonsConsts.P1_LONG_PRESS, ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity)]
-        [HostNode(TELTERAAccProgramButtonsConsts.P2_SHORT_PRESS, ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity)]
-        [HostNode(TELTERAAccProgramButtonsConsts.P2_LONG_PRESS, ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity, TELTERAAccProgramButtonsConsts.P1_SHORT_PRESS)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity, TELTERAAccProgramButtonsConsts.P1_LONG_PRESS)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity, TELTERAAccProgramButtonsConsts.P2_SHORT_PRESS)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity, TELTERAAccProgramButtonsConsts.P2_LONG_PRESS)]
 
         public static bool ConSi500SetProgramButtonItemValueIsValid(INode self, string value)
         {
@@ -112,9 +112,9 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
         #endregion
         #region PairedRadioConnectionType ItemValue
 
-        [HostNode(TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE_STANDBY, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE_BT, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE_WIRED, ConstraintJsonKeyDef.ConJsonKey_Validity)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE_STANDBY)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE_BT)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE_WIRED)]
         public static bool ConSelectableValid(INode self)
         {
             IBoolField selectableStandby = self.GetSibling(TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE_STANDBY) as IBoolField;
@@ -131,7 +131,7 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
 
         }
 
-        [HostNode(TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE, ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_ItemValueValidity, TELTERASi500Consts.PAIRED_RADIO_CONNECTION_TYPE)]
 
         public static bool ConSetPairedRadioConnectionTypeItemValueIsValid(INode self, string value)
         {
@@ -161,7 +161,7 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
 
         #region IncidentTimeoutVisible
 
-        [HostNode(TELTERASi500Consts.INCIDENT_TIMEOUT, ConstraintJsonKeyDef.ConJsonKey_Visible)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Visible, TELTERASi500Consts.INCIDENT_TIMEOUT)]
         public static bool IncidentTimeoutVisible(INode self)
         {
             IRecord curRadio = self.Document.CurRadio;
@@ -178,9 +178,9 @@ namespace TELTERA.RadioFeatures.Constraints.Si500
 
         #region Radio Applications
 
-        [HostNode(TELTERASi500Consts.PRIVATE_CALL_TELEPHONY_KEYPAD, ConstraintJsonKeyDef.ConJsonKey_Visible)]
-        [HostNode(TELTERASi500Consts.MCS, ConstraintJsonKeyDef.ConJsonKey_Visible)]
-        [HostNode(TELTERASi500Consts.STATUS_APP, ConstraintJsonKeyDef.ConJsonKey_Visible)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Visible, TELTERASi500Consts.PRIVATE_CALL_TELEPHONY_KEYPAD)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Visible, TELTERASi500Consts.MCS)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Visible, TELTERASi500Consts.STATUS_APP)]
         public static bool HkpMcsApplicationsVisible(INode self)
         {
             return true;

@@ -10,7 +10,7 @@ namespace TELTERA.RadioFeatures.Constraints.WhiteList
                 #region ConWhiteListIsVisible
 
         [ReferSet(TELTERANodeName.TELTERARadios)]
-        [HostNode(TELTERANodeName.RecSet, TELTERARadiosConsts.JSON_VISIBLE)]
+        [HostNode(TELTERARadiosConsts.JSON_VISIBLE, TELTERANodeName.RecSet)]
         public static bool ConWhiteListIsVisible(INode self)
          {
                     IRecord curRadio = self.GetRecSetOfTopLevel(TELTERANodeName.TELTERARadios)[0];

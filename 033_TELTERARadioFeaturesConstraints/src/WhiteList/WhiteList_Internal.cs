@@ -10,7 +10,7 @@ namespace TELTERA.RadioFeatures.Constraints.WhiteList
     [ConstraintSettingClass("WhiteApp", ConstraintLevel.InternalCrossColumnBasedSharing)]
     public static class WhiteList_Internal
     {
-        [HostNode(TELTERANodeName.RecSet,ConstraintJsonKeyDef.ConJsonKey_Validity)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERANodeName.RecSet)]
         [ReferSet(TELTERANodeName.WhiteApp)]
         public static bool conWhiteListFileValidity(INode self)
         {
@@ -53,10 +53,10 @@ namespace TELTERA.RadioFeatures.Constraints.WhiteList
             return true;
         }
 
-        [HostNode(TELTERAWhiteListConsts.WhiteListLabel, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERAWhiteListConsts.WhiteListID, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERAWhiteListConsts.WhiteListVersion, ConstraintJsonKeyDef.ConJsonKey_Validity)]
-        [HostNode(TELTERAWhiteListConsts.WhiteListHash, ConstraintJsonKeyDef.ConJsonKey_Validity)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAWhiteListConsts.WhiteListLabel)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAWhiteListConsts.WhiteListID)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAWhiteListConsts.WhiteListVersion)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAWhiteListConsts.WhiteListHash)]
         [ReferSet(TELTERANodeName.WhiteApp)]
         public static bool conWhiteListLabelValidity(INode self)
         {

@@ -10,7 +10,7 @@ namespace TELTERA.RadioFeatures.Constraints.Wifi_List
     public static class WifiList_External
     {
         [ReferSet(TELTERANodeName.TELTERARadios)]
-        [HostNode(TELTERANodeName.RecSet, TELTERARadiosConsts.JSON_VISIBLE)]
+        [HostNode(TELTERARadiosConsts.JSON_VISIBLE, TELTERANodeName.RecSet)]
         public static bool ConWifiListIsVisible(INode self)
         {
             IRecord curRadio = self.GetRecSetOfTopLevel(TELTERANodeName.TELTERARadios)[0];

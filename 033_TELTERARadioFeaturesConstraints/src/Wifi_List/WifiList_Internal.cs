@@ -10,7 +10,7 @@ namespace TELTERA.RadioFeatures.Constraints.Wifi_List
     {
         #region TELTERAWiFiPassword
 
-        [HostNode(TELTERAWiFiListConsts.TELTERA_WIFIPASSWORD, ConstraintJsonKeyDef.ConJsonKey_PassiveValueSetter)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_PassiveValueSetter, TELTERAWiFiListConsts.TELTERA_WIFIPASSWORD)]
         public static void ConTELTERAClearWiFiPWD(INode self)
         {
             IListField encryption = self.GetSibling(TELTERAWiFiListConsts.TELTERA_WIFIENCRYPTION) as IListField;
@@ -21,13 +21,13 @@ namespace TELTERA.RadioFeatures.Constraints.Wifi_List
                 passwd.Value = passwd.Default;
             }
         }
-        [HostNode(TELTERAWiFiListConsts.TELTERA_WIFIPASSWORD, ConstraintJsonKeyDef.ConJsonKey_Applicable)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Applicable, TELTERAWiFiListConsts.TELTERA_WIFIPASSWORD)]
         public static bool ConTELTERAWiFiPasswordIsApp(INode self)
         {
             IListField encryption = self.GetSibling(TELTERAWiFiListConsts.TELTERA_WIFIENCRYPTION) as IListField;
             return encryption.Value != TELTERAWiFiEncryption_Lov.ID_TELTERAWifiEncryption_Lov_NONE.Key;
         }
-        [HostNode(TELTERAWiFiListConsts.TELTERA_WIFIPASSWORD, ConstraintJsonKeyDef.ConJsonKey_Validity)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_Validity, TELTERAWiFiListConsts.TELTERA_WIFIPASSWORD)]
         public static bool ConTELTERAWiFiPasswordIsValid(INode self)
         {
             bool isValid = true;
@@ -45,7 +45,7 @@ namespace TELTERA.RadioFeatures.Constraints.Wifi_List
 
         #region TELTERAWiFiSSID
 
-        [HostNode(TELTERAWiFiListConsts.TELTERA_WIFISSID, ConstraintJsonKeyDef.ConJsonKey_ValidityAll)]
+        [HostNode(ConstraintJsonKeyDef.ConJsonKey_ValidityAll, TELTERAWiFiListConsts.TELTERA_WIFISSID)]
         public static void ConTELTERAWiFiSSIDIsValid(IRecSet set, IDictionary<INode, bool> result)
         {
             Dictionary<string, int> occNum = new Dictionary<string, int>();

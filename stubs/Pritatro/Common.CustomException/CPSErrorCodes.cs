@@ -217,7 +217,10 @@ namespace Pritatro.Common.CustomException
         FailedToGetMVOEntry,
         FailedToValidateModelnumber,
         FailtoFillMissedRecords,
-        GetMethodFailed
+        GetMethodFailed,
+        // what SharedUtility's unit id check reports
+        CON_RADIO_UNITID_EQ_ASTRO25_GROUPID,
+        CON_RADIO_RANGE_CHECK_BASED_ON_SYSTEM_TYPE
     }
 
     /// <summary>
@@ -228,10 +231,6 @@ namespace Pritatro.Common.CustomException
         ERR_CPS_GENERAL_ERROR,
         ERR_BLL_CONSTRAINTS_ERROR,
         ERR_BLL_DOC_ELEM_NOTFOUND,
-        ERR_BLL_DOC_ISNULL,
-
-        // what SharedUtility's unit id check reports
-        CON_RADIO_UNITID_EQ_ASTRO25_GROUPID,
-        CON_RADIO_RANGE_CHECK_BASED_ON_SYSTEM_TYPE
+        ERR_BLL_DOC_ISNULL
     }
 }
