@@ -35,18 +35,33 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         XIR_PMXN = 0x40000,
         CDM = 0x80000,
         VL = 0x100000,
+        TypeII = 0x200000,
+        ASTRO25 = 0x400000,
+        ASTRO = 0x800000,
+        VHT = 0x1000000,
+        IMPRES = 0x2000000,
+        PORTABLE_CP_RADIO = 0x4000000,
+        PWS_SPS = 0x8000000,
+        Hermes = 0x10000000,
+        L_SERIES = 0x20000000,
+        ASTRO25Plus = 0x40000000,
+        Astro25 = ASTRO25,
+        Astro = ASTRO,
+        Common = ~0,
         PROD_ALLFAMILY = ~0,
+        // the names the compiler reads: all families, the default callbacks' family, APX radios
         ALL = ~0,
-        APX = 0x200000,
-        CPG = 0x400000,
         CommonHash = ~0,
-        IDEN = 0x800000,
-        LearJet = 0x1000000,
-        Dragon = 0x2000000,
-        Connect = 0x4000000,
-        _QUANTAR = 0x8000000,
-        _MTORADIO = 0x10000000,
-        _APXCP = 0x20000000
+        APX = APX_HIGH | APX_LOW,
+        // families this product builds no plug-ins for, which the compiler names: the top bit marks them
+        IDEN = unchecked((int)0x80000000),
+        LearJet = unchecked((int)0x80000001),
+        Dragon = unchecked((int)0x80000002),
+        Connect = unchecked((int)0x80000004),
+        _QUANTAR = unchecked((int)0x80000008),
+        _MTORADIO = unchecked((int)0x80000010),
+        _APXCP = unchecked((int)0x80000020),
+        CPG = unchecked((int)0x80000040)
     }
 
     /// <summary>
