@@ -13,7 +13,7 @@ namespace TELTERA.RadioDataOperation
         /// </summary>
         public ConvertEM2BLElementCreater()
         {
-            CurrentPAC = PACType.WAVE_FIVE_PAC;
+            CurrentPAC = PACType.TELTERA;
         }
     }
 }

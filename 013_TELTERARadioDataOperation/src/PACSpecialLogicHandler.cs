@@ -27,9 +27,40 @@ namespace TELTERA.RadioDataOperation
         public override MVOEntry RetrievePureMVOFromRadio(KeyValuePair<Radio, Codeplug> emRadio)
         {
             MVOEntry mvoEntry = new MVOEntry();
-            mvoEntry.Productfamily = ProductFamily.Wave_7;
+            mvoEntry.Productfamily = ProductFamily.TELTERA;
             
             return mvoEntry;
+        }
+
+        /// <summary>
+        /// Get the version mvo of the radio for flashport; a TELTERA radio's MVO names only its product family
+        /// </summary>
+        public override MVOEntry RetrievePureMVOForFlashport(KeyValuePair<Radio, Codeplug> emRadio, OptionsCollection optionsCollection, string codeplugVersion)
+        {
+            return RetrievePureMVOFromRadio(emRadio);
+        }
+
+        /// <summary>
+        /// An empty EM configuration of the product family
+        /// </summary>
+        public override Configuration EmptyEMConfiguration(ProductFamily productFamily)
+        {
+            return new Configuration() { ProductFamily = productFamily };
+        }
+
+        /// <summary>
+        /// An empty EM radio and codeplug of TELTERA
+        /// </summary>
+        public override KeyValuePair<Radio, Codeplug> EmptyEMRadio()
+        {
+            return new KeyValuePair<Radio, Codeplug>(new TELTERARadio(), new TELTERACodeplug());
+        }
+
+        /// <summary>
+        /// A TELTERA radio has no CFS options to set
+        /// </summary>
+        public override void SetCFSProperty(KeyValuePair<Radio, Codeplug> emRadio, OptionsCollection options)
+        {
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace TELTERA.RadioDataOperation
         {
             get 
             { 
-                return PACType.WAVE_FIVE_PAC; 
+                return PACType.TELTERA; 
             }
         }
     }

@@ -67,7 +67,10 @@ namespace BL.Core.Interface
         CONSTANT = Structure,
         DL = TopSet,
         TopLevel = TopSet,
-        eEmbed = EmbededSet
+        eEmbed = EmbededSet,
+        // the names the radio data operation reads: a top set, an embedded set
+        IRecSet = TopSet,
+        EmbededRecSet = EmbededSet
     }
 
     public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);

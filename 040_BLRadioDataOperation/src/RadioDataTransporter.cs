@@ -15,7 +15,7 @@ using BL.RadioDataHandler.Interface.DataContract;
 using Pritatro.Common.CustomException;
 
 using EM=Pritatro.CommonCPS;
-using EMServer=Pritatro.CommonCPS.Server;
+using EMServer=Pritatro.CommonCPS.Server.EntityModel;
 using DBConst = Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.CommonCPS.Server.CommonDBConstants;

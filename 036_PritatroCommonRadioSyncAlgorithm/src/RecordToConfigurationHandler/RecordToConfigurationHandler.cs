@@ -31,7 +31,7 @@ namespace Pritatro.Common.RadioSyncAlgorithm.RecordToConfigurationHandler
             // Mandatory types start as a dictionary of field names, each set to null. Optional
             // types start as null.
             Dictionary<SyncDataTypes, Object> template = new Dictionary<SyncDataTypes, Object>();
-            PACType pac = CommonUtility.ProductFamilyConverter.Instance.ToPacType(ConfigurationProductFamily);
+            PACType pac = global::CommonUtility.ProductFamilyConverter.Instance.ToPacType(ConfigurationProductFamily);
             SyncTypesDescription desList = SyncTypesDescriptionHelper.Instance.GetSyncTypesDescription(pac);
             foreach (KeyValuePair<SyncDataTypes, bool> kp in desList.Types_IfMandatory)
             {

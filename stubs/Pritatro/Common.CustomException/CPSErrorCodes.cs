@@ -100,7 +100,11 @@ namespace Pritatro.Common.CustomException
         FailedToGetMVOEntry,
         FailedToValidateModelnumber,
         FailtoFillMissedRecords,
-        GetMethodFailed
+        GetMethodFailed,
+        // the sync algorithm's and the operations'
+        ERR_NOT_SUPPORT_SYNC_DATA_TYPE,
+        ERR_LOSE_RADIO_SYNC,
+        GetSynDataFromRecordFailed
     }
 
     /// <summary>

@@ -15,6 +15,11 @@ namespace Pritatro.Common.CustomException
         {
         }
 
+        public CommonException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+
         public CommonException(Enum errorCode)
             : this(errorCode, errorCode.ToString(), null)
         {

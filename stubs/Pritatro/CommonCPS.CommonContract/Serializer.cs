@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 
 namespace Pritatro.CommonCPS.CommonContract
 {
-    public static class Serializer
+    public static partial class Serializer
     {
         #region public method
         /// <summary>

@@ -2,7 +2,7 @@
 // members that the parts use.
 namespace Pritatro.CommonCPS.Server.EntityModel
 {
-    public class Codeplug
+    public partial class Codeplug
     {
         public string CodeplugVersion { get; set; }
 
@@ -10,7 +10,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         public int? ChangeIndicator { get; set; }
     }
 
-    public class Radio
+    public partial class Radio
     {
     }
 }

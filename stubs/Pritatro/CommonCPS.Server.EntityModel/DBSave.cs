@@ -10,7 +10,14 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     {
         add,
         delete,
-        modify
+        modify,
+        NotChanged,
+        // the other parts' names of the same values
+        Add = add,
+        Create = add,
+        Delete = delete,
+        DELETE = delete,
+        Modify = modify
     }
 
     public enum RelationshipModifier
@@ -19,7 +26,15 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         delete,
         order,
         refer,
-        GlobalRefer
+        GlobalRefer,
+        // the other parts' names of the same values
+        Add = add,
+        CREATE = add,
+        DELETE = delete,
+        Remove = delete,
+        Reorder = order,
+        Change = refer,
+        UPDATE = refer
     }
 
     /// <summary>

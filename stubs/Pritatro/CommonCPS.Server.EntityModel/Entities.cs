@@ -22,7 +22,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     /// The options of a record.
     /// </summary>
     [Serializable]
-    public class OptionsCollection : List<HOption>
+    public partial class OptionsCollection : List<HOption>
     {
     }
 

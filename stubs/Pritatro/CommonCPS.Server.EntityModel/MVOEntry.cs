@@ -39,7 +39,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     /// What the DB keeps beside a configuration.
     /// </summary>
     [Serializable]
-    public class ConfigurationExtention
+    public partial class ConfigurationExtention
     {
         public OptionsCollection MinimumOptions { get; set; }
     }
@@ -48,7 +48,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     /// A stored configuration: its DBNode tree and the version and options it was made with.
     /// </summary>
     [Serializable]
-    public class Configuration
+    public partial class Configuration
     {
         public DBNode DBNode { get; set; }
 

@@ -1,0 +1,26 @@
+// Stand-in for the outside library Pritatro.CommonCPS.CommonContract: reads objects from DataContract XML.
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Xml;
+
+namespace Pritatro.CommonCPS.CommonContract
+{
+    public static partial class Serializer
+    {
+        /// <summary>
+        /// The object of the given type that the DataContract XML holds; null for an empty string.
+        /// </summary>
+        public static object Deserialize_DataContract_FromXML(string xml, Type type)
+        {
+            if (string.IsNullOrEmpty(xml))
+                return null;
+
+            using (StringReader text = new StringReader(xml))
+            using (XmlReader reader = XmlReader.Create(text, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit }))
+            {
+                return new DataContractSerializer(type).ReadObject(reader);
+            }
+        }
+    }
+}
