@@ -20,6 +20,8 @@ namespace BL.Core.Interface
         New = 0x02,
         [EnumMemberAttribute]
         Pool = 0x04,
+        [EnumMemberAttribute]
+        Recreated = 0x08,
 
         // the names the records' origin is read under: loaded or existing, newly added, taken from the pool
         Normal = None,

@@ -222,6 +222,14 @@ namespace Pritatro.Common.CustomException
         ERR_NOT_SUPPORT_SYNC_DATA_TYPE,
         ERR_LOSE_RADIO_SYNC,
         GetSynDataFromRecordFailed,
+        // the DB upgrade's
+        UPGRADE_FAIL,
+        EDIT_SET_NAME_RESERVED,
+        RecordFieldNotExist,
+        RemoveRecordFail,
+        InvalidTargetCfgID,
+        CanNotChangeType,
+        CreateRecordFail,
         // what SharedUtility's unit id check reports
         CON_RADIO_UNITID_EQ_ASTRO25_GROUPID,
         CON_RADIO_RANGE_CHECK_BASED_ON_SYSTEM_TYPE

@@ -96,7 +96,8 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         VHF_UHFPACType,
         Mix_VHF_UHFPACType,
         PCPACType,
-        PCRPAC
+        PCRPAC,
+        PCR
     }
 
     public enum RegionName

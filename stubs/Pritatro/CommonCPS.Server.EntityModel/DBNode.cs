@@ -17,7 +17,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     [XmlInclude(typeof(Field))]
     [XmlInclude(typeof(DBField))]
     [XmlInclude(typeof(DBRefField))]
-    public class DBNode
+    public partial class DBNode
     {
         public DBNode()
         {

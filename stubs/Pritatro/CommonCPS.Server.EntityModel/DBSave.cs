@@ -74,7 +74,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     /// <summary>
     /// A change of the relationship between a parent record and a child record.
     /// </summary>
-    public class RelationshipMap
+    public partial class RelationshipMap
     {
         public RecordSummary Parent { get; set; }
 
