@@ -11,12 +11,12 @@ using BL.Compile.Core.Ish;
 using BL.Compile.Data;
 using BL.Compile.Definitions;
 using BL.Compile.Definitions.RFHandler;
-using BL.Compile.Exception;
 using BL.Compile.Interface;
 using BL.Compile.Interface.CPVisitor;
 using BL.Compile.Metadata;
 using BL.Compile.Metadata.Service;
 using BL.Compile.Service.BLVisitors;
+using BL.Compile.Service.Callback;
 using BL.Compile.Service.CPVisitors;
 using BL.Compile.Service.Helper;
 using BL.Constructor.Interface;
@@ -30,6 +30,8 @@ using Pritatro.Common.CustomException;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using BL.RFHooks;
+using Codeplug = BL.Compile.Core.Ish.Codeplug;
+using IshItem = Pritatro.Common.Communication.CommonUtil.IshItem;
 
 
 namespace BL.Compile.Service
@@ -38,7 +40,7 @@ namespace BL.Compile.Service
     {
         public object GetFieldCPValueFromBLDocument(IBLDocument Doc, string FieldPath)
         {
-            IMVOHandler handler = MVOHandlerFactory.Instance(Doc.ProductLine.Convert());
+            IMVOHanlder handler = MVOHandlerFactory.Instance(Doc.ProductLine.Convert());
 
             CompileExecutor compiler = new CompileExecutor(
           new CompileContext(Doc, null, CompileActivity.Packing, null) { MVOEntry = handler.GetMVOEntryFromBLDocument(Doc) });

@@ -54,6 +54,10 @@ namespace BL.Core.Interface
         History = EmbededSet,
         Local = EmbededSet,
         Value = EmbededSet,
+        Sub = EmbededSet,
+        Embedded_Set = EmbededSet,
+        Top = TopSet,
+        Top_Level = TopSet,
         // set types of their own
         Virtual,
         VIRTUAL = Virtual,

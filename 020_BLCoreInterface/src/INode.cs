@@ -200,7 +200,9 @@ namespace BL.Core.Interface
         GlobalTrunked = CrossSet,
         Intra_Trunked = CrossSet,
         Microcosm = CrossSet,
-        RF = CrossSet
+        RF = CrossSet,
+        Level0 = None,
+        Level5 = Full
     }
     
 

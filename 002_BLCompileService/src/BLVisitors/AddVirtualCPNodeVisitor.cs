@@ -14,6 +14,7 @@ using BL.Utility;
 using BL.Constructor.Service;
 using BL.Constructor.Interface;
 using BL.Constructor.Attribute;
+using CPField = BL.Compile.Metadata.CPField;
 
 namespace BL.Compile.Service.BLVisitors
 {
@@ -252,7 +253,7 @@ namespace BL.Compile.Service.BLVisitors
         internal static bool IsNeededtoFixup(IRecSet recset)
         {
             // should not auto-fixup in CPS-tool, it is only for laptool
-            List<FixupSetDesc> setsToFixup = RecsetSetting.GetRecsetSettings(((IDocument)recset.Document).ProductLine.Convert()).FixupMinNumInvalidSets;
+            List<FixupSetDesc> setsToFixup = RecsetSetting.GetRecsetSettings(((IBLDocument)recset.Document).ProductLine.Convert()).FixupMinNumInvalidSets;
             if (setsToFixup != null && setsToFixup.Count > 0)
             {
                 return setsToFixup.Exists (delegate(FixupSetDesc x)

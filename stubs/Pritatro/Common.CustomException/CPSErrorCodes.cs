@@ -153,7 +153,13 @@ namespace Pritatro.Common.CustomException
         TxEnableOnFirstRowMustBeEnabled_600600601,
         TxEnableOnFirstRowMustBeEnabled_600600602,
         ZONE_DYNAMIC_CONFIG_NOT_SUPPORT_YET,
-        default_error
+        default_error,
+        // the compiler's
+        Unknown,
+        CPSFailedToPack,
+        ParseBinaryOperationErrorCode,
+        Bin2BinFixupErrorCode,
+        Xml2BinFixupErrorCode
     }
 
     /// <summary>
@@ -232,7 +238,21 @@ namespace Pritatro.Common.CustomException
         CreateRecordFail,
         // what SharedUtility's unit id check reports
         CON_RADIO_UNITID_EQ_ASTRO25_GROUPID,
-        CON_RADIO_RANGE_CHECK_BASED_ON_SYSTEM_TYPE
+        CON_RADIO_RANGE_CHECK_BASED_ON_SYSTEM_TYPE,
+        // the compiler's
+        GENERAL_UNHANDLED_EXCEPTION_ERROR,
+        BCPSCompileCodesplugToInstanceException,
+        BCPSCompileProducePlfException,
+        CPSFailedToCompile,
+        CPSFailedToDecompile,
+        CPSFailedToUnpack,
+        ErrorBLAPI,
+        ErrorCodeValidateRadioSpecificFieldFailed,
+        InvalidBLDocumentToPack,
+        PBACompileException,
+        SpellingCheckFailed,
+        UnknownException,
+        UnsupportedCPVersion
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
     /// Product families, one bit each; a set or field names the families it is in with their sum.
     /// </summary>
     [Flags]
-    public enum ProductFamily
+    public enum ProductFamily : long
     {
         None = 0,
         XTSSeries = 0x01,
@@ -22,6 +22,7 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         APX_LOW = 0x40,
         APX_320_MESH_INFRASTRUCTURE = 0x80,
         Converged = 0x100,
+        [DefinedPACType(PACType.TELTERA)]
         TELTERA = 0x200,
         BlueCopper = 0x400,
         Phoenix = 0x800,
@@ -47,7 +48,18 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         Astro25 = ASTRO25,
         Astro = ASTRO,
         Common = ~0,
-        PROD_ALLFAMILY = ~0
+        PROD_ALLFAMILY = ~0,
+        ALL = ~0,
+        APX = 0x80000000L,
+        CPG = 0x100000000L,
+        CommonHash = ~0,
+        IDEN = 0x200000000L,
+        LearJet = 0x400000000L,
+        Dragon = 0x800000000L,
+        Connect = 0x1000000000L,
+        _QUANTAR = 0x2000000000L,
+        _MTORADIO = 0x4000000000L,
+        _APXCP = 0x8000000000L
     }
 
     /// <summary>
@@ -97,7 +109,8 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         Mix_VHF_UHFPACType,
         PCPACType,
         PCRPAC,
-        PCR
+        PCR,
+        CPS7
     }
 
     public enum RegionName

@@ -3,6 +3,9 @@ namespace BL.Compile.Core.Ish.Layouts
     public enum StructureLayoutType
     {
         Composite,
-        List
+        List,
+        // the name the list layout reads it under
+        DynamicStructure = List,
+        CompositeBlock = Composite
     }
 }
