@@ -7,7 +7,7 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
     /// Product families, one bit each; a set or field names the families it is in with their sum.
     /// </summary>
     [Flags]
-    public enum ProductFamily
+    public enum ProductFamily : long
     {
         None = 0,
         XTSSeries = 0x01,
@@ -49,19 +49,17 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         Astro = ASTRO,
         Common = ~0,
         PROD_ALLFAMILY = ~0,
-        // the names the compiler reads: all families, the default callbacks' family, APX radios
         ALL = ~0,
+        APX = 0x80000000L,
+        CPG = 0x100000000L,
         CommonHash = ~0,
-        APX = APX_HIGH | APX_LOW,
-        // families this product builds no plug-ins for, which the compiler names: the top bit marks them
-        IDEN = unchecked((int)0x80000000),
-        LearJet = unchecked((int)0x80000001),
-        Dragon = unchecked((int)0x80000002),
-        Connect = unchecked((int)0x80000004),
-        _QUANTAR = unchecked((int)0x80000008),
-        _MTORADIO = unchecked((int)0x80000010),
-        _APXCP = unchecked((int)0x80000020),
-        CPG = unchecked((int)0x80000040)
+        IDEN = 0x200000000L,
+        LearJet = 0x400000000L,
+        Dragon = 0x800000000L,
+        Connect = 0x1000000000L,
+        _QUANTAR = 0x2000000000L,
+        _MTORADIO = 0x4000000000L,
+        _APXCP = 0x8000000000L
     }
 
     /// <summary>
@@ -111,6 +109,7 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         Mix_VHF_UHFPACType,
         PCPACType,
         PCRPAC,
+        PCR,
         CPS7
     }
 
