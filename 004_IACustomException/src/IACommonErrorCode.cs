@@ -330,5 +330,170 @@ namespace IACustomException
 
 		#endregion
 		#endregion
+
+		#region SSLMangrComp names of the codes above
+		/// <summary>
+		/// TLS listener failed; the watcher raises it as [No: 1069]
+		/// </summary>
+		Ssl_SSLListenerError = SSL_LE_LinkShutdownFail,
+
+		/// <summary>
+		/// TLS connection not established or wrong protocol; the worker raises it as [No: 1070]
+		/// </summary>
+		Ssl_SSLConnectionNotEstablished = SSL_PE_TLSProtocolFailed,
+
+		/// <summary>
+		/// Peer not mutually authenticated; the worker raises it as [No: 1074]
+		/// </summary>
+		Ssl_MutuallyAuthenticatationError = SSL_PE_MutualAuthenticationFail,
+
+		/// <summary>
+		/// Cipher strength below 256 bits; the worker raises it as [No: 1075]
+		/// </summary>
+		Ssl_SSLUnsupportedCipherSuite = SSL_PE_CipherStrengthFail,
+
+		/// <summary>
+		/// Peer certificate expired; the watcher raises it as [No: 1080]
+		/// </summary>
+		Ssl_CertSignatureFailure = SSL_CE_CertificateExpired,
+
+		/// <summary>
+		/// Peer certificate not yet valid; the watcher raises it as [No: 1081]
+		/// </summary>
+		Ssl_UnableToDecryptCertSigantures = SSL_CE_CertificateNotYetActive,
+
+		/// <summary>
+		/// Self-signed peer certificate not among the CAs; the watcher raises it as [No: 1087]
+		/// </summary>
+		Ssl_UnableToGetCertIssue = SSL_CE_CertificateNotSigned,
+		#endregion
+
+		#region SSLMangrComp link and TLS client errors
+		/// <summary>
+		/// Invalid IP address of the PN server.
+		/// [No: 1090]
+		/// </summary>
+		[EnumMember]
+		IA_NW_INVALID_IP_ADDRESS = 1090,
+
+		/// <summary>
+		/// Socket failure while sending to the PN server.
+		/// [No: 1091]
+		/// </summary>
+		[EnumMember]
+		IA_NW_SOCKET_FAILURE,
+
+		/// <summary>
+		/// Subscription with the PN server failed.
+		/// [No: 1092]
+		/// </summary>
+		[EnumMember]
+		IA_PN_SUBSCRIPTION_FAILED,
+
+		/// <summary>
+		/// Write on a TLS client that is not connected.
+		/// [No: 1093]
+		/// </summary>
+		[EnumMember]
+		MessageWriteException,
+
+		/// <summary>
+		/// Write on the TLS client of the watcher failed.
+		/// [No: 1094]
+		/// </summary>
+		[EnumMember]
+		TLSMessageWriteException,
+
+		/// <summary>
+		/// TLS client: the connection is not mutually authenticated.
+		/// [No: 1095]
+		/// </summary>
+		[EnumMember]
+		TLSDualModeNotUsedException,
+
+		/// <summary>
+		/// TLS client: TLS 1.2 was not negotiated.
+		/// [No: 1096]
+		/// </summary>
+		[EnumMember]
+		TLS1NotEnabledException,
+
+		/// <summary>
+		/// TLS client: the cipher strength is below 256 bits.
+		/// [No: 1097]
+		/// </summary>
+		[EnumMember]
+		TLS256BitNotEnabledException,
+
+		/// <summary>
+		/// TLS client: the cipher is not AES-256.
+		/// [No: 1098]
+		/// </summary>
+		[EnumMember]
+		TLSAESNotEnabledException,
+
+		/// <summary>
+		/// TLS client: the server certificate is not yet valid.
+		/// [No: 1099]
+		/// </summary>
+		[EnumMember]
+		TLSCertificateVerificationException1,
+
+		/// <summary>
+		/// TLS client: the server certificate has expired.
+		/// [No: 1100]
+		/// </summary>
+		[EnumMember]
+		TLSCertificateVerificationException2,
+
+		/// <summary>
+		/// TLS client: the self-signed server certificate is not among the CAs.
+		/// [No: 1101]
+		/// </summary>
+		[EnumMember]
+		TLSCertificateVerificationException3,
+
+		/// <summary>
+		/// TLS client: the connection failed.
+		/// [No: 1102]
+		/// </summary>
+		[EnumMember]
+		TLSConnectionGenericException,
+
+		/// <summary>
+		/// UDP: invalid argument (address or port).
+		/// [No: 1103]
+		/// </summary>
+		[EnumMember]
+		Udp_ArgumentError,
+
+		/// <summary>
+		/// UDP: socket error.
+		/// [No: 1104]
+		/// </summary>
+		[EnumMember]
+		Udp_SocketError,
+
+		/// <summary>
+		/// UDP: sending failed.
+		/// [No: 1105]
+		/// </summary>
+		[EnumMember]
+		Udp_ErrorWriteData,
+
+		/// <summary>
+		/// UDP: a received packet could not be handled.
+		/// [No: 1106]
+		/// </summary>
+		[EnumMember]
+		Udp_PacketInvalid,
+
+		/// <summary>
+		/// UDP: no answer within the timeout.
+		/// [No: 1107]
+		/// </summary>
+		[EnumMember]
+		Udp_TimeoutError,
+		#endregion
 	}
 }

@@ -5,6 +5,8 @@ namespace SSLMangrComp
     [ComVisible(true)]
     public enum ErrorID
     {
+        NoError = 0,
+
         Unknown = 101,
         InvalidIP = 102,
         InvalidSubscriptionType = 103,
@@ -50,7 +52,14 @@ namespace SSLMangrComp
         PublicKeyError = 407,
         CertificateNotSigned = 408,
         DHNotFound = 409,
-        PrivateKeyGenError = 410
+        PrivateKeyGenError = 410,
+
+        ArgumentException = 501,
+        SocketException = 502,
+        General_SubscribeFailure = 503,
+        ConnMgr_Prepare_Failure = 504,
+        ConnMgr_Subscribe_Failure = 505,
+        ConnMgr_Subscripe_Timeout = 506
     }
 
     [ComVisible(true)]

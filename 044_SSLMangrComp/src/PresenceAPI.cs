@@ -36,5 +36,8 @@ namespace SSLMangrComp
 
         [EnumMember]
         Absent,
+
+        [EnumMember]
+        Null
     };
 }

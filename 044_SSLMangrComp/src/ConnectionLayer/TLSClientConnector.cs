@@ -78,6 +78,12 @@
               }
           }
 
+          // TLS needs the secure client configuration: only used for the UDP connector
+          public void Connect(IPAddress pnIPAddress, int portNumber)
+          {
+              throw new NotSupportedException();
+          }
+
           public void ShutdownClient()
           {
               if (sslStream != null)

@@ -6,7 +6,6 @@
   using OpenSSL.Core;
   using IACustomException;
   using SSLMangrComp.Packets;
-  using SSLMangrComp.Exceptions;
   using SSLMangrComp.Connectors;
 
   namespace SSLMangrComp.ConnectionLayer

@@ -14,6 +14,11 @@ namespace SSLMangrComp.Packets
         Reliable,
 
         [EnumMember]
-        Unreliable
+        Unreliable,
+
+        // the TLS transport under the names the link managers use for it
+        SecureReliable = Secure,
+
+        Notify = Secure
     };
 }
