@@ -212,13 +212,15 @@ namespace SSLMangrComp
         #region private handlers
 
         /// <summary>
-        /// Records the received error and removes the handles
+        /// Records the received error, also in the ErrorReporter, and removes the handles
         /// </summary>
         /// <param name="errorReport"></param>
         private void ErrorReceived(ErrorReport errorReport)
         {
             nErrorCategory = (int)errorReport.ErrCat;
             nErrorId = (int)errorReport.ErrorID;
+            m_ER.SetErrorReportCategory((ErrorCategory)errorReport.ErrCat);
+            m_ER.SetErrorReportId((ErrorID)errorReport.ErrorID);
 
             RemoveHandles();
         }

@@ -210,13 +210,15 @@ namespace SSLMangrComp
 
 
          /// <summary>
-         /// Records the received error
+         /// Records the received error, also in the ErrorReporter
          /// </summary>
          /// <param name="errorReport"></param>
          private void ErrorReceived(ErrorReport errorReport)
          {
              nErrorCategory = (int)errorReport.ErrCat;
              nErrorId       = (int)errorReport.ErrorID;
+             m_ER.SetErrorReportCategory((ErrorCategory)errorReport.ErrCat);
+             m_ER.SetErrorReportId((ErrorID)errorReport.ErrorID);
 
              m_PacketArrived = true;
          }

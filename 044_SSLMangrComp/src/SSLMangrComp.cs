@@ -433,7 +433,7 @@ namespace SSLMangrComp
                         case "Event":
                             if (s[i, 1] == "Ack")
                                 Pn.EventValue = RequestEvent.Ack;
-                            else if (s[i, 1] == "Presence")
+                            else if (s[i, 1] == "Present")
                                 Pn.EventValue = RequestEvent.Presence;
                             else
                                 Pn.EventValue = RequestEvent.Absence;

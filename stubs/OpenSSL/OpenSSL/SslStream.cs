@@ -47,6 +47,7 @@ namespace OpenSSL
         private readonly LocalCertificateSelectionHandler localSelection;
         private X509Chain trustedCertificates;
         private X509List localCertificates = new X509List();
+        private X509Certificate serverCertificate;
         private string cipherList;
 
         public SslStream(Stream stream, bool ownStream, RemoteCertificateValidationHandler remoteCertificateValidationHandler, LocalCertificateSelectionHandler localCertificateSelectionHandler)
@@ -72,6 +73,7 @@ namespace OpenSSL
         public void AuthenticateAsServer(X509Certificate serverCertificate, bool clientCertificateRequired, X509Chain caCertificates, SslProtocols enabledSslProtocols, SslStrength sslStrength, bool checkCertificateRevocation, DH dh)
         {
             trustedCertificates = caCertificates;
+            this.serverCertificate = serverCertificate;
             stream.AuthenticateAsServer(serverCertificate.Certificate, clientCertificateRequired, ToBcl(enabledSslProtocols), checkCertificateRevocation);
         }
 
@@ -141,6 +143,9 @@ namespace OpenSSL
 
         private Bcl.X509Certificate SelectLocal(object sender, string targetHost, Bcl.X509CertificateCollection offered, Bcl.X509Certificate remoteCertificate, string[] acceptableIssuers)
         {
+            // the BCL asks for the server's own certificate too: the selection handler is for the client side only
+            if (serverCertificate != null)
+                return serverCertificate.Certificate;
             if (localSelection == null)
                 return offered.Count > 0 ? offered[0] : null;
             X509Certificate remote = remoteCertificate == null ? null : new X509Certificate(new Bcl.X509Certificate2(remoteCertificate));
