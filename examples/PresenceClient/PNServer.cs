@@ -91,7 +91,7 @@ namespace PresenceClient
                 Subscription subscription = Take(data);
                 if (subscription != null)
                 {
-                    byte[] notify = Notify(false, subscription);
+                    byte[] notify = Notify(false, subscription, AddressOf(subscription.Radio));
                     udp.Send(notify, notify.Length, from);
                 }
             }
@@ -107,7 +107,7 @@ namespace PresenceClient
                 try
                 {
                     using (client)
-                    using (SslStream ssl = Open(client.GetStream()))
+                    using (SslStream ssl = Open(client.GetStream(), certificate))
                     {
                         ssl.AuthenticateAsServer(certificate, true, SslProtocols.Tls | SslProtocols.Tls12, false);
                         var buffer = new byte[1024];
@@ -140,32 +140,39 @@ namespace PresenceClient
         private void SendNotify(IPAddress address, Subscription subscription)
         {
             using (var client = new TcpClient(address.ToString(), subscription.Port))
-            using (SslStream ssl = Open(client.GetStream()))
+            using (SslStream ssl = Open(client.GetStream(), notifyCertificate))
             {
                 ssl.AuthenticateAsClient(address.ToString(), new X509CertificateCollection { notifyCertificate }, SslProtocols.Tls | SslProtocols.Tls12, false);
-                byte[] notify = Notify(true, subscription);
+                byte[] notify = Notify(true, subscription, AddressOf(subscription.Radio));
                 ssl.Write(notify, 0, notify.Length);
             }
         }
 
-        private SslStream Open(Stream inner)
+        // Mono asks the selection callback for the server's certificate too: own is the one this side presents
+        private SslStream Open(Stream inner, X509Certificate2 own)
         {
             var settings = new MonoTlsSettings
             {
                 EnabledCiphers = Aes256Suites,
                 // a stand-in: it takes any certificate of the client
                 RemoteCertificateValidationCallback = (host, cert, chain, errors) => true,
-                ClientCertificateSelectionCallback = (host, local, remote, issuers) => notifyCertificate,
+                ClientCertificateSelectionCallback = (host, local, remote, issuers) => own,
                 ClientCertificateIssuers = new[] { clientIssuer }
             };
             return MonoTlsProviderFactory.GetProvider().CreateSslStream(inner, false, settings).SslStream;
         }
 
-        /// <summary>Notify for a subscription: message 4 with a length in front over TCP/TLS, message 2 over UDP.</summary>
-        public byte[] Notify(bool reliable, Subscription subscription)
+        private string AddressOf(string radio)
         {
             string ip;
-            bool present = radios.TryGetValue(subscription.Radio, out ip);
+            return radios.TryGetValue(radio, out ip) ? ip : null;
+        }
+
+        /// <summary>Notify for a subscription, present at ip or absent (null): message 4 with a length in front
+        /// over TCP/TLS, message 2 over UDP.</summary>
+        public static byte[] Notify(bool reliable, Subscription subscription, string ip)
+        {
+            bool present = ip != null;
             var packet = new MemoryStream();
             packet.WriteByte((byte)(reliable ? 4 : 2));
             packet.Write(BitConverter.GetBytes(subscription.DialogID), 0, 2);
