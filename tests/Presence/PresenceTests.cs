@@ -60,29 +60,36 @@ namespace Security.Tests.Presence
             return new PNServer(Radios, certificate, notify, new X509Certificate2(Path.Combine(Certs, "ca.cer")).Subject);
         }
 
+        // subscribes as the program does and stops the manager's listener after
+        private static int Subscribe(PNConnectionInfo info, out PresenceNotification presence)
+        {
+            var manager = new ConnectionManager(info, false);
+            presence = new PresenceNotification();
+            var error = new ErrorReport();
+            try
+            {
+                return manager.InitiateConnection(ref presence, ref error);
+            }
+            finally
+            {
+                manager.StopListener();
+            }
+        }
+
         [Fact]
         public void UdpSubscriptionAnsweredWithNotifyGivesPresentRadioWithItsIP()
         {
             using (var server = new PNServer(Radios))
             {
-                var manager = new ConnectionManager(Config(SubscriptionType.Unreliable, server.Port, 5), false);
-                var presence = new PresenceNotification();
-                var error = new ErrorReport();
-                try
-                {
-                    int result = manager.InitiateConnection(ref presence, ref error);
+                PresenceNotification presence;
+                int result = Subscribe(Config(SubscriptionType.Unreliable, server.Port, 5), out presence);
 
-                    Assert.Equal((int)RetVal.Success, result);
-                    Assert.Equal(PresenceState.Present, presence.PresenceState);
-                    Assert.Equal(RequestEvent.Presence, presence.EventValue);
-                    Assert.Equal("1001", presence.DeviceId);
-                    Assert.Equal("192.0.2.11", presence.IPAddr);
-                    Assert.Equal(1, server.Received.Single().MessageID);
-                }
-                finally
-                {
-                    manager.StopListener();
-                }
+                Assert.Equal((int)RetVal.Success, result);
+                Assert.Equal(PresenceState.Present, presence.PresenceState);
+                Assert.Equal(RequestEvent.Presence, presence.EventValue);
+                Assert.Equal("1001", presence.DeviceId);
+                Assert.Equal("192.0.2.11", presence.IPAddr);
+                Assert.Equal(1, server.Received.Single().MessageID);
             }
         }
 
@@ -91,23 +98,13 @@ namespace Security.Tests.Presence
         {
             using (PNServer server = TlsServer("server.pfx"))
             {
-                var manager = new ConnectionManager(TlsConfig(SubscriptionType.SecureReliable, server.Port, 6), false);
-                var presence = new PresenceNotification();
-                var error = new ErrorReport();
-                try
-                {
-                    int result = manager.InitiateConnection(ref presence, ref error);
+                PresenceNotification presence;
+                int result = Subscribe(TlsConfig(SubscriptionType.SecureReliable, server.Port, 6), out presence);
 
-                    Assert.Equal((int)RetVal.Success, result);
-                    Assert.Equal(PresenceState.Present, presence.PresenceState);
-                    Assert.Equal("1001", presence.DeviceId);
-                    Assert.Equal("192.0.2.11", presence.IPAddr);
-                    Assert.Equal(3, server.Received.Single().MessageID);
-                }
-                finally
-                {
-                    manager.StopListener();
-                }
+                Assert.Equal((int)RetVal.Success, result);
+                Assert.Equal(PresenceState.Present, presence.PresenceState);
+                Assert.Equal("1001:192.0.2.11", presence.DeviceId + ":" + presence.IPAddr);
+                Assert.Equal(3, server.Received.Single().MessageID);
             }
         }
 
@@ -165,24 +162,15 @@ namespace Security.Tests.Presence
             // the PN server takes the subscription with its trusted certificate, then calls back with the other CA's
             using (PNServer server = TlsServer("rogue.pfx"))
             {
-                var manager = new ConnectionManager(TlsConfig(SubscriptionType.SecureReliable, server.Port, 4), false);
-                var presence = new PresenceNotification();
-                var error = new ErrorReport();
+                PresenceNotification presence;
+                var refused = Assert.Throws<IACommonException>(() => Subscribe(TlsConfig(SubscriptionType.SecureReliable, server.Port, 4), out presence));
                 var reported = new List<ErrorReport>();
-                try
-                {
-                    var refused = Assert.Throws<IACommonException>(() => manager.InitiateConnection(ref presence, ref error));
-                    ErrorReporter.Instance.SendReportOnError((ref ErrorReport report) => reported.Add(report));
+                ErrorReporter.Instance.SendReportOnError((ref ErrorReport report) => reported.Add(report));
 
-                    Assert.Equal(IACommonErrorCode.Ssl_SSLListenerError, refused.ErrorCode);
-                    Assert.Equal(3, server.Received.Single().MessageID);
-                    Assert.Equal((uint)ErrorCategory.LinkEstablishmentError, reported.Single().ErrCat);
-                    Assert.Equal((uint)IACommonErrorCode.Ssl_SSLListenerError, reported.Single().ErrorID);
-                }
-                finally
-                {
-                    manager.StopListener();
-                }
+                Assert.Equal(IACommonErrorCode.Ssl_SSLListenerError, refused.ErrorCode);
+                Assert.Equal(3, server.Received.Single().MessageID);
+                Assert.Equal((uint)ErrorCategory.LinkEstablishmentError, reported.Single().ErrCat);
+                Assert.Equal((uint)IACommonErrorCode.Ssl_SSLListenerError, reported.Single().ErrorID);
             }
         }
     }
