@@ -1,4 +1,5 @@
 using System;
+using Client.Controller;
 using BL.Core.Interface;
 using BL.Operations;
 using Pritatro.CommonCPS.Server.CommonDBConstants;

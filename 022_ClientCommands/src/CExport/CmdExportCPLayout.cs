@@ -1,4 +1,5 @@
 using System;
+using Client.Controller;
 using Pritatro.CommonCPS.Common.CommonUtility;
 using BL.Compile.Interface;
 using BL.Compile.Service;

@@ -2,13 +2,10 @@
 // libraries post them. Each id is the CPSErrorCodes code of the same name.
 using Pritatro.Common.CustomException;
 
-namespace Pritatro.CommonCPS.Server
+namespace Pritatro.CommonCPS.Server.CommonError
 {
-    public static class CommonError
+    public static class CommonErrorID
     {
-        public static class CommonErrorID
-        {
-            public const CPSErrorCodes ERR_INVALID_IP_ADDRESS = CPSErrorCodes.ERR_INVALID_IP_ADDRESS;
-        }
+        public const CPSErrorCodes ERR_INVALID_IP_ADDRESS = CPSErrorCodes.ERR_INVALID_IP_ADDRESS;
     }
 }
