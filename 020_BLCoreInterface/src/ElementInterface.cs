@@ -75,7 +75,12 @@ namespace BL.Core.Interface
         eEmbed = EmbededSet,
         // the names the radio data operation reads: a top set, an embedded set
         IRecSet = TopSet,
-        EmbededRecSet = EmbededSet
+        EmbededRecSet = EmbededSet,
+        // the names the test tool's commands read: a shared, own or table (top) set, a set referred from a record
+        SHARED = TopSet,
+        Own = TopSet,
+        Table = TopSet,
+        Ref = EmbededSet
     }
 
     public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);
@@ -112,6 +117,7 @@ namespace BL.Core.Interface
         Fleet,
         // the names the constructor, the change log and the model tiering read for a whole configuration
         CONFIG = Configuration,
+        Default = Configuration,
         eOnline = Configuration,
         Full = Configuration,
         FullDocument = Configuration,

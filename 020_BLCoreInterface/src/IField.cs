@@ -26,7 +26,8 @@ namespace BL.Core.Interface
         UnpackMVODynamicFields = SetMVODynamic,
         UnpackTieredOutValues = ResetTieredOutFields,
         _All = FullActions,
-        _SpellCheck = SpellingCheck
+        _SpellCheck = SpellingCheck,
+        NoPack = None
     }
 
     [DataContractAttribute]

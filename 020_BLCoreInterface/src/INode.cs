@@ -198,6 +198,12 @@ namespace BL.Core.Interface
         ConstraintLevelExternal = CrossSet,
         ExternalColumnBasedSharing = CrossSet,
         GlobalTrunked = CrossSet,
+        // the levels the test tool's commands count and set
+        Intra_SET = Set,
+        Intra_TopSet = IntraTopSet,
+        Inter_TopSet = CrossSet,
+        Inter_MVO = CrossMVOSet,
+        Disable = None,
         Intra_Trunked = CrossSet,
         Microcosm = CrossSet,
         RF = CrossSet,

@@ -32,6 +32,25 @@ namespace CommonUtility
             ProductFamily result;
             return System.Enum.TryParse(family, out result) && System.Enum.IsDefined(typeof(ProductFamily), result) ? result : ProductFamily.Unknown;
         }
+
+        /// <summary>
+        /// The name the device layer reports for the family.
+        /// </summary>
+        public static string ToCCCProduectFamily(ProductFamily productFamily)
+        {
+            return productFamily.ToString();
+        }
         #endregion
+    }
+
+    /// <summary>
+    /// FromCCCProductFamily in the extension form that callers use on the device's family name.
+    /// </summary>
+    public static class ProductFamilyConverterExtension
+    {
+        public static ProductFamily FromCCCProductFamily(this string family)
+        {
+            return ProductFamilyConverter.FromCCCProductFamily(family);
+        }
     }
 }

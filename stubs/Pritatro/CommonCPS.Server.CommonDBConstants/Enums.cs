@@ -59,7 +59,30 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         Connect = 0x1000000000L,
         _QUANTAR = 0x2000000000L,
         _MTORADIO = 0x4000000000L,
-        _APXCP = 0x8000000000L
+        _APXCP = 0x8000000000L,
+        // the families the test tool's commands name; Invalid, Default and NONE: none chosen yet
+        Invalid = 0,
+        Default = 0,
+        NONE = 0,
+        HP_APX = 0x10000000000L,
+        CP200 = 0x20000000000L,
+        CP200D = 0x40000000000L,
+        DP2000 = 0x80000000000L,
+        DP3000 = 0x100000000000L,
+        PM400 = 0x200000000000L,
+        RDU = 0x400000000000L,
+        WAVE_PTX = 0x800000000000L,
+        TPG = 0x1000000000000L,
+        SmartZone = 0x2000000000000L,
+        Salto = 0x4000000000000L,
+        ICAII = 0x8000000000000L,
+        ICAIIOD = 0x10000000000000L,
+        Switch = 0x20000000000000L,
+        Repeater = 0x40000000000000L,
+        ParadiseRepeater = 0x80000000000000L,
+        DMR3Controller = 0x100000000000000L,
+        MNIS = 0x200000000000000L,
+        GPM_DMword = 0x400000000000000L
     }
 
     /// <summary>
@@ -79,7 +102,10 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         REFERENCED,
         StrictReferenceSetForImport,
         OutOfBoxConfiguration,
-        ForTieredOut
+        ForTieredOut,
+        // the natures the test tool's commands skip: flag sets, metadata sets
+        FLAG_SET,
+        MetaData
     }
 
     /// <summary>
@@ -110,7 +136,18 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         PCPACType,
         PCRPAC,
         PCR,
-        CPS7
+        CPS7,
+        // the product lines the test tool's commands name
+        Flash,
+        Pritatro,
+        PAC2020,
+        DInternal,
+        CPS1,
+        XPA,
+        PAC1000,
+        DOS,
+        ASTRO25_R2,
+        ADP
     }
 
     public enum RegionName

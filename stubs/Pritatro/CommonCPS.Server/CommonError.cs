@@ -2,10 +2,13 @@
 // libraries post them. Each id is the CPSErrorCodes code of the same name.
 using Pritatro.Common.CustomException;
 
-namespace Pritatro.CommonCPS.Server.CommonError
+namespace Pritatro.CommonCPS.Server
 {
-    public static class CommonErrorID
+    public static class CommonError
     {
-        public const CPSErrorCodes ERR_INVALID_IP_ADDRESS = CPSErrorCodes.ERR_INVALID_IP_ADDRESS;
+        public static class CommonErrorID
+        {
+            public const CPSErrorCodes ERR_INVALID_IP_ADDRESS = CPSErrorCodes.ERR_INVALID_IP_ADDRESS;
+        }
     }
 }
