@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 using BL.Core.Interface;
+using Node = BL.Core.BLNode;
 using Client.Controller;
 using System.Windows.Forms;
 namespace Client.Commands

@@ -618,7 +618,7 @@ namespace BL.Compile.Service
                 }
             }
         }
-        private int CheckFieldList(List<CPLField> CPLFieldList)
+        public static int CheckFieldList(List<CPLField> CPLFieldList)
         {
             int overLapping = 0;
 

@@ -71,9 +71,9 @@ namespace Client.Commands.BEdit
 
                 if (uiField.IsPotentialMVOConsInapplicable)
                 {
-                    bool applicable = ((INodeConstraint)uiField).ConApplicable;
+                    bool applicable = ((INodeConstraint)uiField).ConApplicable != null && ((INodeConstraint)uiField).ConApplicable.Count > 0;
 
-                    string result = string.Format(CultureInfo.InvariantCulture, " {0} \t  {1}\t  {2}\t  ", uiField.URIName(), uiField.UIName, uiField.IsPotentialMVOConsInapplicable?"Y":"N");
+                    string result = string.Format(CultureInfo.InvariantCulture, " {0} \t  {1}\t  {2}\t  ", uiField.URIName(), uiField.UIName, applicable?"Y":"N");
 
                     logSB.AppendLine(result);
                 }

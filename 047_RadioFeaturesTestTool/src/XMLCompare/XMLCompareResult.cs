@@ -25,11 +25,24 @@ namespace RadioFeatures.TestTool.XMLCompare
     /// </summary>
     public class DifferentDetail
     {
+        public DifferentType DiffType { get; set; }
+
         public string RelatevXPath { get; set; }
 
         public string OldValue { get; set; }
 
         public string NewValue { get; set; }
+    }
+
+    /// <summary>
+    /// What differs: a value (an attribute or the text), or a child that only the target (Added) or only the
+    /// source (Missing) has.
+    /// </summary>
+    public enum DifferentType
+    {
+        Value,
+        Added,
+        Missing
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace RadioFeatures.TestTool.XMLCompare
@@ -50,6 +51,18 @@ namespace RadioFeatures.TestTool.XMLCompare
             CompareElement(_source, target, rootPath, results);
             return results;
         }
+
+        /// <summary>
+        /// Compares two PBA documents (packet values as hex): one line per difference, "path: old -> new".
+        /// </summary>
+        public List<string> CompareDecryptPBA(XmlDocument sourceDocument, XmlDocument targetDocument)
+        {
+            XMLComparer comparer = new XMLComparer();
+            comparer.DoBackCmpSource(sourceDocument.OuterXml);
+            return comparer.CmpBackData(targetDocument.OuterXml)
+                .SelectMany(r => r.DifferentList.Select(d => r.XPath + d.RelatevXPath + ": " + d.OldValue + " -> " + d.NewValue))
+                .ToList();
+        }
         #endregion
 
         #region private method
@@ -70,12 +83,12 @@ namespace RadioFeatures.TestTool.XMLCompare
                 }
                 else
                 {
-                    result.DifferentList.Add(new DifferentDetail { RelatevXPath = pair.Key, OldValue = pair.Value.ToString(SaveOptions.DisableFormatting), NewValue = string.Empty });
+                    result.DifferentList.Add(new DifferentDetail { DiffType = DifferentType.Missing, RelatevXPath = pair.Key, OldValue = pair.Value.ToString(SaveOptions.DisableFormatting), NewValue = string.Empty });
                 }
             }
             foreach (var pair in targetChildren.Where(t => !sourceChildren.ContainsKey(t.Key)))
             {
-                result.DifferentList.Add(new DifferentDetail { RelatevXPath = pair.Key, OldValue = string.Empty, NewValue = pair.Value.ToString(SaveOptions.DisableFormatting) });
+                result.DifferentList.Add(new DifferentDetail { DiffType = DifferentType.Added, RelatevXPath = pair.Key, OldValue = string.Empty, NewValue = pair.Value.ToString(SaveOptions.DisableFormatting) });
             }
 
             if (result.DifferentList.Count > 0)
@@ -100,6 +113,7 @@ namespace RadioFeatures.TestTool.XMLCompare
                 {
                     result.DifferentList.Add(new DifferentDetail
                     {
+                        DiffType = oldValue == null ? DifferentType.Added : newValue == null ? DifferentType.Missing : DifferentType.Value,
                         RelatevXPath = relativePath,
                         OldValue = oldValue == null ? string.Empty : name.LocalName + " = " + oldValue,
                         NewValue = newValue == null ? string.Empty : name.LocalName + " = " + newValue
@@ -109,7 +123,7 @@ namespace RadioFeatures.TestTool.XMLCompare
 
             if (!source.HasElements && !target.HasElements && source.Value != target.Value)
             {
-                result.DifferentList.Add(new DifferentDetail { RelatevXPath = relativePath, OldValue = "Text = " + source.Value, NewValue = "Text = " + target.Value });
+                result.DifferentList.Add(new DifferentDetail { DiffType = DifferentType.Value, RelatevXPath = relativePath, OldValue = "Text = " + source.Value, NewValue = "Text = " + target.Value });
             }
         }
 

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using RadioFeatures.TestTool.XMLCompare;
 
-namespace RadioFeatures.TestTool.UIControls
+namespace RadioFeatures.TestTool.XMLCompare
 {
     /// <summary>
     /// Shows the rows of an XML compare: level, path, old and new value.
