@@ -71,7 +71,7 @@ namespace Client.Commands.CExport
                 return;
             }
 
-            string FolderPath = "D:\\TTop\\";
+            string FolderPath = Directory.CreateDirectory("TTop").FullName + Path.DirectorySeparatorChar;
             data = "<?xml version=\"1.0\"?>" + data;
 
 

@@ -49,7 +49,7 @@ namespace Client.Commands.CExport
 
         private void CreateEmptySyncMapXML(PACType pri_PACType, BL.RadioDataHandler.Interface.ISyncMapHandler syncMapHandler)
         {
-            string path = System.IO.Path.GetFullPath(string.Concat("c:\\", pri_PACType.ToString(), "_EmptySyncMapXML.xml"));
+            string path = System.IO.Path.GetFullPath(string.Concat(pri_PACType.ToString(), "_EmptySyncMapXML.xml"));
 
             BL.MapOfSyncProperties.BaseSyncMapHandler syncMap = syncMapHandler as BL.MapOfSyncProperties.BaseSyncMapHandler;
 
