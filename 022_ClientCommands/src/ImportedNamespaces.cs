@@ -20,6 +20,7 @@ namespace Client.Commands.CodeplugView { }
 namespace Client.Controller.Helper { }
 namespace Client.Controller.TestHelper { }
 namespace Client.Migration.ProgramaStatus { }
+namespace Framework.Services.DataAccess { }
 namespace Pritatro.Common.Error { }
 namespace Pritatro.Common.GUICommon { }
 namespace Pritatro.Common.UILib { }

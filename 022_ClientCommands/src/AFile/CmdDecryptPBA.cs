@@ -101,7 +101,7 @@ namespace Client.Commands.AFile
             //DataPartition and DataBlock
             pba.CodeplugData.DataPartitions.Sort((dp1, dp2) =>
                 {
-                    return dp1.PartitionID.CompareTo(dp2.PartitionID);
+                    return dp1.PartitionNumber.CompareTo(dp2.PartitionNumber);
                 });
             foreach (DataPartition dp in pba.CodeplugData.DataPartitions)
             { 
@@ -110,7 +110,7 @@ namespace Client.Commands.AFile
                         int res = db1.BlockType.CompareTo(db2.BlockType);
                         if (res == 0)
                         {
-                            return db1.BlockID.CompareTo(db2.BlockID);
+                            return db1.BlockId.CompareTo(db2.BlockId);
                         }
                         return res;
                     });
