@@ -44,7 +44,7 @@ namespace BL.Utility
             List<ProductFamily> list = new List<ProductFamily>();
             foreach (ProductFamily single in Enum.GetValues(typeof(ProductFamily)))
             {
-                int bits = (int)single;
+                long bits = (long)single;
                 if (bits != 0 && (bits & (bits - 1)) == 0 && (productFamily & single) == single)
                     list.Add(single);
             }

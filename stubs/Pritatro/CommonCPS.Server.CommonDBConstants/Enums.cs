@@ -4,9 +4,9 @@ using System;
 namespace Pritatro.CommonCPS.Server.CommonDBConstants
 {
     /// <summary>
-    /// Product families, one bit each; a set or field names the families it is in with their sum.
+    /// Product families, one bit each; a set or field names the families it is in with their sum. Not [Flags]:
+    /// several names stand for 0, and a flags enum names them all beside a family's own name in ToString.
     /// </summary>
-    [Flags]
     public enum ProductFamily : long
     {
         None = 0,

@@ -119,6 +119,8 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         public byte[] Timestamp { get; set; }
 
+        /// <summary>What the DB keeps beside the record (sync stamps, minimum options): not in the node's XML.</summary>
+        [XmlIgnore]
         public ConfigurationExtention Extention { get; set; }
 
         [CreateBLField]
