@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using BL.Constructor.Interface;
+using BL.Constructor.Service;
+using BL.Core.Interface;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
+using Pritatro.CommonCPS.Server.EntityModel;
+using Xunit;
+
+namespace Security.Tests.Constructor
+{
+    /// <summary>
+    /// The TELTERA MVO rules: the catalogue of versions, models and options, applying an MVO to a document, and
+    /// the options a configuration uses that a radio lacks.
+    /// </summary>
+    public class TieringTests
+    {
+        private readonly IMVOHanlder handler = MVOHandlerFactory.Instance(PACType.TELTERA);
+
+        [Fact]
+        public void CatalogueListsTheSupportedVersionsModelsAndOptions()
+        {
+            Assert.Equal(new[] { "R01.00.00", "R02.00.00" }, handler.GetSupportedVersions(ProductFamily.TELTERA).Select(v => v.ToString()));
+            Assert.Equal("R02.00.00", handler.GetMaxSupportedVersion(ProductFamily.TELTERA).ToString());
+            BLVersion version = new BLVersion("R02.00.00");
+            Assert.Equal(new[] { "TELTERA" }, handler.GetProductIdentifierList(ProductFamily.TELTERA, version, default(RegionName)));
+            Assert.Equal(new[] { "HK2061A", "HK2062A" }, handler.GetModelNumberList(ProductFamily.TELTERA, version, "TELTERA", default(RegionName)));
+
+            Assert.Equal(new[] { "WIFIPSK", "MCS" }, handler.GetAvailableOptions(StoredConfiguration.Mvo("HK2062A")).Select(o => o.OptionID));
+            Assert.Equal(new[] { "WIFIPSK" }, handler.GetAvailableOptions(StoredConfiguration.Mvo("HK2061A")).Select(o => o.OptionID));
+        }
+
+        [Fact]
+        public void AppliedMVOTiersOutFieldsByOptionAndGivesNewRecordsItsDefaults()
+        {
+            IBLDocument doc = BLLoaderFactory.Instance(PACType.TELTERA).OpenBLDocument(
+                StoredConfiguration.WithNetworks(new[] { "Home", "ID_TELTERAWifiEncryption_Lov_WEP" }), ProductFamily.TELTERA, DocMode.Full, StoredConfiguration.Mvo("HK2061A"));
+            IRecSet networks = LoaderTests.Networks(doc);
+            Assert.True(LoaderTests.Field(networks[0], "TELTERAWiFiPassword").TieredOut);
+            Assert.Equal("ID_TELTERAWifiEncryption_Lov_NONE", ((IListField)LoaderTests.Field(networks.AppendRecordWiChildSet(), "TELTERAWiFiEncryption")).Value);
+
+            handler.ApplyMVO(doc, StoredConfiguration.Mvo("HK2062A", "WIFIPSK"));
+
+            Assert.False(LoaderTests.Field(networks[0], "TELTERAWiFiPassword").TieredOut);
+            Assert.Equal("ID_TELTERAWifiEncryption_Lov_WEP", ((IListField)LoaderTests.Field(networks[0], "TELTERAWiFiEncryption")).Value);
+            Assert.Equal("ID_TELTERAWifiEncryption_Lov_WPAWPA2PSK", ((IListField)LoaderTests.Field(networks.AppendRecordWiChildSet(), "TELTERAWiFiEncryption")).Value);
+        }
+
+        [Fact]
+        public void OptionMismatchNamesTheConfigurationOptionsTheRadioLacks()
+        {
+            var arg = new OptionMismatchCheckArg
+            {
+                ProductFamily = ProductFamily.TELTERA,
+                ModelNumber = "HK2062A",
+                ConfigurationOptionList = new List<int> { 0, 1 },
+                RadioPurchaseOptionCollection = new OptionsCollection { new HOption { OptionID = "WIFIPSK", OptionTag = "WIFIPSK" } }
+            };
+
+            Assert.Equal(new[] { "MCS" }, handler.RadioOptionCheck(arg).Select(f => f.OptionID));
+        }
+    }
+}
