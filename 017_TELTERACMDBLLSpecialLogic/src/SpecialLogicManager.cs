@@ -9,6 +9,7 @@ using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.Common.Communication;
 using Pritatro.CommonCPS.Server.EntityModel.DBNodeDataModels;
 using TELTERA.Utility;
+using Configuration = Pritatro.CommonCPS.Server.EntityModel.Configuration;
 
 namespace TELTERA.CMDBLL.SpecialLogic
 {
@@ -161,6 +162,59 @@ namespace TELTERA.CMDBLL.SpecialLogic
 		public override void HandleVATTSDependency(IBLDocument doc, Codeplug codeplug)
 		{
 		}
-		#endregion		
+		#endregion
+
+		#region Not used by TELTERA
+
+		//A TELTERA write sends files, not a codeplug image: there is nothing in a codeplug to check the radio against.
+		public override List<ValidationField> PopulateValidationFields(PbaObject pba, ContextForWriteTarget contextForWriteTarget, ProductFamily productFamily, DeviceInfo devInfo)
+		{
+			return new List<ValidationField>();
+		}
+
+		public override List<ValidationField> PopulateUpgradeValidationFields(PbaObject pba, ContextForWriteTarget contextForWriteTarget, int? changeIndicator, ProductFamily productFamily, DeviceInfo devInfo)
+		{
+			return new List<ValidationField>();
+		}
+
+		public override List<ValidationInfo> PopulateValidationInfosFromPBA(Codeplug codePlug, ContextForWriteTarget contextForWriteTarget)
+		{
+			return new List<ValidationInfo>();
+		}
+
+		public override List<ValidationInfo> PopulateUpgradeValidationInfosFromPBA(Codeplug currentCodeplug, Codeplug targetCodeplug, ContextForWriteTarget contextForWriteTarget)
+		{
+			return new List<ValidationInfo>();
+		}
+
+		public override UpdateDeviceData BuildUpdateDataForCruncher(ref DeviceInfo devInfo, PbaObject upgradedPba, Codeplug codeplug)
+		{
+			return new UpdateDeviceData();
+		}
+
+		public override DeviceInfo GenerateDeviceInfofromBLDocument(IBLDocument doc)
+		{
+			TELTERADeviceInfo radInfo = new TELTERADeviceInfo();
+			radInfo.Family = ProductFamily.TELTERA.ToString();
+			radInfo.CodeplugVersion = doc.CodeplugVersion;
+			return radInfo;
+		}
+
+		public override void PCIValidate(IBLDocument workingDoc, PbaObject currentPBA)
+		{
+		}
+
+		public override void GetWelcomeBitmap(PbaObject pba, IBLDocument doc, ProductFamily productFamily)
+		{
+		}
+
+		public override void GetVoiceAnnouncements(Codeplug codeplug, PbaObject pba, IBLDocument doc)
+		{
+		}
+
+		public override void ProcessLanguageBeforeUpgrade(ContextForWriteTarget contextForWriteTarget, PbaObject TargetPba, Codeplug currentCodeplug)
+		{
+		}
+		#endregion
 	}
 }

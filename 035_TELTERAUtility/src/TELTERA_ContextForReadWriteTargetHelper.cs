@@ -11,6 +11,7 @@ using BL.Compile.Interface;
 using BL.Compile.Interface.Parameters;
 using BL.Constructor.ModelTiering;
 using BL.Core.Interface;
+using NORTAVEL.Constructor.ModelTiering;
 using Pritatro.Common.Communication;
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.Common.Communication.Pba;

@@ -26,5 +26,14 @@ namespace CommonUtility
         {
             return !string.IsNullOrEmpty(modelNumber) && !IsFusion(modelNumber);
         }
+
+        /// <summary>
+        /// True for a model that takes its Wi-Fi list in the legacy form (one characteristic, indexed parameters):
+        /// the Fusion accessories.
+        /// </summary>
+        public static bool DoesRadioNeedsWiFiLegacyConfig(this string modelNumber)
+        {
+            return IsFusion(modelNumber);
+        }
     }
 }

@@ -6,5 +6,38 @@ namespace Pritatro.Common.Communication.CommonUtil
     {
         /// <summary>The name of the radio family as the device layer reports it (e.g. "TELTERA").</summary>
         public string Family { get; set; }
+
+        public string ModelNumber { get; set; }
+
+        public string SerialNumber { get; set; }
+
+        public string IMEI { get; set; }
+
+        public string CodeplugVersion { get; set; }
+
+        public string SoftwareVersion { get; set; }
+
+        /// <summary>The radio's electronic serial number (the key its connection is ciphered with).</summary>
+        public string ESN { get; set; }
+
+        /// <summary>Where the radio is reached.</summary>
+        public ConnectionInfo ConnectionInfo { get; set; }
+    }
+
+    /// <summary>
+    /// A broadband (Android-based) device: its maker as well.
+    /// </summary>
+    public class TELTERADeviceInfo : DeviceInfo
+    {
+        public string ManufacturerName { get; set; }
+    }
+
+    /// <summary>
+    /// How the device layer reaches a radio.
+    /// </summary>
+    public class ConnectionInfo
+    {
+        /// <summary>The radio's address on its link (e.g. its IP address).</summary>
+        public string UniqueAddress { get; set; }
     }
 }

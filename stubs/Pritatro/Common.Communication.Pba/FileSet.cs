@@ -35,5 +35,8 @@ namespace Pritatro.Common.Communication.Pba
         public string URI { get; set; }
 
         public long FileSize { get; set; }
+
+        /// <summary>The file's bytes, where the PBA carries the file itself rather than its URI.</summary>
+        public byte[] FileContent { get; set; }
     }
 }

@@ -41,7 +41,7 @@ namespace Pritatro.Common.Communication.Pba
     /// <summary>
     /// A value read from a radio that a write is checked against.
     /// </summary>
-    public class ValidationInfo
+    public partial class ValidationInfo
     {
     }
 

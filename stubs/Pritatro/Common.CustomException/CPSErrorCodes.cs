@@ -224,6 +224,8 @@ namespace Pritatro.Common.CustomException
         FailedToValidateModelnumber,
         FailtoFillMissedRecords,
         GetMethodFailed,
+        // the TELTERA utility's
+        codInvalidRadioModelNumber,
         // the sync algorithm's and the operations'
         ERR_NOT_SUPPORT_SYNC_DATA_TYPE,
         ERR_LOSE_RADIO_SYNC,

@@ -6,5 +6,10 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     {
         /// <summary>The PBA file that a restore job writes; null for other jobs.</summary>
         public string RestoreTargetPbaFile { get; set; }
+
+        /// <summary>The radio row and its codeplug row that the job fills.</summary>
+        public Radio Radio { get; set; }
+
+        public Codeplug Codeplug { get; set; }
     }
 }
