@@ -29,7 +29,7 @@ namespace Converged.CMDBLL.SpecialLogic
             IRecord radios = doc.Root.GetRecSetOfTopLevel("Radios")[0];
 
             radInfo.CodeplugVersion = doc.CodeplugVersion;
-            radInfo.Family = Pritatro.Common.Communication.CommonUtil.ProductFamily.TELTERA;
+            radInfo.Family = Pritatro.CommonCPS.Server.CommonDBConstants.ProductFamily.TELTERA.ToString();
             radInfo.ModelNumber = (virtualRadioModel.GetField("RadInfoGeneralModelNumber_A8539") as IStrField).Value;
             radInfo.SerialNumber = (radios.GetField("RadInfoGeneralSerialNumber_A9122") as IStrField).Value;
             radInfo.ConnectionInfo = new ConnectionInfo();
