@@ -17,9 +17,10 @@ namespace TELTERA.RadioFeatures.CompileLogic
     public class TELTERACompileManager : CompileManager
     {
         /// <summary>
-        /// The BL path of the radio's model number, which selects the model's CP layout.
+        /// The radio's model number, which selects the model's CP layout: the field of the set VirtualRadioModel
+        /// and the CP field of the block RadioInfo go by this name.
         /// </summary>
-        private const string ModelNumberFieldName = "RadioWideInfo.ModelNumber";
+        private const string ModelNumberFieldName = "RadInfoGeneralModelNumber_A8539";
 
         protected override PACType pacType => PACType.TELTERA;
 

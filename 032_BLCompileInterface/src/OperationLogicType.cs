@@ -9,6 +9,14 @@ namespace BL.Compile.Interface
         CPOperationLogic_Packing,
         CPOperationLoigc_Unpacking,
         CompileValidator,
+        // the binary sync steps that a fixup may report errors of
+        InitXmlFromBin,
+        SyncXmlFromBinToBin,
+        InitBin2BinMaterial,
+        Bin2Bin,
+        SyncXml2bin,
+        SyncXml2BinNoState,
+        SyncBin2Bin,
 
         // the names the compile service runs them under
         PreExecutePackingFixup = BLOperationLogic_Packing,
@@ -18,13 +26,5 @@ namespace BL.Compile.Interface
         PreExecuteCompileValidator = CompileValidator,
         FixupCodeplugOnPacking = CPOperationLogic_Packing,
         FixupCodeplugOnUnpacking = CPOperationLoigc_Unpacking,
-        // the binary sync steps that a fixup may report errors of
-        InitXmlFromBin,
-        SyncXmlFromBinToBin,
-        InitBin2BinMaterial,
-        Bin2Bin,
-        SyncXml2bin,
-        SyncXml2BinNoState,
-        SyncBin2Bin,
     }
 }

@@ -9,17 +9,17 @@ namespace BL.Compile.Interface
         HardwareAndTuning,
         internalData,
         Cfs,
+        // partitions of their own
+        Program,
+        Boot,
+        Factory,
 
         // the names the compiler reads the partitions under
         Normal = Application,
         Secure = Security,
         Tuning = HardwareAndTuning,
         Unknown = None,
-        Invalid = None,
-        // partitions of their own
-        Program,
-        Boot,
-        Factory
+        Invalid = None
     }
 
 }

@@ -23,7 +23,13 @@ namespace BL.Compile.Core.Ish
                 throw new ArgumentNullException("items");
             }
             this.items = items;
-            this.headers = new List<ListHeaderItem>(items.ListHeaders).GetEnumerator();
+            // The collection copies to no array: take the headers one by one.
+            List<ListHeaderItem> headerList = new List<ListHeaderItem>();
+            foreach (ListHeaderItem header in items.ListHeaders)
+            {
+                headerList.Add(header);
+            }
+            this.headers = headerList.GetEnumerator();
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace BL.Compile.Core.Ish.Layouts
 
         public override int Size
         {
-            get { return this.GetEncoding().GetMaxByteCount(this.stringLength); }
+            get { return this.GetEncoding().GetByteCount(new string('0', this.stringLength)); }
         }
 
         public override void Pack(PartitionIOProvider ioProvider, LogHelper logHelper, object value, long dataAreaBaseOffset)
