@@ -57,13 +57,19 @@ namespace TELTERA.ModelTiering.Special
 
         #region PCI
         /// <summary>
-        /// The PCI fields whose minimum host version the given host version reaches, with the bit set.
+        /// The criterion the engine adds to each PCI field: its minimum host version.
+        /// </summary>
+        private const string FirmwareVersionCriterion = "FIRMWARE_VERSION";
+
+        /// <summary>
+        /// The PCI fields whose minimum host version (the criterion "FIRMWARE_VERSION", version) the given host
+        /// version reaches, with the bit set.
         /// </summary>
         public List<KeyValuePair<string, bool>> GetPCIBitsToBeSet(string strHostVersion)
         {
             var hostVersion = new BLVersion(strHostVersion);
             return mte.PCIFieldsAndUpdateCriteria
-                .Where(kv => kv.Value.Any(criteria => criteria.Length > 0 && !(hostVersion < new BLVersion(criteria[0]))))
+                .Where(kv => kv.Value.Any(criteria => criteria[0] == FirmwareVersionCriterion && !(hostVersion < new BLVersion(criteria[1]))))
                 .Select(kv => new KeyValuePair<string, bool>(kv.Key, true)).ToList();
         }
 
@@ -74,7 +80,7 @@ namespace TELTERA.ModelTiering.Special
 
         public List<string> GetPCIFirewareVersions()
         {
-            return mte.PCIFieldsAndUpdateCriteria.Values.SelectMany(l => l).Where(c => c.Length > 0).Select(c => c[0]).Distinct().ToList();
+            return mte.PCIFieldsAndUpdateCriteria.Values.SelectMany(l => l).Where(c => c[0] == FirmwareVersionCriterion).Select(c => c[1]).Distinct().ToList();
         }
 
         public List<string> GetPCIFields()

@@ -47,6 +47,16 @@ namespace Security.Tests.Constructor
         }
 
         [Fact]
+        public void PCIBitsAreSetFromTheirMinimumHostVersionOn()
+        {
+            IBLDocument doc = BLLoaderFactory.Instance(PACType.TELTERA).GenerateDefaultConfigurationStructure(ProductFamily.TELTERA, null, false);
+
+            Assert.Equal(new[] { "R02.00.00" }, handler.GetPCIFirmwareVersionList());
+            Assert.Empty(handler.GetPCIFieldsByFirmware(doc, StoredConfiguration.Mvo("HK2062A"), "R01.00.00"));
+            Assert.Equal(new[] { "MCS" }, handler.GetPCIFieldsByFirmware(doc, StoredConfiguration.Mvo("HK2062A"), "R02.00.00").Select(b => b.Key));
+        }
+
+        [Fact]
         public void OptionMismatchNamesTheConfigurationOptionsTheRadioLacks()
         {
             var arg = new OptionMismatchCheckArg
