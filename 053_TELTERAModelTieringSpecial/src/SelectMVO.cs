@@ -1,108 +1,15 @@
-using System.Collections.Generic;
-using System.Linq;
-using BL.Constructor.ModelTiering;
-using BL.Constructor.ModelTiering.Engine;
-using BL.Core.Interface;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
-using Pritatro.CommonCPS.Server.EntityModel;
 
 namespace TELTERA.ModelTiering.Special
 {
     /// <summary>
-    /// The TELTERA MVO catalogue (versions, product identifiers, models, options), read from its HOptions,
-    /// AliasMap and SupportedVersions.
+    /// The TELTERA MVO catalogue, read from the TELTERA tiering files.
     /// </summary>
-    public class SelectMVO : ISelectMVO
+    public class SelectMVO : ASTRO.ModelTiering.Special.SelectMVO
     {
-        private const string FPSOptionsIdentifier = "SupportedFPSOptions";
-
-        public List<SupportVersion> GetSupportedVersions(ProductFamily productFamily)
+        protected override PACType Pac
         {
-            return ModelTieringUtility.FindSupportedVerByProductFamily(TELTERATiering.CreateEngine(null).ModelTieringSupportedVersions, productFamily);
-        }
-
-        public IList<string> GetProductIdentifierList(ProductFamily productFamily, BLVersion version, RegionName region)
-        {
-            return TELTERATiering.CreateEngine(null).ModelTieringHOptions.ProductIdentifiers
-                .SelectMany(p => p.ProductIdentifierNames).Select(n => n.name)
-                .Where(n => n != FPSOptionsIdentifier).Distinct().ToList();
-        }
-
-        public IList<string> GetModelNumberList(ProductFamily productFamily, BLVersion Version, string productIdentifier, RegionName region)
-        {
-            return TELTERATiering.CreateEngine(null).ModelTieringHOptions.ProductIdentifiers
-                .Where(p => p.ProductIdentifierNames.Any(n => n.name == productIdentifier))
-                .SelectMany(p => p.Models).Select(m => m.name).Distinct().ToList();
-        }
-
-        public List<HOption> GetAvailableOptionForModel(MVOEntry mvoEntry)
-        {
-            return TELTERATiering.CreateEngine(mvoEntry).GetAvailableOptionForModel()
-                .Select(o => new HOption { OptionID = o, OptionTag = o }).ToList();
-        }
-
-        public List<string> GetAvailableOptionForTest(string modelNumber)
-        {
-            return TELTERATiering.CreateEngine(new MVOEntry { ModelNumber = modelNumber }).GetAvailableOptionForModel();
-        }
-
-        public List<OptionDesc> GetHOptions(string modelNumber, string flashCode)
-        {
-            return GetAvailableOptionForTest(modelNumber).Select(o => new OptionDesc { OptionID = o, OptionTag = o }).ToList();
-        }
-
-        public HashSet<string> GetAvailableOptionForSupportedVersion(ProductFamily productFamily)
-        {
-            return TELTERATiering.CreateEngine(null).GetAvailableOptionForSupportedVersion();
-        }
-
-        public List<HOption> GetFPSOptions()
-        {
-            var options = new Dictionary<string, bool> { { FPSOptionsIdentifier.ToUpperInvariant(), true } };
-            return TELTERATiering.CreateEngine(options, string.Empty).GetAvailableOptionForModel()
-                .Select(o => new HOption { OptionID = o, OptionTag = o }).ToList();
-        }
-
-        public bool CheckModelNumberInAliasMap(ProductFamily productFamily, string modelNumber, string aliasName)
-        {
-            return CheckAliasIsTure(new MVOEntry { Productfamily = productFamily, ModelNumber = modelNumber }, aliasName);
-        }
-
-        /// <summary>
-        /// Whether the alias of the AliasMap holds for the MVO's model, options and version.
-        /// </summary>
-        public bool CheckAliasIsTure(MVOEntry mvo, string aliasName)
-        {
-            var options = TELTERATiering.BuildOptions(mvo);
-            TELTERATiering.CreateEngine(options, mvo.GetVersion());
-            bool value;
-            return options.TryGetValue(aliasName, out value) && value;
-        }
-
-        /// <summary>
-        /// TELTERA radios have no FPS fields.
-        /// </summary>
-        public List<string> GetFPSFieldsName(MVOEntry mvoEntry, BLVersion SecurityPartitionVersion)
-        {
-            return new List<string>();
-        }
-
-        public List<HOption> GetFPSEnabledOptions(MVOEntry mvoEntry, Dictionary<string, string> fpsFieldsValue)
-        {
-            return new List<HOption>();
-        }
-
-        public Dictionary<string, string> ConvertFPSFieldsToGUIValue(MVOEntry mvoEntry, Dictionary<string, string> fpsFieldsValue)
-        {
-            return fpsFieldsValue;
-        }
-
-        /// <summary>
-        /// The document's product line and codeplug version.
-        /// </summary>
-        public MVOEntry GetMVOEntryFromBLDocument(IBLDocument doc)
-        {
-            return new MVOEntry { Productfamily = doc.ProductLine, Version = new BLVersion(doc.CodeplugVersion) };
+            get { return PACType.TELTERA; }
         }
     }
 }

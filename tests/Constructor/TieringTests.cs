@@ -11,7 +11,7 @@ namespace Security.Tests.Constructor
 {
     /// <summary>
     /// The TELTERA MVO rules: the catalogue of versions, models and options, applying an MVO to a document, and
-    /// the options a configuration uses that a radio lacks.
+    /// the options a configuration uses that a radio lacks; Converged's tiering classes found by name.
     /// </summary>
     public class TieringTests
     {
@@ -68,6 +68,17 @@ namespace Security.Tests.Constructor
             };
 
             Assert.Equal(new[] { "MCS" }, handler.RadioOptionCheck(arg).Select(f => f.OptionID));
+        }
+
+        [Fact]
+        public void ConvergedTieringClassesAreFoundByTheProductLineName()
+        {
+            // Converged's metadata (ABCPlus) is not here: only the calls that need none.
+            IMVOHanlder converged = MVOHandlerFactory.Instance(PACType.Converged);
+            var fpsValues = new Dictionary<string, string> { { "FPSField", "1" } };
+
+            Assert.Same(fpsValues, converged.ConvertFPSFieldsToGUIValue(new MVOEntry { Productfamily = ProductFamily.Converged }, fpsValues));
+            Assert.Empty(converged.GetOptionsCollection(ProductFamily.Converged, null));
         }
     }
 }

@@ -3,12 +3,12 @@ using BL.Constructor.ModelTiering.Engine;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 
-namespace TELTERA.ModelTiering.Special
+namespace ASTRO.ModelTiering.Special
 {
     /// <summary>
-    /// The tiering engine of the TELTERA product line for one model, version and option set.
+    /// The tiering engine of a product line for one model, version and option set.
     /// </summary>
-    internal static class TELTERATiering
+    internal static class Tiering
     {
         /// <summary>
         /// The option dictionary the expressions read: the model number and the MVO's options, upper-cased, set.
@@ -37,14 +37,14 @@ namespace TELTERA.ModelTiering.Special
             return options;
         }
 
-        internal static CModelTieringEngine CreateEngine(MVOEntry mvo)
+        internal static CModelTieringEngine CreateEngine(PACType pac, MVOEntry mvo)
         {
-            return CreateEngine(BuildOptions(mvo), mvo == null || mvo.Version == null ? string.Empty : mvo.Version.ToString());
+            return CreateEngine(pac, BuildOptions(mvo), mvo == null || mvo.Version == null ? string.Empty : mvo.Version.ToString());
         }
 
-        internal static CModelTieringEngine CreateEngine(Dictionary<string, bool> options, string version)
+        internal static CModelTieringEngine CreateEngine(PACType pac, Dictionary<string, bool> options, string version)
         {
-            return new CModelTieringEngine(PACType.TELTERA, true, options, version);
+            return new CModelTieringEngine(pac, true, options, version);
         }
     }
 }
