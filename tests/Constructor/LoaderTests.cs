@@ -50,6 +50,7 @@ namespace Security.Tests.Constructor
             IRecSet model = doc.Root.GetRecSetOfTopLevel("VirtualRadioModel");
             Assert.Equal("HK2062A", ((IStrField)Field(model[0], "RadInfoGeneralModelNumber_A8539")).Value);
             Assert.Equal("R02.00.00", doc.CodeplugVersion);
+            Assert.Equal(1, doc.Root.GetRecSetOfTopLevel("WiFiList").TotalNum);
         }
 
         [Fact]
