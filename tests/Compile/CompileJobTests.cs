@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using BL.Compile.Data;
+using BL.Compile.Interface;
+using BL.Compile.Metadata.Service;
+using BL.Compile.Service;
+using BL.Constructor.Service;
+using BL.Core.Interface;
+using BL.Core.Service;
+using Pritatro.Common.Communication.CommonUtil;
+using Pritatro.Common.Communication.Pba;
+using Pritatro.Common.CustomException;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
+using Pritatro.CommonCPS.Server.EntityModel;
+using Security.Tests.Constructor;
+using Xunit;
+
+namespace Security.Tests.Compile
+{
+    /// <summary>
+    /// The TELTERA compile jobs through the compile service, as the program joins it: a configuration from the
+    /// constructor compiled into a PBA by the TELTERA compile plug-in and the TELTERA CP layout, the PBA opened back,
+    /// exported to XML, the layout loaded and exported, and a value that its layout cannot hold refused.
+    /// </summary>
+    public class CompileJobTests : IDisposable
+    {
+        private static readonly ICompileService Compiler = CompileServiceSingleton.Instance;
+
+        private static readonly DeviceInfo Device = new DeviceInfo { Family = "TELTERA" };
+
+        public void Dispose()
+        {
+            DocumentFactorySingleTon.Factory.DisposeAllDocument();
+        }
+
+        /// <summary>
+        /// The MVO a radio reports: model, codeplug version and its (here no) options.
+        /// </summary>
+        private static MVOEntry Mvo()
+        {
+            return new MVOEntry { Productfamily = ProductFamily.TELTERA, ModelNumber = "HK2062A", Version = new BLVersion("R02.00.00"), Options = new List<HOption>() };
+        }
+
+        /// <summary>
+        /// The default configuration of the constructor, with two Wi-Fi networks added by the user.
+        /// </summary>
+        private static IBLDocument Configuration()
+        {
+            IBLDocument doc = BLLoaderFactory.Instance(PACType.TELTERA).GenerateDefaultConfiguration(ProductFamily.TELTERA, Mvo(), false);
+            IRecSet networks = LoaderTests.Networks(doc);
+            networks.AppendRecordsWiChildSet(2);
+            DocumentFactorySingleTon.Factory.BeginEditDocument(doc);
+            networks[0].GetField<IStrField>("TELTERAWiFiSSID").Value = "Depot";
+            networks[0].GetField<IListField>("TELTERAWiFiEncryption").Value = "ID_TELTERAWifiEncryption_Lov_WEP";
+            networks[0].GetField<IStrField>("TELTERAWiFiPassword").Value = "secret";
+            networks[1].GetField<IStrField>("TELTERAWiFiSSID").Value = "Field";
+            return doc;
+        }
+
+        /// <summary>
+        /// The values a document holds: its model number and each network's SSID, encryption and password.
+        /// </summary>
+        private static List<string> Values(IBLDocument doc)
+        {
+            var values = new List<string> { doc.Root.GetRecSetOfTopLevel("VirtualRadioModel")[0].GetField<IStrField>("RadInfoGeneralModelNumber_A8539").Value };
+            foreach (IRecord network in LoaderTests.Networks(doc))
+            {
+                values.Add(network.GetField<IStrField>("TELTERAWiFiSSID").Value + "|" + network.GetField<IListField>("TELTERAWiFiEncryption").Value
+                    + "|" + network.GetField<IStrField>("TELTERAWiFiPassword").Value);
+            }
+            return values;
+        }
+
+        [Fact]
+        public void DefaultConfigurationCompilesIntoAPbaFile()
+        {
+            PbaObject pba = Compiler.Compile(Configuration());
+            pba.Serialize("TELTERA.pba");
+
+            PbaObject file = PbaObject.DeserializeFrom("TELTERA.pba");
+            Assert.Equal("R02.00.00", file.CodeplugData.CPVersion);
+            DataPartition partition = Assert.Single(file.CodeplugData.DataPartitions);
+            Assert.Equal((byte)PartitionType.Normal, partition.PartitionNumber);
+            // The model number's composite item, the Wi-Fi list's header and its one listlet.
+            Assert.Equal(new ushort[] { 0x100, 0x200, 0x201 }, partition.DataBlocks.Select(b => b.BlockType));
+            byte[] radioInfo = partition.DataBlocks[0].PacketValue;
+            Assert.Equal(1 + 16 + 2, radioInfo.Length);
+            Assert.Equal("HK2062A", Encoding.ASCII.GetString(radioInfo, 1, 7));
+        }
+
+        [Fact]
+        public void PbaOpensIntoTheDocumentItWasCompiledFrom()
+        {
+            IBLDocument doc = Configuration();
+            Compiler.Compile(doc).Serialize("TELTERA.pba");
+            PbaObject pba = PbaObject.DeserializeFrom("TELTERA.pba");
+
+            MVOEntry mvo = Compiler.GenerateMVOEntryFromPBA(pba, ProductFamily.TELTERA, Device);
+            IBLDocument opened = BLLoaderFactory.Instance(PACType.TELTERA).GenerateDefaultConfigurationStructure(ProductFamily.TELTERA, mvo, true);
+            DocumentFactorySingleTon.Factory.BeginConstructDocument(opened);
+            opened = Compiler.Decompile(opened, pba, Device);
+
+            Assert.Equal("HK2062A", mvo.ModelNumber);
+            Assert.Equal(doc.CodeplugVersion, opened.CodeplugVersion);
+            Assert.Equal(Values(doc), Values(opened));
+        }
+
+        [Fact]
+        public void CPDocumentAndPbaExportToXml()
+        {
+            PbaObject pba = Compiler.Compile(Configuration());
+
+            ICPDocument cpDoc = Compiler.Decompile(ProductFamily.TELTERA, pba, Device);
+            List<ICPListEntry> entries = cpDoc["Wifi"][0].CPListEntries;
+            Assert.Equal(new object[] { "Depot", "Field" }, entries.Select(e => e["TELTERAWiFiSSID"].CPValue));
+            Assert.Equal(1L, Convert.ToInt64(entries[0]["TELTERAWiFiEncryption"].CPValue));
+
+            XElement xml = XElement.Parse(Compiler.ConvertPBA2XML(pba, ProductFamily.TELTERA, Device));
+            Assert.Equal(new[] { "RadioInfo", "Wifi" }, xml.Elements("BLOCK").Select(b => (string)b.Attribute("Name")));
+            XElement entry = xml.Elements("BLOCK").Last().Element("BLOCK_RECORD").Elements("LIST_ENTRY").First();
+            Assert.Equal(new[] { "Depot", "1", "secret" }, entry.Elements("FIELD").Select(f => (string)f.Attribute("Value")));
+        }
+
+        [Fact]
+        public void CPLayoutLoadsAndExports()
+        {
+            CPLayout layout = CompileMetadataServiceSingleton.Instance.CPLayout.GetCPLayout(ProductFamily.TELTERA, "R02.00.00", Mvo().IDString);
+            CPLPartition partition = Assert.Single(layout.PartitionList);
+            partition.Serialize("TELTERA.CPLayout.xml");
+
+            CPLPartition exported = CPLPartition.DeserializeFrom("TELTERA.CPLayout.xml");
+            Assert.Equal(PartitionType.Normal, exported.Type);
+            Assert.Equal(new[] { "RadioInfo", "Wifi" }, exported.CPLBlockList.Select(b => b.Name));
+            CPLListBlock wifi = Assert.IsType<CPLListBlock>(Assert.Single(exported.CPLBlockList[1].CPBlkParamList));
+            Assert.Equal(16, wifi.ListCapacity);
+            Assert.Equal(new[] { "TELTERAWiFiSSID:0", "TELTERAWiFiEncryption:32", "TELTERAWiFiPassword:33" },
+                exported.CPLBlockList[1].CPLFieldList.Select(f => f.Name + ":" + f.ByteOffset));
+        }
+
+        [Fact]
+        public void FieldValueThatDoesNotFitItsLayoutIsRefused()
+        {
+            PbaObject pba = Compiler.Compile(Configuration());
+            ICPDocument cpDoc = Compiler.Decompile(ProductFamily.TELTERA, pba, Device);
+            // The encryption is one byte in the layout.
+            cpDoc["Wifi"][0].CPListEntries[0]["TELTERAWiFiEncryption"].CPValue = 256L;
+
+            CommonException error = Assert.Throws<CommonException>(() => Compiler.Compile(cpDoc, pba, Device));
+            Assert.Equal(CommonErrorCode.CPSFailedToCompile, error.ErrorCode);
+            Exception cause = error;
+            while (cause.InnerException != null)
+            {
+                cause = cause.InnerException;
+            }
+            Assert.IsType<OverflowException>(cause);
+        }
+    }
+}
