@@ -170,8 +170,10 @@ namespace BL.Core.Interface
         // the names the levels are read under
         CONSTRAINTNONE = None,
         Critical = None,
-        Root = Set,
-        FieldType = Set,
+        // a node's properties (validity, visibility, editability, value setters) call at root and field-type level:
+        // a constraint of any level runs there, as far as the document's own level allows
+        Root = Full,
+        FieldType = Full,
         Value = Set,
         Record = IntraTopSet,
         InternalSet = IntraTopSet,
