@@ -31,9 +31,14 @@ namespace BL.Core.ConstraintsBuilder
             Attach(recSet, recSet.Name, Attri.RECORDSET);
         }
 
+        /// <summary>
+        /// A field whose rules include a ValidAll method also gets its set's proxy node, through which the set
+        /// validates that field of all its records at once.
+        /// </summary>
         public void AttachField(IField field)
         {
             Attach(field, field.RecSet.Name, field.Name);
+            ((INodeInternal)field).ValidateAllCons_Initialize();
         }
 
         private void Attach(INode node, string setName, string nodeName)
