@@ -108,6 +108,18 @@ namespace Security.Tests.Constraints
             return doc.GetInvalidNodeList().Select(n => n.Name + ":" + n.InvalidError.MsgCode).ToArray();
         }
 
+        /// <summary>
+        /// The radio (Radios) that the per-model rules read: a configuration opened from a radio holds it, with the
+        /// model number of the radio's MVO.
+        /// </summary>
+        [Fact]
+        public void AConfigurationOpenedFromARadioHoldsTheRadiosModel()
+        {
+            IBLDocument doc = loader.OpenConfiguraitonFromRadio(Stored(), StoredConfiguration.Mvo("HK2062A", "WIFIPSK"));
+
+            Assert.Equal("HK2062A", ((IStrField)LoaderTests.Field(doc.Root.GetRecSetOfTopLevel("Radios")[0], "ModelNumber")).Value);
+        }
+
         [Fact]
         public void AnApnEntryNeedsEachOfItsFields()
         {
