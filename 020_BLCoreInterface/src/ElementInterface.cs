@@ -59,7 +59,7 @@ namespace BL.Core.Interface
         Top = TopSet,
         Top_Level = TopSet,
         // set types of their own
-        Virtual,
+        Virtual = EmbededSet + 1,
         VIRTUAL = Virtual,
         Option,
         ConstraintSet,

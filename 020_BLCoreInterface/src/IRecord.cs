@@ -45,7 +45,7 @@ namespace BL.Core.Interface
         ByUser = New,
         Aggregation = New,
         [EnumMemberAttribute]
-        NOT_SUB_REC = 0x08
+        NOT_SUB_REC = 0x10
     }
 
     [ServiceContract]

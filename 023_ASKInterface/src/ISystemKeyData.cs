@@ -57,8 +57,8 @@ namespace ASK.Interface
         LEGACY_KEY_FILE,
         AZMAN,
         ASK,
-        LEGACY = LEGACY_KEY_FILE,
         MERGED,
+        LEGACY = LEGACY_KEY_FILE,
     }
 
     /// <summary>

@@ -23,8 +23,6 @@ namespace BL.Constructor.Interface
         /// </summary>
         DEPOT,
         PACK,
-        None = NONE,
-        New = NEW,
         Other,
         Template,
         Create,
@@ -45,7 +43,9 @@ namespace BL.Constructor.Interface
         Pack_CP,
         PCR_ImportPBAFile,
         ActionTypeNormalConstruct,
-        ActionTypeOpenForErrorFix
+        ActionTypeOpenForErrorFix,
+        None = NONE,
+        New = NEW
     }
 
     /// <summary>
