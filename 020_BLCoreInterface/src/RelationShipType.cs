@@ -1,4 +1,4 @@
-namespace BL.Utility
+namespace BL.Core.Interface
 {
     /// <summary>
     /// How a set of the metadata hangs under its parent (DBNode.Type of a set, compared by name): a top set
@@ -10,6 +10,10 @@ namespace BL.Utility
         StraightRelationship,
         OverridingRelationship,
         Containment,
-        Aggregation
+        Aggregation,
+        // the names BL.Operations reads: a set embedded in its top set's records, the configuration's own set
+        Relationship,
+        SetTypeEmbededd,
+        Configuration
     }
 }
