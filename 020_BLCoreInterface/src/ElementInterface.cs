@@ -75,7 +75,13 @@ namespace BL.Core.Interface
         eEmbed = EmbededSet,
         // the names the radio data operation reads: a top set, an embedded set
         IRecSet = TopSet,
-        EmbededRecSet = EmbededSet
+        EmbededRecSet = EmbededSet,
+        // the names the operations read: a top set, an embedded set; and set types of their own, a set of copied records
+        // and a set whose records repeat per record of its parent
+        NormalSet = TopSet,
+        SetTypeEmbededd = EmbededSet,
+        CopySet,
+        Repeated
     }
 
     public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);
@@ -120,7 +126,12 @@ namespace BL.Core.Interface
         Edit = set,
         Local = set,
         SET = set,
-        ViewDocument = DOCUMENT_READONLY
+        ViewDocument = DOCUMENT_READONLY,
+        // the names the operations read: a configuration as constructed, a set document, a read-only document
+        DocMode_View = View,
+        DocMode_Edit = Edit,
+        SetOnly = set,
+        DocModeReadonly = DOCUMENT_READONLY
     }
 
     public static class DefaultSets

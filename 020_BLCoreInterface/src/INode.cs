@@ -202,7 +202,9 @@ namespace BL.Core.Interface
         Microcosm = CrossSet,
         RF = CrossSet,
         Level0 = None,
-        Level5 = Full
+        Level5 = Full,
+        // the level the operations set while they fill a document with records
+        Deep = Full
     }
     
 

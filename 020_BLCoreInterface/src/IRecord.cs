@@ -44,6 +44,8 @@ namespace BL.Core.Interface
         // the names the constructor reads for records that a user or the constructor adds
         ByUser = New,
         Aggregation = New,
+        // the name the operations read for the records of a new configuration
+        Created = New,
         [EnumMemberAttribute]
         NOT_SUB_REC = 0x08
     }

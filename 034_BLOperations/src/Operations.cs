@@ -453,7 +453,7 @@ namespace BL.Operations
             try
             {
                 BeginConstructDocument(doc);
-                return BLOperationInternalUtilitiy.Compile(doc, runSpellcheck: true);
+                return BLOperationInternalUtilitiy.Compile(doc, runSpellCheck: false);
             }
             catch (Exception ex)
             {
@@ -1189,7 +1189,7 @@ namespace BL.Operations
                     {
                         if (!string.IsNullOrEmpty(((item as INodeSet)["SetName"] as IStrField).Value))
                         {
-                            (((item as INodeSet)["SetName"] as IStrField).ForceSetValue(string.Empty));
+                            ((item as INodeSet)["SetName"] as IStrField).ForceSetValue(string.Empty);
                         }
                     }
                 }

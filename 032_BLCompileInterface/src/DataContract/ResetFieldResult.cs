@@ -4,6 +4,11 @@ namespace BL.Compile.Interface.DataContract
     {
         ResetDone, 
         ResetFailed,
-        ResetByPassed      
+        ResetByPassed,
+
+        // the names the operations read: the field took the new value, it was at that value already, it kept its value
+        Reseted = ResetDone,
+        NotResetedEqualToDefValue = ResetByPassed,
+        NotReseted = ResetFailed
     }
 }

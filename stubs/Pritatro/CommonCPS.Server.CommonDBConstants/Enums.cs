@@ -59,7 +59,13 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         Connect = 0x1000000000L,
         _QUANTAR = 0x2000000000L,
         _MTORADIO = 0x4000000000L,
-        _APXCP = 0x8000000000L
+        _APXCP = 0x8000000000L,
+        // the names the operations read: no family, a family read from a radio that is none, the all-family mark
+        NONE = 0,
+        Null = 0,
+        INVALID = 0,
+        Max = ~0,
+        REFLEX = 0x10000000000L
     }
 
     /// <summary>
@@ -79,7 +85,12 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         REFERENCED,
         StrictReferenceSetForImport,
         OutOfBoxConfiguration,
-        ForTieredOut
+        ForTieredOut,
+        // the natures the operations read: a set whose records load with the records that refer to them, a set made
+        // at run time, and one made at run time that a static set also refers to
+        ForceLoad,
+        Dynamic,
+        DynamicAndIsStaticReferenced
     }
 
     /// <summary>
@@ -110,7 +121,10 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         PCPACType,
         PCRPAC,
         PCR,
-        CPS7
+        CPS7,
+        // the product lines the operations name for their own rules
+        STREAMLINE_II,
+        PCR_BP
     }
 
     public enum RegionName
