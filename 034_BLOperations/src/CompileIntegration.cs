@@ -14,6 +14,7 @@ using BL.Constructor.Interface.MinimalBaseline;
 using BL.Constructor.Interface.Object;
 using BL.Constructor.Service;
 using BL.Core.Interface;
+using BL.Core.Service;
 using BL.DBUpgrade;
 using BL.Operations.Interfaces;
 using BL.Operations.PacSpecialLogic.Service;

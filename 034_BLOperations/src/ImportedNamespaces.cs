@@ -57,13 +57,3 @@ namespace PCR.Upgrade.Operations
     {
     }
 }
-
-namespace ASTRO.RadioFeatures.Utility
-{
-    /// <summary>
-    /// BL.Operations imports this namespace and takes no member of it; this marker keeps it declared.
-    /// </summary>
-    internal static class UtilityNamespace
-    {
-    }
-}

@@ -12,7 +12,7 @@ namespace BL.Constructor.Interface
         /// <param name="node">The node.</param>
         /// <param name="v">The VI.</param>
         /// <param name="context">The context.</param>
-        public static void Accept(this DBNode node, IVisitor v, object context)
+        public static void Accept(this DBNode node, IVisitor v, object context = null)
         {
             object ctx = null;
             // Fields are leaves: the VisitField result is dropped and nothing below is visited.

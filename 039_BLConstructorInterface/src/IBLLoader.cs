@@ -64,8 +64,8 @@ namespace BL.Constructor.Interface
         IBLDocument AppendDefaultRadioStructure2Configuration(IBLDocument configDoc, MVOEntry mvoEntry);
         IBLDocument AppendDefaultRadioRecord2Configuration(IBLDocument configDoc, MVOEntry mvoEntry);
         IBLDocument UpdateBLDocument(IBLDocument doc, DBNode dbNode);
-        IBLDocument GenerateDefaultConfiguration(ProductFamily productFamily, MVOEntry mvoEntry, bool isAddToMax);
-        IBLDocument GenerateDefaultConfigurationStructure(ProductFamily productFamily, MVOEntry mvoEntry, bool isForCompile);
+        IBLDocument GenerateDefaultConfiguration(ProductFamily productFamily, MVOEntry mvoEntry, bool isAddToMax = false);
+        IBLDocument GenerateDefaultConfigurationStructure(ProductFamily productFamily, MVOEntry mvoEntry, bool isForCompile = false);
         IBLDocument CreateDefStructureOfSet(string setName, MVOEntry mvoEntry = null);
         void AppendVirtualRadionInfoStructure(IBLDocument doc, MVOEntry mvoEntry);
         List<string> RetrieveSharedSetList(PACType pacType);

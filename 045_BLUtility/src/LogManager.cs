@@ -63,6 +63,10 @@ namespace BL.Utility
 
             Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2}: {3}",
                 DateTime.Now, level, Name, text));
+            if (level == "Error")
+            {
+                MemoryErrorLog.Instance.Add(Name + ": " + text);
+            }
         }
         #endregion
     }

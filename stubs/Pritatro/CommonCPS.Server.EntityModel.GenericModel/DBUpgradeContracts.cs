@@ -28,6 +28,20 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         public SyncData SyncData { get; set; }
 
         public Dictionary<Guid, SyncDataSourceRecordDataCarrier> SyncRecords { get; set; }
+
+        /// <summary>The configuration's own node with its changed fields.</summary>
+        public DBNode ConfigurationRootNodeChanges { get; set; }
+
+        /// <summary>The UUIDs of the top records that the changes touch.</summary>
+        public List<string> AllChangesImpactedTopSetUuids { get; set; }
+
+        /// <summary>The ancestors of the changed records.</summary>
+        public List<RecordSummary> ChangedAncestorRecordSumaries { get; set; }
+
+        /// <summary>Whether the PCIs the configuration uses changed, and the ones it uses now.</summary>
+        public bool UsedPCIsChanged { get; set; }
+
+        public OptionsCollection UsedPCIs { get; set; }
     }
 
     public partial class RelationshipMap

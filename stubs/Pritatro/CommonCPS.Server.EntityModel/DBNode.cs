@@ -69,6 +69,9 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     [Serializable]
     public class RefSet : DBNode
     {
+        /// <summary>The referred records load with the records that refer to them.</summary>
+        [XmlAttribute]
+        public bool IsForceLoadSet { get; set; }
     }
 
     /// <summary>
@@ -119,7 +122,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         public byte[] Timestamp { get; set; }
 
-        public ConfigurationExtention Extention { get; set; }
+        public RSExtentions Extention { get; set; }
 
         [CreateBLField]
         public string SetName { get; set; }

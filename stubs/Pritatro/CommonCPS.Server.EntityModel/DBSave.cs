@@ -62,7 +62,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         public byte[] Timestamp { get; set; }
 
-        public ConfigurationExtention Extention { get; set; }
+        public RSExtentions Extention { get; set; }
 
         public string SetName { get; set; }
 

@@ -36,10 +36,10 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     }
 
     /// <summary>
-    /// What the DB keeps beside a configuration.
+    /// What the DB keeps beside a record: the options it needs at least.
     /// </summary>
     [Serializable]
-    public partial class ConfigurationExtention
+    public class RSExtentions
     {
         public OptionsCollection MinimumOptions { get; set; }
     }
@@ -67,5 +67,8 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     public class APXConfiguration : Configuration
     {
         public string OriginalModelNumber { get; set; }
+
+        /// <summary>The PCIs the configuration uses.</summary>
+        public OptionsCollection UsedPCIs { get; set; }
     }
 }

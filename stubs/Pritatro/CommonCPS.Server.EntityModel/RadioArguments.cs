@@ -31,7 +31,7 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         public Codeplug WorkingCodeplug { get; set; }
 
-        public List<HOption> MismatchOptions { get; set; }
+        public List<RadioFeatureSet> MismatchOptions { get; set; }
 
         public IList<string> AppOptions { get; set; }
 
