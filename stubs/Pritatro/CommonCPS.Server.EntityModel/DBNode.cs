@@ -122,6 +122,8 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         public byte[] Timestamp { get; set; }
 
+        /// <summary>What the DB keeps beside the record (minimum options): not in the node's XML.</summary>
+        [XmlIgnore]
         public RSExtentions Extention { get; set; }
 
         [CreateBLField]
