@@ -40,9 +40,9 @@ namespace RMCBLL
             return _EditorOperations;
         }
 
-        private static IDBUpgradeOperations _DBUpgradeOperations = new RMCBLL.Interfaces.DBUpgradeOperations();
+        private static RMCBLL.Interfaces.IDBUpgradeOperations _DBUpgradeOperations = new RMCBLL.Interfaces.DBUpgradeOperations();
 
-        public static IDBUpgradeOperations Get_DBUpgradeOperations_SingleInstance()
+        public static RMCBLL.Interfaces.IDBUpgradeOperations Get_DBUpgradeOperations_SingleInstance()
         {
             return _DBUpgradeOperations;
         }
