@@ -81,7 +81,12 @@ namespace BL.Core.Interface
         NormalSet = TopSet,
         SetTypeEmbededd = EmbededSet,
         CopySet,
-        Repeated
+        Repeated,
+        // the names the test tool's commands read: a shared, own or table (top) set, a set referred from a record
+        SHARED = TopSet,
+        Own = TopSet,
+        Table = TopSet,
+        Ref = EmbededSet
     }
 
     public delegate void ConValidAllInOne(IRecSet set, IDictionary<INode, bool> result);
@@ -118,6 +123,7 @@ namespace BL.Core.Interface
         Fleet,
         // the names the constructor, the change log and the model tiering read for a whole configuration
         CONFIG = Configuration,
+        Default = Configuration,
         eOnline = Configuration,
         Full = Configuration,
         FullDocument = Configuration,

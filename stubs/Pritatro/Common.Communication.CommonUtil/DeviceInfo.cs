@@ -2,6 +2,7 @@
 // connected radio. Only the members that the parts use.
 namespace Pritatro.Common.Communication.CommonUtil
 {
+    [System.Serializable]
     public class DeviceInfo
     {
         /// <summary>The name of the radio family as the device layer reports it (e.g. "TELTERA").</summary>
@@ -27,6 +28,7 @@ namespace Pritatro.Common.Communication.CommonUtil
     /// <summary>
     /// A broadband (Android-based) device: its maker as well.
     /// </summary>
+    [System.Serializable]
     public class TELTERADeviceInfo : DeviceInfo
     {
         public string ManufacturerName { get; set; }
@@ -35,6 +37,7 @@ namespace Pritatro.Common.Communication.CommonUtil
     /// <summary>
     /// How the device layer reaches a radio.
     /// </summary>
+    [System.Serializable]
     public class ConnectionInfo
     {
         /// <summary>The radio's address on its link (e.g. its IP address).</summary>
