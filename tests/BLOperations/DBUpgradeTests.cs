@@ -1,0 +1,34 @@
+using System.Linq;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
+using Pritatro.CommonCPS.Server.EntityModel;
+using RMCBLL;
+using Security.Tests.Constructor;
+using Xunit;
+
+namespace Security.Tests.BLOperations
+{
+    /// <summary>
+    /// A TELTERA configuration stored under data model R01.00, where a network's name was TELTERAWiFiName, brought to
+    /// the latest data model by the DB upgrade operations and TELTERA's resolvers.
+    /// </summary>
+    public class DBUpgradeTests
+    {
+        [Fact(Skip = "The metadata types Wifi as a top set (StraightRelationship), so its full path is 'Wifi' and the loader cannot build its structure for the upgrade")]
+        public void LegacyConfigurationKeepsItsNetworkNamesUnderTheRenamedField()
+        {
+            Configuration config = StoredConfiguration.WithNetworks(new[] { "ignored", "ID_TELTERAWifiEncryption_Lov_WEP" });
+            DBNode network = StoredConfiguration.Networks(config).ChildNodesList[0];
+            network.ChildNodesList.RemoveAll(f => f.Name == "TELTERAWiFiSSID");
+            network.AddChild(new DBField { Name = "TELTERAWiFiName", Value = "Home" });
+
+            var upgrade = RMCBLLFactory.Get_DBUpgradeOperations_SingleInstance();
+            Assert.Contains("WiFiList", upgrade.GetDBUpgradeInfo(PACType.TELTERA, new BLVersion("R01.00")).Sets);
+
+            Configuration upgraded = upgrade.UpgradeLegacyConfToLast(PACType.TELTERA, config, new BLVersion("R01.00"));
+
+            DBNode upgradedNetwork = StoredConfiguration.Networks(upgraded).ChildNodesList.Single();
+            Assert.Equal("Home", ((DBField)upgradedNetwork.GetChild("TELTERAWiFiSSID")).Value);
+            Assert.Equal("ID_TELTERAWifiEncryption_Lov_WEP", ((DBField)upgradedNetwork.GetChild("TELTERAWiFiEncryption")).Value);
+        }
+    }
+}
