@@ -17,7 +17,7 @@ namespace Security.Tests.BLOperations
     /// </summary>
     public class PBATests
     {
-        [Fact(Skip = "The metadata has no radio set (Radios) for the loader to append to the configuration")]
+        [Fact(Skip = "Loading the radio into the configuration stops in RadioDataTransporter.RtoC_RadioSpecificFields_MultiInstanceInConfig: TELTERA's sync map is not there yet")]
         public void ExportedConfigurationImportsWithItsNetworks()
         {
             Configuration config = StoredConfiguration.WithNetworks(new[] { "Home", "ID_TELTERAWifiEncryption_Lov_WEP" }, new[] { "Lab", "ID_TELTERAWifiEncryption_Lov_NONE" });
