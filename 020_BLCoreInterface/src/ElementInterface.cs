@@ -76,6 +76,12 @@ namespace BL.Core.Interface
         // the names the radio data operation reads: a top set, an embedded set
         IRecSet = TopSet,
         EmbededRecSet = EmbededSet,
+        // the names the operations read: a top set, an embedded set; and set types of their own, a set of copied records
+        // and a set whose records repeat per record of its parent
+        NormalSet = TopSet,
+        SetTypeEmbededd = EmbededSet,
+        CopySet,
+        Repeated,
         // the names the test tool's commands read: a shared, own or table (top) set, a set referred from a record
         SHARED = TopSet,
         Own = TopSet,
@@ -126,7 +132,12 @@ namespace BL.Core.Interface
         Edit = set,
         Local = set,
         SET = set,
-        ViewDocument = DOCUMENT_READONLY
+        ViewDocument = DOCUMENT_READONLY,
+        // the names the operations read: a configuration as constructed, a set document, a read-only document
+        DocMode_View = View,
+        DocMode_Edit = Edit,
+        SetOnly = set,
+        DocModeReadonly = DOCUMENT_READONLY
     }
 
     public static class DefaultSets

@@ -48,6 +48,30 @@ namespace Pritatro.Common.CommonLib
             return parts;
         }
 
+        /// <summary>A combined file of a PBA and the device info of its radio, in that order.</summary>
+        public static byte[] Encode(byte[] pba, Communication.CommonUtil.DeviceInfo deviceInfo)
+        {
+            byte[] deviceInfoBytes;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, deviceInfo);
+                deviceInfoBytes = stream.ToArray();
+            }
+            using (MemoryStream stream = new MemoryStream())
+            using (BinaryWriter writer = new BinaryWriter(stream))
+            {
+                writer.Write(Mark);
+                writer.Write(2);
+                foreach (byte[] part in new[] { pba, deviceInfoBytes })
+                {
+                    writer.Write(part.Length);
+                    writer.Write(part);
+                }
+                writer.Flush();
+                return stream.ToArray();
+            }
+        }
+
         /// <summary>The object that a part holds.</summary>
         public static object ByteArrayToObject(byte[] data)
         {

@@ -60,6 +60,11 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         _QUANTAR = 0x2000000000L,
         _MTORADIO = 0x4000000000L,
         _APXCP = 0x8000000000L,
+        // the names the operations read: no family, a family read from a radio that is none, the all-family mark
+        Null = 0,
+        INVALID = 0,
+        Max = ~0,
+        REFLEX = 0x800000000000000L,
         // the families the test tool's commands name; Invalid, Default and NONE: none chosen yet
         Invalid = 0,
         Default = 0,
@@ -103,6 +108,11 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         StrictReferenceSetForImport,
         OutOfBoxConfiguration,
         ForTieredOut,
+        // the natures the operations read: a set whose records load with the records that refer to them, a set made
+        // at run time, and one made at run time that a static set also refers to
+        ForceLoad,
+        Dynamic,
+        DynamicAndIsStaticReferenced,
         // the natures the test tool's commands skip: flag sets, metadata sets
         FLAG_SET,
         MetaData
@@ -137,6 +147,9 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         PCRPAC,
         PCR,
         CPS7,
+        // the product lines the operations name for their own rules
+        STREAMLINE_II,
+        PCR_BP,
         // the product lines the test tool's commands name
         Flash,
         Pritatro,

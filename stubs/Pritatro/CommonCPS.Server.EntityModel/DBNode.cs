@@ -69,6 +69,9 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     [Serializable]
     public class RefSet : DBNode
     {
+        /// <summary>The referred records load with the records that refer to them.</summary>
+        [XmlAttribute]
+        public bool IsForceLoadSet { get; set; }
     }
 
     /// <summary>
@@ -119,9 +122,9 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         public byte[] Timestamp { get; set; }
 
-        /// <summary>What the DB keeps beside the record (sync stamps, minimum options): not in the node's XML.</summary>
+        /// <summary>What the DB keeps beside the record (minimum options): not in the node's XML.</summary>
         [XmlIgnore]
-        public ConfigurationExtention Extention { get; set; }
+        public RSExtentions Extention { get; set; }
 
         [CreateBLField]
         public string SetName { get; set; }
