@@ -1,9 +1,9 @@
 namespace BL.Core.Interface
 {
     /// <summary>
-    /// How a set of the metadata hangs under its parent (DBNode.Type of a set, compared by name): a top set
-    /// reached straight from the configuration, or one that overrides a shared set; a set held inside its parent's
-    /// records, or one that the parent's records aggregate (one record).
+    /// How a set of the metadata hangs under its parent (DBNode.Type of a set, compared by name): a set reached
+    /// through a relationship from its parent's records (embedded), straight or overriding a shared set; a top set
+    /// that the configuration contains, or one that it aggregates (one record).
     /// </summary>
     public enum RelationShipType
     {

@@ -189,7 +189,7 @@ namespace BL.Constructor.Service
 
         private static void AddTopSet(List<string> setNameList, PACType pacType, DBNode temp)
         {
-            if ((temp.Type == RelationShipType.StraightRelationship.ToString() || temp.Type == RelationShipType.OverridingRelationship.ToString()) &&
+            if ((temp.Type == RelationShipType.Containment.ToString() || temp.Type == RelationShipType.Aggregation.ToString()) &&
             temp.Nature != NatureType.Implicit.ToString() && temp.Nature != NatureType.StrictReferenceSetForImport.ToString() && temp.Nature != NatureType.OutOfBoxConfiguration.ToString()
            && temp.IsVisible && PhoenixTempRemove.IsTopSetUIVisbile(pacType, temp))
             {
@@ -302,7 +302,7 @@ namespace BL.Constructor.Service
         static List<string> path = new List<string>();
         public static List<string> Calculate(Dictionary<string, DBNode> tempStructure, string refSetName, string setType)
         {
-            if (setType == RelationShipType.OverridingRelationship.ToString() || setType == RelationShipType.StraightRelationship.ToString())
+            if (setType == RelationShipType.Containment.ToString() || setType == RelationShipType.Aggregation.ToString())
             {
                 path = new List<string>();
             }

@@ -13,10 +13,11 @@ namespace Security.Tests.BLOperations
     /// </summary>
     public class DBUpgradeTests
     {
-        [Fact(Skip = "The metadata types Wifi as a top set (StraightRelationship), so its full path is 'Wifi' and the loader cannot build its structure for the upgrade")]
+        [Fact]
         public void LegacyConfigurationKeepsItsNetworkNamesUnderTheRenamedField()
         {
             Configuration config = StoredConfiguration.WithNetworks(new[] { "ignored", "ID_TELTERAWifiEncryption_Lov_WEP" });
+            config.DBNode.ChildNodesList[0].ProductFamily = (int)ProductFamily.TELTERA;
             DBNode network = StoredConfiguration.Networks(config).ChildNodesList[0];
             network.ChildNodesList.RemoveAll(f => f.Name == "TELTERAWiFiSSID");
             network.AddChild(new DBField { Name = "TELTERAWiFiName", Value = "Home" });
