@@ -28,6 +28,8 @@ namespace TELTERA.RadioDataOperation
         {
             MVOEntry mvoEntry = new MVOEntry();
             mvoEntry.Productfamily = ProductFamily.TELTERA;
+            mvoEntry.Version = new BLVersion(emRadio.Value.CodeplugVersion);
+            mvoEntry.ModelNumber = emRadio.Key.ModelNumber;
             
             return mvoEntry;
         }

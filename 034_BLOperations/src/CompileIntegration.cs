@@ -70,7 +70,7 @@ namespace BL.Operations
                 //the serial number code in this method will convert the deviceinfo to our internal deviceinfo
                 RFHandlerFactory.Instance().GetCMDBLLLogicManager(productFamily.Convert()).UpdateCodeplugVersion(ret.EMRadio.Key,
                     ret.EMRadio.Value, deviceInfo);
-                ((IDisposable)ret.UnpackedDoc).Dispose();
+                ((IDisposable)ret.UnpackedDoc)?.Dispose();
                 return ret;
             }
             catch (Exception ex)
