@@ -9,6 +9,7 @@ using Pritatro.CommonCPS.Server.EntityModel;
 using Pritatro.CommonCPS.Server.Common.Utility;
 using System.Security;
 using Pritatro.CommonCPS.Server.Common.Constant;
+using GenericModel = Pritatro.CommonCPS.Server.EntityModel.GenericModel;
 
 namespace BL.PackageProcessor.FW
 {

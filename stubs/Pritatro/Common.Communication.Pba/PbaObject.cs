@@ -32,13 +32,6 @@ namespace Pritatro.Common.Communication.Pba
     }
 
     /// <summary>
-    /// A content package (e.g. a voice announcement package) of a PBA.
-    /// </summary>
-    public class Package
-    {
-    }
-
-    /// <summary>
     /// A value read from a radio that a write is checked against.
     /// </summary>
     public partial class ValidationInfo
