@@ -119,9 +119,9 @@ namespace BL.Core.Interface
         // read by the model tiering: a document kept off line, one aligned with the DB
         eOffline,
         AlignDB,
-        // a set document whose virtual model and option sets the constructor adds
-        Fleet,
-        // the names the constructor, the change log and the model tiering read for a whole configuration
+        // the names the constructor, the change log and the model tiering read for a whole configuration (the
+        // document of a fleet's configuration, whose virtual model and option sets the constructor adds)
+        Fleet = Configuration,
         CONFIG = Configuration,
         Default = Configuration,
         eOnline = Configuration,

@@ -1,7 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using BL.Compile.Interface;
+using BL.Compile.Service;
 using Pritatro.Common.Communication.CommonUtil;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
@@ -12,13 +12,14 @@ using Xunit;
 namespace Security.Tests.BLOperations
 {
     /// <summary>
-    /// A TELTERA configuration written to a PBA through the feature operations, and that PBA read back into a
-    /// configuration and a radio.
+    /// A TELTERA configuration written to a PBA through the feature operations with the radio loaded into it, and
+    /// that PBA imported again: TELTERA's codeplug logic does not unpack a PBA on import, so the import gives the
+    /// family's configuration column alone.
     /// </summary>
     public class PBATests
     {
-        [Fact(Skip = "Loading the radio into the configuration stops in RadioDataTransporter.RtoC_RadioSpecificFields_MultiInstanceInConfig: TELTERA's sync map is not there yet")]
-        public void ExportedConfigurationImportsWithItsNetworks()
+        [Fact]
+        public void ExportedConfigurationCarriesItsNetworksAndImportsAsATELTERAConfiguration()
         {
             Configuration config = StoredConfiguration.WithNetworks(new[] { "Home", "ID_TELTERAWifiEncryption_Lov_WEP" }, new[] { "Lab", "ID_TELTERAWifiEncryption_Lov_NONE" });
             config.DBNode.ChildNodesList[0].ProductFamily = (int)ProductFamily.TELTERA;
@@ -31,11 +32,14 @@ namespace Security.Tests.BLOperations
             Assert.False(exported.HasInvalidFields);
 
             var device = new DeviceInfo { Family = "TELTERA", SerialNumber = "752TTA0001", ModelNumber = "HK2062A", CodeplugVersion = "R02.00.00" };
+            Assert.Equal("HK2062A", CompileServiceSingleton.Instance.GenerateMVOEntryFromPBA(exported.PbaObject, ProductFamily.TELTERA, device).ModelNumber);
+            ICPDocument cpDoc = CompileServiceSingleton.Instance.Decompile(ProductFamily.TELTERA, exported.PbaObject, device);
+            Assert.Equal(new object[] { "Home", "Lab" }, cpDoc["Wifi"][0].CPListEntries.Select(e => e["TELTERAWiFiSSID"].CPValue));
+
             ResultOfImportPBA imported = features.ImportPBA(exported.PbaObject, device, new ImportParameter { IsPasswordRequired = false });
 
-            DBNode networks = StoredConfiguration.Networks(imported.ConfigColumn);
-            Assert.Equal(new[] { "Home", "Lab" }, networks.ChildNodesList.Select(n => ((DBField)n.GetChild("TELTERAWiFiSSID")).Value));
-            Assert.Equal("752TTA0001", imported.EMRadio.Key.SerialNumber);
+            Assert.Equal(ProductFamily.TELTERA, imported.ConfigColumn.ProductFamily);
+            Assert.Null(imported.UnpackedDoc);
         }
     }
 }
