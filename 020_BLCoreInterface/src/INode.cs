@@ -198,7 +198,9 @@ namespace BL.Core.Interface
         EXTERNAL = CrossSet,
         LevelExternal = CrossSet,
         ConstraintLevelExternal = CrossSet,
-        ExternalColumnBasedSharing = CrossSet,
+        // a class whose rules sit on a top set and read the radio's own sets (Radios) runs at document level: a CPS
+        // configuration runs no constraint above record level but the document's, and a top set has no top record
+        ExternalColumnBasedSharing = Document,
         GlobalTrunked = CrossSet,
         // the levels the test tool's commands count and set
         Intra_SET = Set,

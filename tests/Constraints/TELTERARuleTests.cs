@@ -120,6 +120,21 @@ namespace Security.Tests.Constraints
             Assert.Equal("HK2062A", ((IStrField)LoaderTests.Field(doc.Root.GetRecSetOfTopLevel("Radios")[0], "ModelNumber")).Value);
         }
 
+        /// <summary>
+        /// The per-model rules (the sets' _External classes) read the radio's model: the white list is hidden for
+        /// the models that have no app white list.
+        /// </summary>
+        [Fact]
+        public void TheWhiteListIsHiddenForAModelWithoutIt()
+        {
+            IBLDocument doc = loader.OpenConfiguraitonFromRadio(Stored(List("WhiteList", "WhiteApp")), StoredConfiguration.Mvo("LTTS-TAB16-CAS", "WIFIPSK"));
+            Assert.False(doc.Root.GetRecSetOfTopLevel("WhiteList").Visible);
+            DocumentFactorySingleTon.Factory.DisposeAllDocument();
+
+            doc = loader.OpenConfiguraitonFromRadio(Stored(List("WhiteList", "WhiteApp")), StoredConfiguration.Mvo("HK2062A", "WIFIPSK"));
+            Assert.True(doc.Root.GetRecSetOfTopLevel("WhiteList").Visible);
+        }
+
         [Fact]
         public void AnApnEntryNeedsEachOfItsFields()
         {
