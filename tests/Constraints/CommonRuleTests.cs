@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using BL.Constructor.Interface;
+using BL.Constructor.Service;
+using BL.Core.Interface;
+using BL.Core.Service;
+using Pritatro.Common.CustomException;
+using Pritatro.CommonCPS.Server.CommonDBConstants;
+using Pritatro.CommonCPS.Server.EntityModel;
+using Security.Tests.Constructor;
+using Xunit;
+using Record = Pritatro.CommonCPS.Server.EntityModel.Record;
+
+namespace Security.Tests.Constraints
+{
+    /// <summary>
+    /// The shared trunking rules (Common.RadioFeatures.Constraints) on the Common Type II sets of a configuration the
+    /// TELTERA loader opens: one rule a feature group, through the document's own validation.
+    /// </summary>
+    public class CommonRuleTests : IDisposable
+    {
+        private readonly IBLLoader loader = BLLoaderFactory.Instance(PACType.TELTERA);
+
+        public void Dispose()
+        {
+            DocumentFactorySingleTon.Factory.DisposeAllDocument();
+        }
+
+        /// <summary>
+        /// A set of one record of the given fields (field name, value, ...), which holds the given sets.
+        /// </summary>
+        private static DBNode Set(string set, string[] fields, params DBNode[] sets)
+        {
+            var recSet = new RefSet { Name = set };
+            var record = new Record { Name = set, UUID = Guid.NewGuid().ToString() };
+            recSet.AddChild(record);
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                record.AddChild(new DBField { Name = fields[i], Value = fields[i + 1] });
+            }
+
+            foreach (DBNode child in sets)
+            {
+                record.AddChild(child);
+            }
+
+            return recSet;
+        }
+
+        private IBLDocument Open(params DBNode[] topSets)
+        {
+            IBLDocument doc = loader.OpenBLDocument(TELTERARuleTests.Stored(topSets), ProductFamily.TELTERA, DocMode.Full, StoredConfiguration.Mvo("HK2062A", "WIFIPSK"));
+            DocumentFactorySingleTon.Factory.BeginEditDocument(doc);
+            return doc;
+        }
+
+        private static IRecord Top(IBLDocument doc, string set)
+        {
+            return doc.Root.GetRecSetOfTopLevel(set)[0];
+        }
+
+        private static IRecord Item(IBLDocument doc, string top, string set)
+        {
+            return ((IRecSet)((INode)Top(doc, top)).GetChild(set))[0];
+        }
+
+        private static string[] Invalid(IBLDocument doc)
+        {
+            doc.ValidateAllNodes();
+            return doc.GetInvalidNodeList().Select(n => n.Name + ":" + n.InvalidError.MsgCode).ToArray();
+        }
+
+        private const string Fne = "CommonTypeIIFixedNetworkEquipment";
+
+        private static DBNode FneSet(string systemId, params DBNode[] sets)
+        {
+            return Set(Fne, new[] { "TrkSysGeneralSystemID_A9239", systemId, "TrkSysGeneralTypeIIFrequencyBand_A12491", "ID_P_700800MHZ" }, sets);
+        }
+
+        [Fact]
+        public void AnFneSystemIdLiesInItsRange()
+        {
+            IBLDocument doc = Open(FneSet("0"));
+
+            Assert.Equal(new[] { "TrkSysGeneralSystemID_A9239:" + CPSErrorCodes.SystemID_Shared_OutOfRange }, Invalid(doc));
+
+            LoaderTests.Field(Top(doc, Fne), "TrkSysGeneralSystemID_A9239").SetFieldValue("100");
+            Assert.Empty(Invalid(doc));
+        }
+
+        /// <summary>
+        /// A talkgroup ID of a 700/800 MHz system leaves out 508..511 (the rule reads the band of its own equipment).
+        /// </summary>
+        [Fact]
+        public void AnFneTalkgroupIdLeavesOutTheReservedIdsAt700And800MHz()
+        {
+            IBLDocument doc = Open(FneSet("100", Set("CommonTypeIIFNETalkgroup", new[] { "TrkPerTalkgroupTalkgroup_A9274", "509" })));
+
+            Assert.Equal(new[] { "TrkPerTalkgroupTalkgroup_A9274:" + CPSErrorCodes.TRK_PERTG_ERROR700_900 }, Invalid(doc));
+
+            LoaderTests.Field(Item(doc, Fne, "CommonTypeIIFNETalkgroup"), "TrkPerTalkgroupTalkgroup_A9274").SetFieldValue("512");
+            Assert.Empty(Invalid(doc));
+        }
+
+        [Fact]
+        public void AStatusAliasNumberLiesInItsRange()
+        {
+            IBLDocument doc = Open(FneSet("100", Set("CommonTypeIIFNEStatusAlias", new[] { "TrkSysStatusAliasStatusAliasNumber_A9190", "9" })));
+
+            Assert.Equal(new[] { "TrkSysStatusAliasStatusAliasNumber_A9190:" + CPSErrorCodes.TRK_PERTG_STATUS_ALIAS_NUMBER }, Invalid(doc));
+
+            LoaderTests.Field(Item(doc, Fne, "CommonTypeIIFNEStatusAlias"), "TrkSysStatusAliasStatusAliasNumber_A9190").SetFieldValue("8");
+            Assert.Empty(Invalid(doc));
+        }
+    }
+}
