@@ -74,7 +74,12 @@ namespace Security.Tests.Constraints
 
         private static DBNode FneSet(string systemId, params DBNode[] sets)
         {
-            return Set(Fne, new[] { "TrkSysGeneralSystemID_A9239", systemId, "TrkSysGeneralTypeIIFrequencyBand_A12491", "ID_P_700800MHZ" }, sets);
+            return FneSet(systemId, "ID_P_700800MHZ", sets);
+        }
+
+        private static DBNode FneSet(string systemId, string band, params DBNode[] sets)
+        {
+            return Set(Fne, new[] { "TrkSysGeneralSystemID_A9239", systemId, "TrkSysGeneralTypeIIFrequencyBand_A12491", band }, sets);
         }
 
         [Fact]
@@ -110,6 +115,31 @@ namespace Security.Tests.Constraints
             Assert.Equal(new[] { "TrkSysStatusAliasStatusAliasNumber_A9190:" + CPSErrorCodes.TRK_PERTG_STATUS_ALIAS_NUMBER }, Invalid(doc));
 
             LoaderTests.Field(Item(doc, Fne, "CommonTypeIIFNEStatusAlias"), "TrkSysStatusAliasStatusAliasNumber_A9190").SetFieldValue("8");
+            Assert.Empty(Invalid(doc));
+        }
+
+        /// <summary>
+        /// The first row of a VHF/UHF system's OBT channel assignment receives.
+        /// </summary>
+        [Fact]
+        public void TheFirstObtRowIsEnabled()
+        {
+            IBLDocument doc = Open(FneSet("100", "ID_VHF", Set("CommonTypeIIFNEOBTChanAssign", new[] { "TrkSysOBTChannelAssignmentListRxEnable_A9001", "false" })));
+
+            Assert.Equal(new[] { "TrkSysOBTChannelAssignmentListRxEnable_A9001:" + CPSErrorCodes.RxEnableOnFirstRowMustBeEnabled_600600501 }, Invalid(doc));
+
+            LoaderTests.Field(Item(doc, Fne, "CommonTypeIIFNEOBTChanAssign"), "TrkSysOBTChannelAssignmentListRxEnable_A9001").SetFieldValue("true");
+            Assert.Empty(Invalid(doc));
+        }
+
+        [Fact]
+        public void APreferredSiteIdLiesInItsRange()
+        {
+            IBLDocument doc = Open(Set("CommonTypeIITrkPreferredSite", new[] { "TrkPerPreferredSitesSiteID_A9151", "65" }));
+
+            Assert.Equal(new[] { "TrkPerPreferredSitesSiteID_A9151:" + CPSErrorCodes.INVALID_SITEID_VALUE_FOR_AMSS_SYSTEM_WITH_SMALLER_RANGE }, Invalid(doc));
+
+            LoaderTests.Field(Top(doc, "CommonTypeIITrkPreferredSite"), "TrkPerPreferredSitesSiteID_A9151").SetFieldValue("64");
             Assert.Empty(Invalid(doc));
         }
     }
