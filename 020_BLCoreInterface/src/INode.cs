@@ -169,10 +169,11 @@ namespace BL.Core.Interface
 
         // the names the levels are read under
         CONSTRAINTNONE = None,
-        Critical = None,
-        // a node's properties (validity, visibility, editability, value setters) call at root and field-type level:
+        // a node's properties (validity, visibility, editability, value setters, reference checks) call at root, critical
+        // and field-type level:
         // a constraint of any level runs there, as far as the document's own level allows
         Root = Full,
+        Critical = Full,
         FieldType = Full,
         Value = Set,
         Record = IntraTopSet,
