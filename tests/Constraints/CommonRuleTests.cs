@@ -142,5 +142,20 @@ namespace Security.Tests.Constraints
             LoaderTests.Field(Top(doc, "CommonTypeIITrkPreferredSite"), "TrkPerPreferredSitesSiteID_A9151").SetFieldValue("64");
             Assert.Empty(Invalid(doc));
         }
+
+        /// <summary>
+        /// A trunking system whose dynamic regrouping is on takes a zone, not the "none" entry of its reference field.
+        /// </summary>
+        [Fact]
+        public void DynamicRegroupingTakesAZoneNotNone()
+        {
+            IBLDocument doc = Open(Set("CommonTypeIITrunkingSystem", new[] { "TrkSysFeaturesDynamicRegroupingEnable_A7969", "true" },
+                new DBRefField { Name = "TrkSysFeaturesZone_A9717", Value = "ID_NONE_1" }));
+
+            Assert.Equal(new[] { "TrkSysFeaturesZone_A9717:" + CPSErrorCodes.INSTANCED_DYNAMIC_REGROUP_ENABLE_CHECK_TO_FAIL_ERROR }, Invalid(doc));
+
+            LoaderTests.Field(Top(doc, "CommonTypeIITrunkingSystem"), "TrkSysFeaturesDynamicRegroupingEnable_A7969").SetFieldValue("false");
+            Assert.Empty(Invalid(doc));
+        }
     }
 }
