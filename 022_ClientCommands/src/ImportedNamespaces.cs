@@ -9,6 +9,8 @@ namespace BL.Core.Interface.EventCommands { }
 namespace BL.Core.Interface.Utilities { }
 namespace BL.Core.Service.SPDataStructure { }
 namespace BL.Operation.Interface { }
+namespace BL.Operations.Factories { }
+namespace BL.Operations.UI { }
 namespace BL.RadioDataHandler.Implementation { }
 namespace BL.RadioDataHandler.Service { }
 namespace BL.Shared { }
