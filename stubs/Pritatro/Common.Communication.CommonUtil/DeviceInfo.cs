@@ -35,6 +35,23 @@ namespace Pritatro.Common.Communication.CommonUtil
     }
 
     /// <summary>
+    /// An ASTRO radio.
+    /// </summary>
+    [System.Serializable]
+    public class AstroDeviceInfo : DeviceInfo
+    {
+    }
+
+    /// <summary>
+    /// A PCR radio: whether it is of the 32M platform.
+    /// </summary>
+    [System.Serializable]
+    public class PCRDeviceInfo : DeviceInfo
+    {
+        public bool Is32MPlatform { get; set; }
+    }
+
+    /// <summary>
     /// How the device layer reaches a radio.
     /// </summary>
     [System.Serializable]

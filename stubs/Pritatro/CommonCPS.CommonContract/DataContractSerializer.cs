@@ -1,4 +1,5 @@
-// Stand-in for the outside library Pritatro.CommonCPS.CommonContract: reads objects from DataContract XML.
+// Stand-in for the outside library Pritatro.CommonCPS.CommonContract: reads objects from DataContract XML and writes them to
+// XML files.
 using System;
 using System.IO;
 using System.Runtime.Serialization;
@@ -20,6 +21,17 @@ namespace Pritatro.CommonCPS.CommonContract
             using (XmlReader reader = XmlReader.Create(text, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit }))
             {
                 return new DataContractSerializer(type).ReadObject(reader);
+            }
+        }
+
+        /// <summary>
+        /// Writes the object as indented DataContract XML to the file.
+        /// </summary>
+        public static void Serialize_DataContract_ToXMLFile(object instance, string filePath)
+        {
+            using (XmlWriter writer = XmlWriter.Create(filePath, new XmlWriterSettings { Indent = true }))
+            {
+                new DataContractSerializer(instance.GetType()).WriteObject(writer, instance);
             }
         }
     }

@@ -70,7 +70,8 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         Default = 0,
         NONE = 0,
         HP_APX = 0x10000000000L,
-        CP200 = 0x20000000000L,
+        // the test tool reads a CP200 field's family bits as an int: the portable CP radio's bit
+        CP200 = PORTABLE_CP_RADIO,
         CP200D = 0x40000000000L,
         DP2000 = 0x80000000000L,
         DP3000 = 0x100000000000L,

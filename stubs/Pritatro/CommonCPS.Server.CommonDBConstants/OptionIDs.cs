@@ -5,4 +5,8 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
     public enum ASTRO_OptionIDs
     {
     }
+
+    public enum PCR_OptionIDs
+    {
+    }
 }

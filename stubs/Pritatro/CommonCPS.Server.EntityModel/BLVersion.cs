@@ -72,6 +72,14 @@ namespace Pritatro.CommonCPS.Server.EntityModel
             return "R" + string.Join(".", parts.Where(p => p >= 0).Select(p => p.ToString("00", CultureInfo.InvariantCulture)));
         }
 
+        /// <summary>
+        /// The version as its standard dotted text, e.g. "10.5.0".
+        /// </summary>
+        public string ToStandVersionString()
+        {
+            return version.ToString();
+        }
+
         public static bool operator ==(BLVersion left, BLVersion right)
         {
             return ReferenceEquals(left, right) || (!ReferenceEquals(left, null) && left.Equals(right));

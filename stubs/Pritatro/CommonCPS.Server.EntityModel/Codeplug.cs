@@ -8,6 +8,9 @@ namespace Pritatro.CommonCPS.Server.EntityModel
 
         /// <summary>Bits of what changed since the last write.</summary>
         public int? ChangeIndicator { get; set; }
+
+        /// <summary>The CFS licence document (XML) of the codeplug.</summary>
+        public string CFS { get; set; }
     }
 
     public partial class Radio

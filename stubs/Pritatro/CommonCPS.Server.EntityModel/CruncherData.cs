@@ -1,5 +1,7 @@
 // Stand-in for the outside library Pritatro.CommonCPS.Server.EntityModel: what a read or write job brings back from
 // a radio; only the members that the parts use.
+using System.Collections.Generic;
+
 namespace Pritatro.CommonCPS.Server.EntityModel
 {
     public class CruncherData
@@ -11,5 +13,24 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         public Radio Radio { get; set; }
 
         public Codeplug Codeplug { get; set; }
+
+        /// <summary>The codeplug row as it was at the radio's last write.</summary>
+        public Codeplug LastCodeplug { get; set; }
+
+        /// <summary>The configuration the job writes, and the template it was made from.</summary>
+        public Configuration Configuration { get; set; }
+
+        public Configuration Template { get; set; }
+
+        /// <summary>The job's tasks, by name.</summary>
+        public List<string> Tasks { get; set; }
+
+        /// <summary>The voice announcement packages that go with the job.</summary>
+        public List<Package> VAPackages { get; set; }
+
+        /// <summary>The combined PBA file (CombineTool) of the job, and the archived one that the test tool opens.</summary>
+        public byte[] pbaFile { get; set; }
+
+        public byte[] arvFile { get; set; }
     }
 }

@@ -61,6 +61,28 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         {
             ChildNodesList.Add(child);
         }
+
+        /// <summary>
+        /// Writes the tree as XML to the file.
+        /// </summary>
+        public void Serialize(string filePath)
+        {
+            using (System.IO.FileStream stream = System.IO.File.Create(filePath))
+            {
+                new XmlSerializer(typeof(DBNode)).Serialize(stream, this);
+            }
+        }
+
+        /// <summary>
+        /// The tree that Serialize wrote to the file.
+        /// </summary>
+        public static DBNode DeserializeFrom(string filePath)
+        {
+            using (System.IO.FileStream stream = System.IO.File.OpenRead(filePath))
+            {
+                return (DBNode)new XmlSerializer(typeof(DBNode)).Deserialize(stream);
+            }
+        }
     }
 
     /// <summary>

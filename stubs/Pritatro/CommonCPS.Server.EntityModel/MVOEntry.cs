@@ -71,4 +71,22 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         /// <summary>The PCIs the configuration uses.</summary>
         public OptionsCollection UsedPCIs { get; set; }
     }
+
+    /// <summary>
+    /// The stored configurations of the Denali, TELTERA and matrix lines (a .dbn file holds one, by its class name).
+    /// </summary>
+    [Serializable]
+    public class DenaliConfiguration : Configuration
+    {
+    }
+
+    [Serializable]
+    public class TELTERAConfiguration : Configuration
+    {
+    }
+
+    [Serializable]
+    public class MatrixConfiguration : Configuration
+    {
+    }
 }

@@ -24,6 +24,8 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     public class APXRadio : Radio
     {
         public string ReadPassword { get; set; }
+
+        public string ForeignIP { get; set; }
     }
 
     /// <summary>
@@ -32,6 +34,11 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     public class APXCodeplug : Codeplug
     {
         public OptionsCollection ConfiguraitonUsedPCIs { get; set; }
+
+        /// <summary>The security fields and the device info fields, each an XML document.</summary>
+        public string ExtendedFields { get; set; }
+
+        public string DeviceInfoFields { get; set; }
     }
 
     /// <summary>
@@ -39,6 +46,10 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     /// </summary>
     public class MatrixCodeplug : Codeplug
     {
+        /// <summary>The security fields and the device info fields, each an XML document.</summary>
+        public string ExtendedFields { get; set; }
+
+        public string DeviceInfoFields { get; set; }
     }
 
     public partial class MVOEntry : ICloneable

@@ -4,6 +4,11 @@ namespace RFResourceRepository
 {
     public static class RFResources
     {
+        public static PropertyResourceManager ResourceManager
+        {
+            get { return new PropertyResourceManager(typeof(RFResources)); }
+        }
+
         /// <summary>
         /// {0} and {1}: the numbers of two white list entries.
         /// </summary>
