@@ -169,10 +169,11 @@ namespace BL.Core.Interface
 
         // the names the levels are read under
         CONSTRAINTNONE = None,
-        Critical = None,
-        // a node's properties (validity, visibility, editability, value setters) call at root and field-type level:
+        // a node's properties (validity, visibility, editability, value setters, reference checks) call at root, critical
+        // and field-type level:
         // a constraint of any level runs there, as far as the document's own level allows
         Root = Full,
+        Critical = Full,
         FieldType = Full,
         Value = Set,
         Record = IntraTopSet,
@@ -198,7 +199,9 @@ namespace BL.Core.Interface
         EXTERNAL = CrossSet,
         LevelExternal = CrossSet,
         ConstraintLevelExternal = CrossSet,
-        ExternalColumnBasedSharing = CrossSet,
+        // a class whose rules sit on a top set and read the radio's own sets (Radios) runs at document level: a CPS
+        // configuration runs no constraint above record level but the document's, and a top set has no top record
+        ExternalColumnBasedSharing = Document,
         GlobalTrunked = CrossSet,
         // the levels the test tool's commands count and set
         Intra_SET = Set,
