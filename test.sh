@@ -25,5 +25,5 @@ xvfb-run -a mono "$RUNNER" Security.Tests.dll -noshadow -noappdomain -parallel n
 rc=${PIPESTATUS[0]}
 set -e
 # The plain closing line: N passed, N failed.
-awk -F'[:,]' '/Total:/ { t=$2; f=$6; e=$4 } END { if (t != "") printf "%d passed, %d failed\n", t-f-e, f+e }' ../test-output.txt
+awk -F'[:,]' '/Total:/ { t=$2; f=$6; e=$4; k=$8 } END { if (t != "") printf "%d passed, %d failed, %d skipped\n", t-f-e-k, f+e, k }' ../test-output.txt
 exit $rc
