@@ -31,17 +31,10 @@ namespace Security.Tests.Constraints
         /// </summary>
         private static DBNode Set(string set, string[] fields, params DBNode[] sets)
         {
-            var recSet = new RefSet { Name = set };
-            var record = new Record { Name = set, UUID = Guid.NewGuid().ToString() };
-            recSet.AddChild(record);
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                record.AddChild(new DBField { Name = fields[i], Value = fields[i + 1] });
-            }
-
+            DBNode recSet = TELTERARuleTests.Single(set, fields);
             foreach (DBNode child in sets)
             {
-                record.AddChild(child);
+                recSet.ChildNodesList[0].AddChild(child);
             }
 
             return recSet;
