@@ -965,15 +965,26 @@ namespace BL.Core
             }
             Command currentCommand = redoStack.Peek();
             ulong materialFlag = currentCommand.CmdFlag;
-            while (this.redoStack.Any())
+            // The group's commands are redone as they were recorded: a command whose run sets other nodes (an added
+            // record takes its defaults) records nothing anew, as the group holds those changes already.
+            bool undoRedoEnabled = this.enableUndoRedo;
+            this.enableUndoRedo = false;
+            try
             {
-                Command com = this.redoStack.Peek();
-                if (com.CmdFlag != materialFlag)
+                while (this.redoStack.Any())
                 {
-                    break;
+                    Command com = this.redoStack.Peek();
+                    if (com.CmdFlag != materialFlag)
+                    {
+                        break;
+                    }
+                    this.Execute(com, true);
+                    this.undoStack.Push(this.redoStack.Pop());
                 }
-                this.Execute(com, true);
-                this.undoStack.Push(this.redoStack.Pop());
+            }
+            finally
+            {
+                this.enableUndoRedo = undoRedoEnabled;
             }
             this.ModifyFlag++;
             return currentCommand.TargetObject;
