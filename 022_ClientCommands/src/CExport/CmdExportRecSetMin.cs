@@ -4,6 +4,7 @@ using Pritatro.CommonCPS.Server.EntityModel;
 using Client.Controller;
 using BL.Core.Interface;
 using BL.Operations;
+using BL.OperationsForTest;
 using BL.RadioDataHandler.Factory;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 
@@ -37,6 +38,10 @@ namespace Client.Commands.CExport
 
         private void LoadAllSet(PACType pacType, StringBuilder log)
         {
+            foreach (string topSet in BLOperationsForTest_Factory.SingleInstance.RetreiveSetsList(pacType))
+            {
+                BLOperationsForTest_Factory.SingleInstance.GetBusinessModelOfConfigurationSet(pacType, topSet).Root.AcceptStructureOnly(new RecSetMinVisitor(log));
+            }
         }
         #endregion
 
