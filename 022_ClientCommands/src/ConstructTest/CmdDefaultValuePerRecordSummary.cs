@@ -37,7 +37,7 @@ namespace Client.Commands.ConstructTest
         {
             public override void VisitField(IField field)
             {
-                if (field.DefaultValuePerRecords.Count > 0)
+                if (field.DefaultValuePerRecords != null && field.DefaultValuePerRecords.Count > 0)
                 {
                     StringBuilder position = new StringBuilder();
                     foreach (DefaultValuePerRecordObj obj in field.DefaultValuePerRecords)

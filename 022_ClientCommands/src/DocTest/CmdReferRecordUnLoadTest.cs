@@ -39,7 +39,7 @@ namespace Client.Commands.DocTest
 
             }
                         
-            new ResultWindow(desp.ToString() + desp.ToString()) { Owner = PureUIControllerSingleTon.Instance.MainWindow }.Show();
+            new ResultWindow(desp.ToString()) { Owner = PureUIControllerSingleTon.Instance.MainWindow }.Show();
         }
 
         #endregion
