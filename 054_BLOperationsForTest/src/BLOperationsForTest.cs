@@ -56,7 +56,7 @@ namespace BL.OperationsForTest
             IBLDocument doc = BLOperationInternalUtilitiy.CreateDefaultConfigurationStructure(productFamily, mvoEntry, false);
             doc = BLOperationInternalUtilitiy.AppendDefaultRadioRecord2Configuration(doc, mvoEntry);
             IBLDocument docMVOApplied = BLOperationInternalUtilitiy.ApplyMVO(doc, MVOProvider.SingleInstance.GetMVOEntryFromBLDocument(doc), actionType);
-            BeginConstructDocument(docMVOApplied);
+            BeginEditDocument(docMVOApplied);
             return docMVOApplied;
         }
 

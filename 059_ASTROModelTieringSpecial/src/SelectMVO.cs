@@ -15,6 +15,7 @@ namespace ASTRO.ModelTiering.Special
     public class SelectMVO : ISelectMVO
     {
         private const string FPSOptionsIdentifier = "SupportedFPSOptions";
+        private const string ModelNumberField = "RadInfoGeneralModelNumber_A8539";
 
         /// <summary>
         /// The product line whose tiering files hold the catalogue: ABCPlus, the one the ASTRO based lines
@@ -107,11 +108,26 @@ namespace ASTRO.ModelTiering.Special
         }
 
         /// <summary>
-        /// The document's product line and codeplug version.
+        /// The document's product line and codeplug version, the model of its VirtualRadioModel record and the
+        /// options that its VirtualRadioOptions record holds (one bool field an option, set when the radio has it).
         /// </summary>
         public MVOEntry GetMVOEntryFromBLDocument(IBLDocument doc)
         {
-            return new MVOEntry { Productfamily = doc.ProductLine, Version = new BLVersion(doc.CodeplugVersion) };
+            var mvo = new MVOEntry { Productfamily = doc.ProductLine, Version = new BLVersion(doc.CodeplugVersion) };
+            IRecord model = doc.Root.GetRadioIdentityModelOptionRecord("VirtualRadioModel");
+            if (model != null)
+            {
+                mvo.ModelNumber = model.GetField<IStrField>(ModelNumberField).Value;
+            }
+
+            IRecord options = doc.Root.GetRadioIdentityModelOptionRecord("VirtualRadioOptions");
+            if (options != null)
+            {
+                mvo.Options = options.Children.OfType<IBoolField>().Where(f => f.Value)
+                    .Select(f => new HOption { OptionID = f.Name, OptionTag = f.Name }).ToList();
+            }
+
+            return mvo;
         }
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using BL.Operations;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 
@@ -11,7 +13,8 @@ namespace CommonUtility
     {
         #region public method
         /// <summary>
-        /// An MVO of the family and version with no options (an ASTRO MVO for the ASTRO family).
+        /// An MVO of the family and version with no options (an ASTRO MVO for the ASTRO family): the first model of
+        /// the first product identifier that the MVO catalogue lists for them.
         /// </summary>
         public static MVOEntry MockMVObyVersion(ProductFamily productFamily, BLVersion version)
         {
@@ -19,6 +22,11 @@ namespace CommonUtility
             mvo.Productfamily = productFamily;
             mvo.Version = version;
             mvo.Options = new List<HOption>();
+            string productIdentifier = MVOProvider.SingleInstance.GetProductIdentifierList(productFamily, version, default(RegionName)).FirstOrDefault();
+            if (productIdentifier != null)
+            {
+                mvo.ModelNumber = MVOProvider.SingleInstance.GetModelNumberList(productFamily, version, productIdentifier, default(RegionName)).FirstOrDefault();
+            }
             return mvo;
         }
         #endregion
