@@ -160,11 +160,6 @@ namespace Client.Commands
             sb.Append(nodeString);
             sb.AppendLine();
         }
-        public override void VisitRecord(IRecord set)
-        {
-            sb.Append("</Node>");
-            sb.AppendLine();
-        }
         public override void VisitRecSetHeader(IRecSet set)
         {
             string nodeType = NDType.RecSet.ToString();
