@@ -51,11 +51,11 @@ namespace TELTERA.RadioDataOperation
         }
 
         /// <summary>
-        /// An empty EM radio and codeplug of TELTERA
+        /// An empty EM radio (of the TELTERA family) and codeplug of TELTERA
         /// </summary>
         public override KeyValuePair<Radio, Codeplug> EmptyEMRadio()
         {
-            return new KeyValuePair<Radio, Codeplug>(new TELTERARadio(), new TELTERACodeplug());
+            return new KeyValuePair<Radio, Codeplug>(new TELTERARadio() { ProductFamily = (long)ProductFamily.TELTERA }, new TELTERACodeplug());
         }
 
         /// <summary>

@@ -4,7 +4,8 @@ using System.Windows.Input;
 namespace Client.Lib
 {
     /// <summary>
-    /// An ICommand that hands Execute and CanExecute on to the delegates it is given.
+    /// An ICommand that hands Execute and CanExecute on to the delegates it is given; WPF asks CanExecute again
+    /// whenever it re-queries its commands (the CanExecute delegates read the host's current document).
     /// </summary>
     public class RelayCommand : ICommand
     {
@@ -25,7 +26,11 @@ namespace Client.Lib
         #endregion
 
         #region ICommand
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
 
         public bool CanExecute(object parameter)
         {

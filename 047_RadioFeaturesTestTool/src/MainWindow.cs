@@ -45,8 +45,9 @@ namespace RadioFeatures.TestTool
                 menu.Items.Add(group);
             }
 
+            // The commands' product line choices need ASTRO, LTR, TELTERA or Converged; TELTERA is the one with metadata.
             _pacTypeBox.ItemsSource = Enum.GetValues(typeof(PACType));
-            _pacTypeBox.SelectedIndex = 0;
+            _pacTypeBox.SelectedItem = PACType.TELTERA;
             _regionBox.ItemsSource = Enum.GetValues(typeof(RegionName));
             _regionBox.SelectedIndex = 0;
             ToolBar toolBar = new ToolBar();

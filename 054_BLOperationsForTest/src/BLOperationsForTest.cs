@@ -182,7 +182,7 @@ namespace BL.OperationsForTest
 
         public void LoadRadioIntoDocument(IBLDocument doc, KeyValuePair<Radio, Codeplug> emRadio)
         {
-            RadioData_Operations.SingleInstance.LoadRadioIntoDocument(doc, emRadio, null);
+            RadioData_Operations.SingleInstance.LoadRadioIntoDocument(doc, emRadio, new List<string>());
         }
 
         public KeyValuePair<Radio, Codeplug> GenerateDefaultEMRadioByMVO(SelectMVOArguments selectMVOArguments, ProductFamily productFamily)

@@ -22,7 +22,7 @@ namespace BL.OperationsForTest
         IBLDocument OpenSnapshot(string sourceFielName);
 
         /// <summary>
-        /// Loads the radio into the configuration document, with no application options
+        /// Loads the radio into the configuration document, with no application options (an empty list: the radio's MVO carries its option list, so the document is a configuration with an MVO)
         /// </summary>
         void LoadRadioIntoDocument(IBLDocument doc, KeyValuePair<Radio, Codeplug> emRadio);
 

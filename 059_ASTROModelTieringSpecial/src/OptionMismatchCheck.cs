@@ -51,11 +51,11 @@ namespace ASTRO.ModelTiering.Special
         }
 
         /// <summary>
-        /// The records need no minimum options of their own.
+        /// The records need no minimum options of their own: no record is listed.
         /// </summary>
         public Dictionary<IRecord, OptionsCollection> EvalutationMinimumOptionPerRecord(IList<IRecord> records)
         {
-            return null;
+            return new Dictionary<IRecord, OptionsCollection>();
         }
 
         public OptionsCollection GetOptionsCollection(ProductFamily productFamily, string serializedOptions)

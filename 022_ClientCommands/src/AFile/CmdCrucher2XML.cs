@@ -238,22 +238,20 @@ namespace Client.Commands.AFile {
                         }
                     }
 
-                    if (cruncherData.Codeplug is APXCodeplug)
+                    if (cruncherData.LastCodeplug is APXCodeplug)
                     {
-                        if ((cruncherData.Codeplug as APXCodeplug).DeviceInfoFields != null)
+                        if ((cruncherData.LastCodeplug as APXCodeplug).DeviceInfoFields != null)
                         {
-                            isLastCodeplug = "isLastCodeplug_DeviceInfoFields";
-                            AppendChildtoXMLDoc(tempDoc, (cruncherData.Codeplug as APXCodeplug).DeviceInfoFields);
-                            (cruncherData.Codeplug as APXCodeplug).DeviceInfoFields = "";
+                            AppendChildtoXMLDoc(tempDoc, (cruncherData.LastCodeplug as APXCodeplug).DeviceInfoFields, "isLastCodeplug_DeviceInfoFields");
+                            (cruncherData.LastCodeplug as APXCodeplug).DeviceInfoFields = "";
                         }
                     }
-                    else if (cruncherData.Codeplug is MatrixCodeplug)
+                    else if (cruncherData.LastCodeplug is MatrixCodeplug)
                     {
-                        if ((cruncherData.Codeplug as MatrixCodeplug).DeviceInfoFields != null)
+                        if ((cruncherData.LastCodeplug as MatrixCodeplug).DeviceInfoFields != null)
                         {
-                            isLastCodeplug = "isLastCodeplug_DeviceInfoFields";
-                            AppendChildtoXMLDoc(tempDoc, (cruncherData.Codeplug as MatrixCodeplug).DeviceInfoFields);
-                            (cruncherData.Codeplug as MatrixCodeplug).DeviceInfoFields = "";
+                            AppendChildtoXMLDoc(tempDoc, (cruncherData.LastCodeplug as MatrixCodeplug).DeviceInfoFields, "isLastCodeplug_DeviceInfoFields");
+                            (cruncherData.LastCodeplug as MatrixCodeplug).DeviceInfoFields = "";
                         }
                     }
                 }

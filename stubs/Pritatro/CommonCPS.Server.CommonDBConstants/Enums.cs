@@ -164,8 +164,13 @@ namespace Pritatro.CommonCPS.Server.CommonDBConstants
         ADP
     }
 
+    /// <summary>
+    /// The sales region of an MVO. No part reads a region's name; the test tool's host offers the regions and an
+    /// MVO it builds carries the one chosen (serialized by name), so the stand-in has one: no particular region.
+    /// </summary>
     public enum RegionName
     {
+        Default
     }
 
     public enum RadioFeatureStatus
