@@ -27,9 +27,13 @@ namespace RadioFeatures.TestTool
             TestingDocument = doc;
         }
 
+        /// <summary>
+        /// The record set at the path, from the root or (as the recording writes a record set's relative path) from
+        /// the configuration record.
+        /// </summary>
         public static IRecSet GetRecSetByPath(string path)
         {
-            return TestingDocument.Root.GetNode(path) as IRecSet;
+            return NodeAt(path) as IRecSet;
         }
 
         /// <summary>
@@ -41,6 +45,24 @@ namespace RadioFeatures.TestTool
             if (recSet == null)
                 throw new ArgumentException("No record set at " + path, "path");
             return recSet.AppendRecordWiChildSet();
+        }
+
+        /// <summary>
+        /// The first record of the record set at path whose field fieldName has the property ("StrValue": its value as
+        /// invariant text) of that value; null when none has.
+        /// </summary>
+        public static IRecord FindRecordWithSpecificFieldValue(string path, string fieldName, string property, object value)
+        {
+            IRecSet recSet = GetRecSetByPath(path);
+            if (recSet == null)
+                throw new ArgumentException("No record set at " + path, "path");
+            foreach (IRecord record in recSet)
+            {
+                IField field = record.GetField(fieldName);
+                if (field != null && IsEqual(PropertyOf(field, property), value))
+                    return record;
+            }
+            return null;
         }
 
         public static string GetUuidFromRecord(IRecord record)
@@ -70,14 +92,12 @@ namespace RadioFeatures.TestTool
         /// </summary>
         public static void Assert(string path, string property, object expected)
         {
-            INode node = TestingDocument.Root.GetNode(path);
+            INode node = NodeAt(path);
             if (node == null)
                 throw new Exception("Assert failed: no node at " + path);
 
-            object actual = property == ElementAttri.STRVALUE && node is IField
-                ? ((IField)node).StrValueCultureInsensitive
-                : FindProperty(node, property).GetValue(node, null);
-            if (!Equals(actual, expected) && !string.Equals(Convert.ToString(actual, CultureInfo.InvariantCulture), Convert.ToString(expected, CultureInfo.InvariantCulture), StringComparison.Ordinal))
+            object actual = PropertyOf(node, property);
+            if (!IsEqual(actual, expected))
             {
                 throw new Exception(string.Format(CultureInfo.InvariantCulture, "Assert failed: {0}.{1} is \"{2}\", expected \"{3}\"", path, property, actual, expected));
             }
@@ -87,10 +107,30 @@ namespace RadioFeatures.TestTool
         #region private method
         private static IField GetFieldByPath(string path)
         {
-            IField field = TestingDocument.Root.GetField(path);
+            IField field = NodeAt(path) as IField;
             if (field == null)
                 throw new ArgumentException("No field at " + path, "path");
             return field;
+        }
+
+        private static INode NodeAt(string path)
+        {
+            INode node = TestingDocument.Root.GetNode(path);
+            if (node == null && TestingDocument.CurConfiguration != null)
+                node = TestingDocument.Root.GetNode(TestingDocument.CurConfiguration.FullName + path);
+            return node;
+        }
+
+        private static object PropertyOf(INode node, string property)
+        {
+            return property == ElementAttri.STRVALUE && node is IField
+                ? ((IField)node).StrValueCultureInsensitive
+                : FindProperty(node, property).GetValue(node, null);
+        }
+
+        private static bool IsEqual(object actual, object expected)
+        {
+            return Equals(actual, expected) || string.Equals(Convert.ToString(actual, CultureInfo.InvariantCulture), Convert.ToString(expected, CultureInfo.InvariantCulture), StringComparison.Ordinal);
         }
 
         private static PropertyInfo FindProperty(object node, string property)

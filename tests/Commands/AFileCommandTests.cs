@@ -16,6 +16,7 @@ using Client.Commands.AFile;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using RadioFeatures.TestTool;
+using RadioFeatures.TestTool.UIControls;
 using Security.Tests.Constructor;
 using Xunit;
 
@@ -171,6 +172,34 @@ namespace Security.Tests.Commands
             {
                 RecordingLog.EndRecord();
             }
+        }
+
+        /// <summary>
+        /// CmdConstraintTest's window runs the cases of a folder: here a recorded append, then the recorded delete
+        /// step with its record filled in, on the host's document.
+        /// </summary>
+        [Fact]
+        public void ConstraintTest_RunsARecordedCaseOnTheDocument()
+        {
+            IBLDocument doc = F.CreateDefaultConfiguration(ProductFamily.TELTERA, null);
+            F.BeginEditDocument(doc);
+            IRecSet networks = LoaderTests.Networks(doc);
+            string folder = Path.GetFullPath("ConstraintTestCases");
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "AddAndDelete.case"), new[]
+            {
+                "<Code> IRecord newRecord=TestUtility.AppendOneDefaultRecord(\"" + networks.FullName + "\"); </Code>",
+                "TestUtility.SetFieldValue(\"" + networks.FullName + "[0]/TELTERAWiFiSSID\", \"StrValue\", \"Depot\");",
+                "<Code>IRecord selRecord = TestUtility.FindRecordWithSpecificFieldValue(\"" + networks.FullRelPath + "\", \"TELTERAWiFiSSID\", \"StrValue\", \"Depot\"); </Code>",
+                "<Code> (selRecord.Parent as IRecSet).DelRecord(selRecord); ; </Code>"
+            });
+            TestUtility.ReplaceTestingDocument(doc, false);
+
+            TestController.Instance.RunCases(folder);
+
+            TestResultUiItem result = Assert.Single(TestController.Instance.Results);
+            Assert.True(result.Passed, result.Message);
+            Assert.Equal(0, networks.TotalNum);
         }
 
         [Fact]
