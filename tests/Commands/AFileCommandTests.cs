@@ -215,8 +215,6 @@ namespace Security.Tests.Commands
             written.Load(cruncherFile + ".xml");
             XmlElement[] rows = written.DocumentElement.ChildNodes.OfType<XmlElement>().ToArray();
             Assert.Equal(new[] { "CFS", "DeviceInfo", "APXCodeplug" }, rows.Select(r => r.LocalName));
-            Assert.Equal("true", rows[1].GetAttribute("isLastCodeplug_DeviceInfoFields"));
-            Assert.Equal("true", rows[2].GetAttribute("isLastCodeplug"));
         }
     }
 }

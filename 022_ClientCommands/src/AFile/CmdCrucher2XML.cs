@@ -242,7 +242,8 @@ namespace Client.Commands.AFile {
                     {
                         if ((cruncherData.LastCodeplug as APXCodeplug).DeviceInfoFields != null)
                         {
-                            AppendChildtoXMLDoc(tempDoc, (cruncherData.LastCodeplug as APXCodeplug).DeviceInfoFields, "isLastCodeplug_DeviceInfoFields");
+                            isLastCodeplug = "isLastCodeplug_DeviceInfoFields";
+                            AppendChildtoXMLDoc(tempDoc, (cruncherData.LastCodeplug as APXCodeplug).DeviceInfoFields);
                             (cruncherData.LastCodeplug as APXCodeplug).DeviceInfoFields = "";
                         }
                     }
@@ -250,7 +251,8 @@ namespace Client.Commands.AFile {
                     {
                         if ((cruncherData.LastCodeplug as MatrixCodeplug).DeviceInfoFields != null)
                         {
-                            AppendChildtoXMLDoc(tempDoc, (cruncherData.LastCodeplug as MatrixCodeplug).DeviceInfoFields, "isLastCodeplug_DeviceInfoFields");
+                            isLastCodeplug = "isLastCodeplug_DeviceInfoFields";
+                            AppendChildtoXMLDoc(tempDoc, (cruncherData.LastCodeplug as MatrixCodeplug).DeviceInfoFields);
                             (cruncherData.LastCodeplug as MatrixCodeplug).DeviceInfoFields = "";
                         }
                     }
