@@ -122,7 +122,7 @@ namespace Client.Commands.ConstructTest
             }
 
             FolderBrowserDialog fileDialog = new FolderBrowserDialog();
-            fileDialog.SelectedPath = "D:\\";
+            fileDialog.SelectedPath = Environment.CurrentDirectory;
             if (fileDialog.ShowDialog() == DialogResult.OK)
             {
                 StreamWriter sw = new StreamWriter(fileDialog.SelectedPath + "\\RFError_SameValue.log");
