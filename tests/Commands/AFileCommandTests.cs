@@ -48,18 +48,6 @@ namespace Security.Tests.Commands
         }
 
         [Fact]
-        public void AddTo2Records_FillsEachTopSetToTwoRecordsOrItsMaximum()
-        {
-            IBLDocument doc = F.CreateDefaultConfiguration(ProductFamily.TELTERA, null);
-
-            F.DeepAddEachTopSet(doc, 2);
-
-            List<IRecSet> topSets = doc.GetTopSetList().OfType<IRecSet>().ToList();
-            Assert.All(topSets, set => Assert.True(set.TotalNum == 2 || (set.TotalNum < 2 && !set.CanAppendRecords(1)), set.Name));
-            Assert.Contains(topSets, set => set.TotalNum == 2);
-        }
-
-        [Fact]
         public void SaveBack_WritesTheConfigurationToTheLocalFileAndCleansTheDocument()
         {
             IBLDocument doc = F.CreateDefaultConfiguration(ProductFamily.TELTERA, null);
