@@ -192,10 +192,11 @@ namespace BL.Core.Interface
         LevelInternal = IntraTopSet,
         ConstraintLevelInternal = IntraTopSet,
         InternalCrossColumnBasedSharing = IntraTopSet,
-        RecordLevel = IntraTopSet,
         FIELD = IntraTopSet,
         Frontpanel = IntraTopSet,
         External = CrossSet,
+        // the control channels' _External class, whose rules read the radio-wide set and its frequency splits
+        RecordLevel = CrossSet,
         EXTERNAL = CrossSet,
         LevelExternal = CrossSet,
         ConstraintLevelExternal = CrossSet,

@@ -150,5 +150,60 @@ namespace Security.Tests.Constraints
             LoaderTests.Field(Top(doc, "CommonTypeIITrunkingSystem"), "TrkSysFeaturesDynamicRegroupingEnable_A7969").SetFieldValue("false");
             Assert.Empty(Invalid(doc));
         }
+
+        /// <summary>
+        /// A one-touch button invokes status only when its trunking system's status aliases are on. The rule is a
+        /// cross-set one, which a configuration never runs: it runs in the set opened for editing.
+        /// </summary>
+        [Fact]
+        public void AOneTouchButtonInvokesStatusOnlyWhenStatusAliasesAreOn()
+        {
+            IBLDocument doc = BL.Operations.OperationFactory.Instance.OpenConfigurationSet(
+                Set("CommonTypeIITrunkingSystem", new[] { "TrkSysStatusAliasStatusAliasEnable_A9195", "false" },
+                    TELTERARuleTests.Single("CommonTypeIITrunkingOneTouch", "TrkSysOneTouchFeature_A8614", "ID_STATUS")), PACType.TELTERA);
+
+            Assert.Equal(new[] { "TrkSysOneTouchFeature_A8614:" + CPSErrorCodes.SetFsTxFreqToOneTouchIndex_Error }, Invalid(doc));
+
+            LoaderTests.Field(Top(doc, "CommonTypeIITrunkingSystem"), "TrkSysStatusAliasStatusAliasEnable_A9195").SetFieldValue("true");
+            Assert.Empty(Invalid(doc));
+        }
+
+        /// <summary>
+        /// Site trunking is not indicated by an alert when all trunking is disabled: a cross-set rule of the trunking-wide
+        /// set, run in the set opened for editing with the general settings it reads loaded beside it.
+        /// </summary>
+        [Fact]
+        public void SiteTrunkingIsNotAlertedWhenAllTrunkingIsDisabled()
+        {
+            IBLDocument doc = BL.Operations.OperationFactory.Instance.OpenConfigurationSet(TELTERARuleTests.Single("CommonTrunkingWide", "RC_STIS", "ALERTDISPLAY"), PACType.TELTERA);
+            BL.Operations.OperationFactory.Instance.LoadDepSetUponSetMode(doc, TELTERARuleTests.Single("GeneralSettings", "RC_DISABLEALLT", "true"));
+
+            Assert.Equal(new[] { "RC_STIS:" + CPSErrorCodes.default_error }, Invalid(doc));
+
+            LoaderTests.Field(Top(doc, "CommonTrunkingWide"), "RC_STIS").SetFieldValue("DISPLAYONLY");
+            Assert.Empty(Invalid(doc));
+        }
+
+        /// <summary>
+        /// A control channel of an 800 MHz system receives on the 12.5 kHz raster of the radio's 800 MHz split: a rule of
+        /// the control channels that reads the radio-wide splits, run in the equipment set opened for editing with the
+        /// radio-wide set loaded beside it.
+        /// </summary>
+        [Fact]
+        public void AControlChannelReceivesOnTheRasterOfItsSplit()
+        {
+            IBLDocument doc = BL.Operations.OperationFactory.Instance.OpenConfigurationSet(FneSet("100",
+                TELTERARuleTests.Single("CommonTypeIIFNEOBTChanAssign", "TrkSysOBTChannelAssignmentListRxEnable_A9001", "true"),
+                TELTERARuleTests.Single("CommonTypeIIFNEControlChannel", "TrkSysControlChannelsRxFrequencyMHz_A9018", "851.00625")), PACType.TELTERA);
+            BL.Operations.OperationFactory.Instance.LoadDepSetUponSetMode(doc, Set("RadioWide", new[] { "RadInfoFrequencyRangesOpenFrequency_A22699", "false" },
+                TELTERARuleTests.Single("RxFrequencySplit", "RadWideLabtoolRxBandSplitName_A24797", "ID_P_800M", "RadWideLabtoolRxStartFrequencySplit_A9032", "851", "RadWideLabtoolRxEndFrequencySplit_A9015", "870")));
+
+            // The split's band name takes its choices from the ASTRO lists, which a TELTERA document is not served: that
+            // field stays invalid, the control channel's frequency is what the rule decides.
+            Assert.Contains("TrkSysControlChannelsRxFrequencyMHz_A9018:" + CPSErrorCodes.FREQUENCY_IS_INVALID, Invalid(doc));
+
+            LoaderTests.Field(Item(doc, Fne, "CommonTypeIIFNEControlChannel"), "TrkSysControlChannelsRxFrequencyMHz_A9018").SetFieldValue("851.0125");
+            Assert.DoesNotContain(Invalid(doc), node => node.StartsWith("TrkSysControlChannels", StringComparison.Ordinal));
+        }
     }
 }
