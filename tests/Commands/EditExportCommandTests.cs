@@ -12,6 +12,7 @@ using Client.Commands.BEdit;
 using Client.Commands.CExport;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
+using Security.Tests.Constructor;
 using Xunit;
 
 namespace Security.Tests.Commands
@@ -32,11 +33,6 @@ namespace Security.Tests.Commands
             DocumentFactorySingleTon.Factory.DisposeAllDocument();
         }
 
-        private IRecSet Networks()
-        {
-            return (IRecSet)doc.Root.GetRecSetOfTopLevel("WiFiList")[0].SetsCollection["Wifi"];
-        }
-
         /// <summary>
         /// CmdAddOneRecord with no type chosen (a set that is not weakly typed).
         /// </summary>
@@ -49,7 +45,7 @@ namespace Security.Tests.Commands
         [Fact]
         public void AddedNetworksAreUndoneAllAndRedone()
         {
-            IRecSet networks = Networks();
+            IRecSet networks = LoaderTests.Networks(doc);
             IRecord added = AddOneRecord(networks);
             F.DeepAddMulRecords(networks, networks.TotalNum + 10);
             Assert.Equal(11, networks.TotalNum);
@@ -84,7 +80,7 @@ namespace Security.Tests.Commands
         [Fact]
         public void FoundFieldAndItsDependencyAreReported()
         {
-            IRecSet networks = Networks();
+            IRecSet networks = LoaderTests.Networks(doc);
             IRecord network = AddOneRecord(networks);
 
             Assert.Same(network.GetField<IStrField>("TELTERAWiFiSSID"), Assert.Single(F.FindFields(doc, "SSID")));
@@ -114,7 +110,7 @@ namespace Security.Tests.Commands
         [Fact]
         public void ObfuscatedExportWritesEachTableIntoTheWorkingFolder()
         {
-            AddOneRecord(Networks());
+            AddOneRecord(LoaderTests.Networks(doc));
             string folder = Path.GetFullPath("TTop");
             if (Directory.Exists(folder))
             {
@@ -138,7 +134,7 @@ namespace Security.Tests.Commands
         [Fact]
         public void DocumentIsExportedAsDBNodeAndSummaryXml()
         {
-            IRecord network = AddOneRecord(Networks());
+            IRecord network = AddOneRecord(LoaderTests.Networks(doc));
             network.GetField<IStrField>("TELTERAWiFiSSID").Value = "Depot";
 
             string dbNodeFile = Path.GetFullPath("EditExportCommandTests_dbnode.xml");

@@ -47,6 +47,20 @@ namespace Security.Tests.Constraints
             return doc;
         }
 
+        /// <summary>
+        /// The set opened for editing, with the sets it depends on loaded beside it (cross-set rules run there).
+        /// </summary>
+        private static IBLDocument OpenSet(DBNode set, params DBNode[] dependSets)
+        {
+            IBLDocument doc = BL.Operations.OperationFactory.Instance.OpenConfigurationSet(set, PACType.TELTERA);
+            foreach (DBNode dependSet in dependSets)
+            {
+                BL.Operations.OperationFactory.Instance.LoadDepSetUponSetMode(doc, dependSet);
+            }
+
+            return doc;
+        }
+
         private static IRecord Top(IBLDocument doc, string set)
         {
             return doc.Root.GetRecSetOfTopLevel(set)[0];
@@ -158,9 +172,8 @@ namespace Security.Tests.Constraints
         [Fact]
         public void AOneTouchButtonInvokesStatusOnlyWhenStatusAliasesAreOn()
         {
-            IBLDocument doc = BL.Operations.OperationFactory.Instance.OpenConfigurationSet(
-                Set("CommonTypeIITrunkingSystem", new[] { "TrkSysStatusAliasStatusAliasEnable_A9195", "false" },
-                    TELTERARuleTests.Single("CommonTypeIITrunkingOneTouch", "TrkSysOneTouchFeature_A8614", "ID_STATUS")), PACType.TELTERA);
+            IBLDocument doc = OpenSet(Set("CommonTypeIITrunkingSystem", new[] { "TrkSysStatusAliasStatusAliasEnable_A9195", "false" },
+                TELTERARuleTests.Single("CommonTypeIITrunkingOneTouch", "TrkSysOneTouchFeature_A8614", "ID_STATUS")));
 
             Assert.Equal(new[] { "TrkSysOneTouchFeature_A8614:" + CPSErrorCodes.SetFsTxFreqToOneTouchIndex_Error }, Invalid(doc));
 
@@ -175,8 +188,8 @@ namespace Security.Tests.Constraints
         [Fact]
         public void SiteTrunkingIsNotAlertedWhenAllTrunkingIsDisabled()
         {
-            IBLDocument doc = BL.Operations.OperationFactory.Instance.OpenConfigurationSet(TELTERARuleTests.Single("CommonTrunkingWide", "RC_STIS", "ALERTDISPLAY"), PACType.TELTERA);
-            BL.Operations.OperationFactory.Instance.LoadDepSetUponSetMode(doc, TELTERARuleTests.Single("GeneralSettings", "RC_DISABLEALLT", "true"));
+            IBLDocument doc = OpenSet(TELTERARuleTests.Single("CommonTrunkingWide", "RC_STIS", "ALERTDISPLAY"),
+                TELTERARuleTests.Single("GeneralSettings", "RC_DISABLEALLT", "true"));
 
             Assert.Equal(new[] { "RC_STIS:" + CPSErrorCodes.default_error }, Invalid(doc));
 
@@ -192,11 +205,11 @@ namespace Security.Tests.Constraints
         [Fact]
         public void AControlChannelReceivesOnTheRasterOfItsSplit()
         {
-            IBLDocument doc = BL.Operations.OperationFactory.Instance.OpenConfigurationSet(FneSet("100",
-                TELTERARuleTests.Single("CommonTypeIIFNEOBTChanAssign", "TrkSysOBTChannelAssignmentListRxEnable_A9001", "true"),
-                TELTERARuleTests.Single("CommonTypeIIFNEControlChannel", "TrkSysControlChannelsRxFrequencyMHz_A9018", "851.00625")), PACType.TELTERA);
-            BL.Operations.OperationFactory.Instance.LoadDepSetUponSetMode(doc, Set("RadioWide", new[] { "RadInfoFrequencyRangesOpenFrequency_A22699", "false" },
-                TELTERARuleTests.Single("RxFrequencySplit", "RadWideLabtoolRxBandSplitName_A24797", "ID_P_800M", "RadWideLabtoolRxStartFrequencySplit_A9032", "851", "RadWideLabtoolRxEndFrequencySplit_A9015", "870")));
+            IBLDocument doc = OpenSet(FneSet("100",
+                    TELTERARuleTests.Single("CommonTypeIIFNEOBTChanAssign", "TrkSysOBTChannelAssignmentListRxEnable_A9001", "true"),
+                    TELTERARuleTests.Single("CommonTypeIIFNEControlChannel", "TrkSysControlChannelsRxFrequencyMHz_A9018", "851.00625")),
+                Set("RadioWide", new[] { "RadInfoFrequencyRangesOpenFrequency_A22699", "false" },
+                    TELTERARuleTests.Single("RxFrequencySplit", "RadWideLabtoolRxBandSplitName_A24797", "ID_P_800M", "RadWideLabtoolRxStartFrequencySplit_A9032", "851", "RadWideLabtoolRxEndFrequencySplit_A9015", "870")));
 
             // The split's band name takes its choices from the ASTRO lists, which a TELTERA document is not served: that
             // field stays invalid, the control channel's frequency is what the rule decides.
