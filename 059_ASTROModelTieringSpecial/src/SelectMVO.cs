@@ -86,7 +86,7 @@ namespace ASTRO.ModelTiering.Special
             var options = Tiering.BuildOptions(mvo);
             Tiering.CreateEngine(Pac, options, mvo.GetVersion());
             bool value;
-            return options.TryGetValue(aliasName, out value) && value;
+            return options.TryGetValue(aliasName.ToUpperInvariant(), out value) && value;
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using BL.Constructor.Interface;
 using BL.Constructor.Service;
 using BL.Core.Interface;
+using BL.Operations;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Xunit;
@@ -68,6 +69,16 @@ namespace Security.Tests.Constructor
             };
 
             Assert.Equal(new[] { "MCS" }, handler.RadioOptionCheck(arg).Select(f => f.OptionID));
+        }
+
+        [Fact]
+        public void ModelsOfAnAliasAreInItsAliasMapAndNoOthers()
+        {
+            IConstructorOperations operations = OperationFactory.Instance;
+
+            Assert.True(operations.CheckModelNumberInAliasMap(ProductFamily.TELTERA, "HK2061A", "a_TELTERA"));
+            Assert.True(operations.CheckModelNumberInAliasMap(ProductFamily.TELTERA, "HK2062A", "a_TELTERA"));
+            Assert.False(operations.CheckModelNumberInAliasMap(ProductFamily.TELTERA, "HK2063A", "a_TELTERA"));
         }
 
         [Fact]
