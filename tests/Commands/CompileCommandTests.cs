@@ -111,6 +111,19 @@ namespace Security.Tests.Commands
         }
 
         /// <summary>
+        /// A file that is not a PBA reads as no PBA, the branch where CmdConvertPBA2XML and
+        /// CmdCompileCompareTestOnPBA report "Deserialize PBA failed.".
+        /// </summary>
+        [Fact]
+        public void AFileThatIsNotAPbaReadsAsNoPba()
+        {
+            string path = Path.GetFullPath("not-a-codeplug.pba");
+            File.WriteAllText(path, "not a codeplug");
+
+            Assert.Null(CmdOpenPBA.GetXpbaData(path, ProductFamily.TELTERA).Value);
+        }
+
+        /// <summary>
         /// CmdCompileDefaultMVOCompareTest's steps: the MVO read from the opened PBA gives a default document whose
         /// PBA is the same as the file's (the command compares the two XMLs).
         /// </summary>

@@ -84,11 +84,18 @@ namespace Pritatro.Common.Communication.Pba
         }
 
         /// <summary>
-        /// Reads a PBA written by <see cref="Serialize"/>.
+        /// Reads a PBA written by <see cref="Serialize"/>; null for a file that is not a PBA.
         /// </summary>
         public static PbaObject DeserializeFrom(string filePath)
         {
-            return DeserializeFromBytes(File.ReadAllBytes(filePath), false);
+            try
+            {
+                return DeserializeFromBytes(File.ReadAllBytes(filePath), false);
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
         }
 
         /// <summary>
