@@ -102,7 +102,6 @@ namespace BL.Core.Interface
         CPS = Configuration,
         ConfigMode = Configuration,
         Normal = Configuration,
-        EditDoc = Configuration,
         PackMode = Configuration,
         Single = Configuration,
         Data = Configuration,
@@ -119,6 +118,8 @@ namespace BL.Core.Interface
         // read by the model tiering: a document kept off line, one aligned with the DB
         eOffline,
         AlignDB,
+        // the black box document's edit mode, the only one where records are selected from the pool
+        EditDoc,
         // the names the constructor, the change log and the model tiering read for a whole configuration (the
         // document of a fleet's configuration, whose virtual model and option sets the constructor adds)
         Fleet = Configuration,

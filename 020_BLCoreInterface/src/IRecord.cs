@@ -23,19 +23,20 @@ namespace BL.Core.Interface
         [EnumMemberAttribute]
         Recreated = 0x08,
 
-        // the names the records' origin is read under: loaded or existing, newly added, taken from the pool
+        // the names the records' origin is read under: loaded or existing (a record built while the document is
+        // not edited, as from the DB), newly added, selected from the pool
         Normal = None,
         NONE = None,
         Loading = None,
         Extend = None,
         Deleted = None,
+        RefSet = None,
         Added = New,
         RecordSet = New,
         Copied = New,
         Constructor = New,
         PerformanceTuning = New,
         Selected = Pool,
-        RefSet = Pool,
         System = Pool,
         // the names the model tiering reads for records it adds, and a record that is no sub record of its parent
         Add = New,

@@ -201,8 +201,7 @@ namespace Security.Tests.Core
         {
             IBLDocument doc = NewDocument();
             IRecSet channels = Channels(doc);
-            Assert.True(doc.IsEnterEditModeWithNewData());
-            doc.SetDocumentClean();
+            // The records built with the document are its loaded ones, not new data.
             Assert.False(doc.IsEnterEditModeWithNewData());
 
             string deleted = channels[1].UUID;
@@ -216,7 +215,8 @@ namespace Security.Tests.Core
 
             DocChangedLog log = doc.GetDocChangedLog();
             Assert.Contains(added.UUID, log.AddRecods.Keys);
-            Assert.Contains(deleted, log.UnSelectRecords.Keys);
+            Assert.Equal(new[] { deleted }, log.DelRecords.Keys);
+            Assert.Empty(log.UnSelectRecords);
             Assert.Contains(channels[0].UUID, log.ValueChangeRecords.Keys);
 
             doc.SetDocumentClean();
