@@ -1,7 +1,8 @@
 // Stand-in for the presence notification (PN) server that SSLMangrComp talks to; it is not part of the program.
 // It listens on 127.0.0.1, over UDP or over TLS with client certificates, and answers each subscription for a radio
 // with a notify packet: present with the radio's IP when the radio is known, absent otherwise. Over UDP the notify
-// goes back to the sender; over TLS the server connects to the port the subscription names and sends it there.
+// of an unreliable subscription goes back to the sender, and that of a reliable one goes over TCP to the sender's
+// address at the listener port the subscription names; over TLS the server connects to that port and sends it there.
 // Cancels (expiry 0) get no answer. Dispose stops it.
 using System;
 using System.Collections.Generic;
@@ -89,7 +90,13 @@ namespace PresenceClient
                 try { data = udp.Receive(ref from); }
                 catch (Exception) { return; }
                 Subscription subscription = Take(data);
-                if (subscription != null)
+                if (subscription != null && subscription.MessageID == 3)
+                {
+                    // reliable: the notify goes over TCP; a listener that is gone gets none
+                    try { SendNotify(from.Address, subscription); }
+                    catch (Exception) { }
+                }
+                else if (subscription != null)
                 {
                     byte[] notify = Notify(false, subscription, AddressOf(subscription.Radio));
                     udp.Send(notify, notify.Length, from);
@@ -137,14 +144,22 @@ namespace PresenceClient
             return subscription.Expires == 0 ? null : subscription;
         }
 
+        // over TLS when this is the TLS server, over plain TCP when it is the UDP one
         private void SendNotify(IPAddress address, Subscription subscription)
         {
+            byte[] notify = Notify(true, subscription, AddressOf(subscription.Radio));
             using (var client = new TcpClient(address.ToString(), subscription.Port))
-            using (SslStream ssl = Open(client.GetStream(), notifyCertificate))
             {
-                ssl.AuthenticateAsClient(address.ToString(), new X509CertificateCollection { notifyCertificate }, SslProtocols.Tls | SslProtocols.Tls12, false);
-                byte[] notify = Notify(true, subscription, AddressOf(subscription.Radio));
-                ssl.Write(notify, 0, notify.Length);
+                if (udp != null)
+                {
+                    client.GetStream().Write(notify, 0, notify.Length);
+                    return;
+                }
+                using (SslStream ssl = Open(client.GetStream(), notifyCertificate))
+                {
+                    ssl.AuthenticateAsClient(address.ToString(), new X509CertificateCollection { notifyCertificate }, SslProtocols.Tls | SslProtocols.Tls12, false);
+                    ssl.Write(notify, 0, notify.Length);
+                }
             }
         }
 

@@ -108,32 +108,41 @@ namespace Security.Tests.Presence
             }
         }
 
+        // registers a watcher for radios 1001 and 1002 as the program does and gives "radio:IP state" of each radio it
+        // reports, then cancels the subscriptions and stops its listener
+        private static IEnumerable<string> Watch(PNConnectionInfo info)
+        {
+            var found = new List<PresenceNotification>();
+            var watcher = new ConnectionManagerWatcher { ServerInfo = info };
+            watcher.RadioFound += pn => { lock (found) found.Add(pn); };
+            try
+            {
+                watcher.RegisterAsWatcher(new List<string> { "1001", "1002" });
+                for (int waited = 0; waited < 10000 && found.Count < 2; waited += 100)
+                    Thread.Sleep(100);
+
+                lock (found)
+                    return found.Select(pn => pn.DeviceId + ":" + pn.IPAddr + " " + pn.PresenceState).OrderBy(s => s).ToList();
+            }
+            finally
+            {
+                watcher.closePN();  // cancels the subscriptions
+                watcher.closePN();  // none left: stops the listener
+            }
+        }
+
         [Fact]
         public void WatcherForTwoRadiosRaisesRadioFoundForEachNotify()
         {
             using (PNServer server = TlsServer("server.pfx"))
-            {
-                var found = new List<PresenceNotification>();
-                var watcher = new ConnectionManagerWatcher { ServerInfo = TlsConfig(SubscriptionType.Notify, server.Port, 6) };
-                watcher.RadioFound += pn => { lock (found) found.Add(pn); };
-                try
-                {
-                    watcher.RegisterAsWatcher(new List<string> { "1001", "1002" });
-                    for (int waited = 0; waited < 10000 && found.Count < 2; waited += 100)
-                        Thread.Sleep(100);
+                Assert.Equal(new[] { "1001:192.0.2.11 Present", "1002:192.0.2.12 Present" }, Watch(TlsConfig(SubscriptionType.Notify, server.Port, 6)));
+        }
 
-                    lock (found)
-                    {
-                        Assert.Equal(new[] { "1001:192.0.2.11", "1002:192.0.2.12" }, found.Select(pn => pn.DeviceId + ":" + pn.IPAddr).OrderBy(s => s));
-                        Assert.All(found, pn => Assert.Equal(PresenceState.Present, pn.PresenceState));
-                    }
-                }
-                finally
-                {
-                    watcher.closePN();  // cancels the subscriptions
-                    watcher.closePN();  // none left: stops the listener
-                }
-            }
+        [Fact]
+        public void ReliableWatcherSubscribesOverUdpAndTakesEachRadiosNotifyOnItsTcpListener()
+        {
+            using (var server = new PNServer(Radios))
+                Assert.Equal(new[] { "1001:192.0.2.11 Present", "1002:192.0.2.12 Present" }, Watch(Config(SubscriptionType.Reliable, server.Port, 5)));
         }
 
         [Fact]
