@@ -102,24 +102,26 @@ namespace BL.Core.Interface
         CPS = Configuration,
         ConfigMode = Configuration,
         Normal = Configuration,
-        PackMode = Configuration,
-        Single = Configuration,
-        Data = Configuration,
         MVO = Configuration,
         RFDE = Configuration,
         Set = set,
-        EmPro = set,
-        DCMMode = set,
-        Template = set,
-        PolicyManager = set,
         // document modes of their own
         Offsite,
         DOCUMENT_READONLY,
         // read by the model tiering: a document kept off line, one aligned with the DB
         eOffline,
         AlignDB,
-        // the black box document's edit mode, the only one where records are selected from the pool
+        // modes that the code tests apart from a configuration or a set document: the black box document's edit
+        // mode (the only one where records are selected from the pool), and those of the pack, single, data,
+        // EmPro, DCM, template and policy manager documents
         EditDoc,
+        PackMode,
+        Single,
+        Data,
+        EmPro,
+        DCMMode,
+        Template,
+        PolicyManager,
         // the names the constructor, the change log and the model tiering read for a whole configuration (the
         // document of a fleet's configuration, whose virtual model and option sets the constructor adds)
         Fleet = Configuration,
