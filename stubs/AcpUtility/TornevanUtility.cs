@@ -8,7 +8,7 @@ namespace TornevanUtility
     public static class AssemblyValidator
     {
         /// <summary>
-        /// Checks the assembly that calls this method (see AcpUtility.AssemblyValidator).
+        /// Checks the assembly that called into the library that calls this method (see AcpUtility.AssemblyValidator).
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsCallerAuthorized()
