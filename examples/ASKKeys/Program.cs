@@ -1,5 +1,6 @@
-// Example for ASKLib: reads the system keys of the iButton reader and of legacy key files, loads them into the
-// system key manager, lists them and answers whether a field is editable for each.
+// Example for ASKLib: reads the system keys of the iButton reader and of legacy key files (a file that gives no
+// key is shown as refused), loads them into the system key manager, lists them (the default system key is always
+// there) and answers whether a field is editable for each.
 //   mono ASKKeys.exe [legacy-key-file ...] [--field ACCESS_ELEMENT_ID]
 using System;
 using System.Collections.Generic;
@@ -18,7 +19,17 @@ namespace ASKKeys
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--field" && i + 1 < args.Length)
-                    field = (AccessElementIDType)Enum.Parse(typeof(AccessElementIDType), args[++i]);
+                {
+                    try
+                    {
+                        field = (AccessElementIDType)Enum.Parse(typeof(AccessElementIDType), args[++i]);
+                    }
+                    catch (ArgumentException ex)
+                    {
+                        Console.WriteLine("--field: " + ex.Message);
+                        return 1;
+                    }
+                }
                 else
                     files.Add(args[i]);
             }
@@ -35,8 +46,13 @@ namespace ASKKeys
                 Console.WriteLine("Hardware keys: " + ex.Message);
             }
 
-            if (files.Count > 0)
-                keys.AddRange(manager.ReadLegacySoftwareKeys(files.ToArray()));
+            foreach (string file in files)
+            {
+                List<SystemKeyPermissionData> read = manager.ReadLegacySoftwareKeys(new[] { file });
+                if (read.Count == 0)
+                    Console.WriteLine(file + ": refused, no system key read");
+                keys.AddRange(read);
+            }
 
             manager.LoadUserKeys(keys);
 

@@ -108,21 +108,14 @@ namespace Security.Tests.Keys
             Assert.Null(codeplug.AskProgLog);
         }
         [Fact]
-        public void LegacyKeyFilesGiveUnlimitedNonAskKeys()
+        public void LegacyKeyFilesAreRefused()
         {
             string file = System.IO.Path.GetTempFileName();
             try
             {
                 System.IO.File.WriteAllText(file, "1A2\n");
-                ISystemKeyManager manager = SystemKeyManager.GetInstance();
 
-                List<SystemKeyPermissionData> read = manager.ReadLegacySoftwareKeys(new[] { file });
-                manager.LoadUserKeys(read);
-
-                Assert.Equal(OwnerSystem, read.Single().SystemID);
-                Assert.True(manager.IsFieldEditable(AccessElementIDType.TRK_PER_TG_STRAP_ELEMENT, KeyType.Normal, OwnerSystem, false));
-                Assert.False(manager.IsFieldEditable(AccessElementIDType.TRK_PER_TG_STRAP_ELEMENT, KeyType.Normal, OwnerSystem, true));
-                Assert.False(manager.IsUnLimitedASKLoaded(OwnerSystem, KeyType.Normal, false));
+                Assert.Empty(SystemKeyManager.GetInstance().ReadLegacySoftwareKeys(new[] { file }));
             }
             finally
             {
@@ -131,12 +124,26 @@ namespace Security.Tests.Keys
         }
 
         [Fact]
+        public void LegacyKeysAreUnlimitedButNotAsks()
+        {
+            // what a validated legacy key file yields: the unlimited field code, no serial number
+            SystemKeyPermissionData legacy = Key(OwnerSystem, null,
+                "<AccessRecord Name='Unlimited' FieldCode='fffffffffffffffffffffffffff7ffffffffffffffffffff' />");
+            legacy.Type = (int)KeyType.Normal;
+            legacy.Source = (int)KeySource.LEGACY;
+            ISystemKeyManager manager = Load(legacy);
+
+            Assert.True(manager.IsFieldEditable(AccessElementIDType.TRK_PER_TG_STRAP_ELEMENT, KeyType.Normal, OwnerSystem, false));
+            Assert.False(manager.IsFieldEditable(AccessElementIDType.TRK_PER_TG_STRAP_ELEMENT, KeyType.Normal, OwnerSystem, true));
+            Assert.False(manager.IsUnLimitedASKLoaded(OwnerSystem, KeyType.Normal, false));
+        }
+
+        [Fact]
         public void HardwareKeysAreNotReadFromAButtonWithoutAuthorisationFile()
         {
-            IButtonReader.Attach(new byte[] { 0x04, 0x21, 0x22, 0x23, 0x24, 0x25, 0x26 });
+            IButtonReader.Attach(new byte[] { 0x04, 0x21, 0x22, 0x23, 0x24, 0x25, 0x26 }, IButtonReader.Formatted());
             var button = new MelbeTia.SglBtnWrapper();
             button.OpenNonTorlalioBtn(0);
-            button.InitButton(new byte[] { 0, 0, 0, 0, 1, 0 }, new byte[] { 1, 0 }, "user", "", "<init-auth-code-2>", 30, 'D', 'R', false);
             byte[] keys = System.Text.Encoding.ASCII.GetBytes("418 0 FULL\n");
             button.WriteFile("SKEY.0", (short)keys.Length, keys);
             string serial = button.GetROMSerialNumString();
