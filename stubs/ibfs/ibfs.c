@@ -11,7 +11,8 @@
  * bytes, a continuation page and an inverted CRC16 seeded with the page number.
  *
  * The caller's state buffer holds the current ROM and the search position, as with the real driver.
- * Buttons are put on a port with the extra export IbfsInsertButton and taken off with IbfsRemoveButtons.
+ * Buttons are put on a port with the extra export IbfsInsertButton (blank, or holding a given memory image, as
+ * a button that was formatted and written before) and taken off with IbfsRemoveButtons.
  */
 #include <stdint.h>
 #include <stdlib.h>
@@ -183,7 +184,8 @@ static uint8_t readMem(Button *b, int addr)
     return b->mem[addr];
 }
 
-int IbfsInsertButton(short port, const uint8_t *rom7)
+/* Puts a button on the port; its memory starts as the first len bytes of image (image may be NULL: blank). */
+int IbfsInsertButton(short port, const uint8_t *rom7, const uint8_t *image, int len)
 {
     int pages;
     switch (rom7[0]) {
@@ -210,6 +212,8 @@ int IbfsInsertButton(short port, const uint8_t *rom7)
         b->pages = pages;
         b->memsize = pages > 16 ? pages * PAGE : 0x280;
         b->mem = calloc((size_t)b->memsize, 1);
+        if (image != NULL && len > 0)
+            memcpy(b->mem, image, (size_t)(len < b->memsize ? len : b->memsize));
         b->rtcSet = time(NULL);
         return i;
     }

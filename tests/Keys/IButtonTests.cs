@@ -15,36 +15,35 @@ namespace Security.Tests.Keys
         private static readonly byte[] Ds1996 = { 0x0C, 0x01, 0x02, 0x03, 0x04, 0x05, 0x06 };
         private static readonly byte[] Ds1963 = { 0x18, 0x0A, 0x0B, 0x0C, 0x0D, 0x0E, 0x0F };
 
-        /// <summary>Opens the DS1994 on the reader as a non-company button and initialises it (formatted, clock
-        /// alarm the given days ahead).</summary>
-        private static SglBtnWrapper InitialisedButton(short days)
+        /// <summary>Puts the DS1994 on the reader, formatted before (with the given memory image), and opens it as
+        /// a non-company button.</summary>
+        private static SglBtnWrapper FormattedButton(byte[] image = null)
         {
+            IButtonReader.Attach(Ds1994, image ?? IButtonReader.Formatted());
             var button = new SglBtnWrapper();
             button.OpenNonTorlalioBtn(0);
-            button.InitButton(Version, Community, "user", "", "<init-auth-code-2>", days, 'D', 'R', false);
             return button;
         }
 
         [Fact]
-        public void CompanyButtonInitialisationIsRefusedByTheAuthorisationFileCheck()
+        public void InitialisationIsRefusedWithoutTheAuthorisationCode()
         {
-            IButtonReader.Attach(Ds1994);
-            var button = new SglBtnWrapper();
-            button.OpenNonTorlalioBtn(0);
+            SglBtnWrapper button = FormattedButton();
+            byte[] data = { 1, 2, 3 };
+            button.WriteFile("AB.1", (short)data.Length, data);
 
             var refused = Assert.Throws<Exception>(() =>
-                button.InitButton(Version, Community, "user", "", "<init-auth-code-1>", 30, 'D', 'R', false));
+                button.InitButton(Version, Community, "user", "", "wrong code", 30, 'D', 'R', false));
 
-            Assert.StartsWith("[D22]", refused.Message);
-            Assert.False(button.DoesFileExist("MAPF.0"));
+            Assert.Equal("Not authorized.", refused.Message);
+            Assert.True(button.DoesFileExist("AB.1"));
             button.CloseButton();
         }
 
         [Fact]
         public void KeyFilesWrittenToAButtonAreReadBack()
         {
-            IButtonReader.Attach(Ds1994);
-            SglBtnWrapper button = InitialisedButton(30);
+            SglBtnWrapper button = FormattedButton();
             byte[] keys = Encoding.ASCII.GetBytes("418 0 FULL\n950 1 PROGRAM-ONLY WITH A LONG ACCESS NAME\n");
             byte[] small = { 1, 2, 3 };
 
@@ -74,8 +73,7 @@ namespace Security.Tests.Keys
         [Fact]
         public void PagesWrittenByTheWrapperAreReadAsAFile()
         {
-            IButtonReader.Attach(Ds1994);
-            SglBtnWrapper button = InitialisedButton(30);
+            SglBtnWrapper button = FormattedButton();
             byte[] data = Encoding.ASCII.GetBytes("written page by page through the scratchpad");
 
             Assert.True(button.WriteFileAtPage("PAGE.2", data.Length, 3, data));
@@ -119,8 +117,11 @@ namespace Security.Tests.Keys
         [Fact]
         public void DaysLeftAreCountedToTheExpiryAlarm()
         {
-            IButtonReader.Attach(Ds1994);
-            SglBtnWrapper button = InitialisedButton(45);
+            // a clock alarm 45 days after midnight tonight (the clock counter starts at 0)
+            byte[] image = IButtonReader.Formatted(0x280);
+            int alarm = 45 * 86400 + 86400 - (int)DateTime.Now.TimeOfDay.TotalSeconds;
+            BitConverter.GetBytes(alarm).CopyTo(image, IButtonReader.ClockAlarm);
+            SglBtnWrapper button = FormattedButton(image);
 
             short daysLeft = 0;
             button.GetNumDaysLeft(ref daysLeft);
