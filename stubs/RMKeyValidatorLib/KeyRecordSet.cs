@@ -1,13 +1,10 @@
 // Stand-in for the outside library RMKeyValidatorLib: KeyRecordSet reads the system keys of every iButton on
-// the reader through MelbeTia. A key button carries the file SKEY.0, one line per system key:
-// "<system ID> <key type> <access record name>" (decimal numbers; the name is looked up in the given access
-// record set). A DS1994 key expires at its clock alarm. Buttons are opened with OpenButton, so only buttons
-// that pass MelbeTia's authorisation file check are read.
+// the reader through MelbeTia. Buttons are opened with OpenButton, so only buttons that pass MelbeTia's
+// authorisation file check are read; a key button carries the file SKEY.0, whose format is not had, so, like a
+// licence server's stand-in, it validates no key: every key file is refused with a status message.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Globalization;
-using System.IO;
 using System.Text;
 using System.Threading;
 using MelbeTia;
@@ -20,7 +17,6 @@ namespace RMKeyValidatorLib
         public const string KeyFileName = "SKEY.0";
 
         private const short AnyFamily = 0xFF;
-        private const byte ClockFamily = 0x04;
 
         private static readonly SemaphoreSlim readerLock = new SemaphoreSlim(1, 1);
 
@@ -116,47 +112,9 @@ namespace RMKeyValidatorLib
                 if (!btn.DoesFileExist(KeyFileName))
                     return null;
 
-                DateTime? expiration = null;
-                if (serial[0] == ClockFamily)
-                {
-                    short daysLeft = 0;
-                    btn.GetNumDaysLeft(ref daysLeft);
-                    if (daysLeft <= 0 && bSkipExpired)
-                    {
-                        statusInfo.Add(new StatusMsg(serialText + ": key expired."));
-                        return null;
-                    }
-
-                    expiration = DateTime.Today.AddDays(daysLeft);
-                }
-
-                short size = 0;
-                byte[] data;
-                btn.ReadFile(KeyFileName, ref size, out data);
-
-                HardwareKey key = new HardwareKey(serialText, keyType, expiration);
-                using (StringReader reader = new StringReader(Encoding.ASCII.GetString(data)))
-                {
-                    string line;
-                    while ((line = reader.ReadLine()) != null)
-                    {
-                        string[] fields = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (fields.Length == 0)
-                            continue;
-
-                        ASK.Core.AccessRecord acl = fields.Length == 3 && aclRecords != null ? aclRecords.Find(fields[2]) : null;
-                        if (acl == null)
-                        {
-                            statusInfo.Add(new StatusMsg(serialText + ": invalid key record '" + line + "'."));
-                            continue;
-                        }
-
-                        key.KeyDataList.Add(new KeyDataRecord(int.Parse(fields[0], CultureInfo.InvariantCulture),
-                                                              int.Parse(fields[1], CultureInfo.InvariantCulture), acl));
-                    }
-                }
-
-                return key;
+                // the real key record format is not had: like a licence server's stand-in, no key file validates
+                statusInfo.Add(new StatusMsg(serialText + ": not a valid system key file."));
+                return null;
             }
             catch (Exception ex)
             {
