@@ -1,9 +1,13 @@
 // Stand-in for the outside library Pritatro.CommonCPS.Server.EntityModel: what a read or write job brings back from
 // a radio; only the members that the parts use.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.Serialization;
 
 namespace Pritatro.CommonCPS.Server.EntityModel
 {
+    [KnownType("RowTypes")]
     public class CruncherData
     {
         /// <summary>The PBA file that a restore job writes; null for other jobs.</summary>
@@ -32,5 +36,15 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         public byte[] pbaFile { get; set; }
 
         public byte[] arvFile { get; set; }
+
+        /// <summary>
+        /// The rows' own types (a TELTERA radio and codeplug, an ASTRO configuration), which the cruncher file names
+        /// as they are.
+        /// </summary>
+        private static IEnumerable<Type> RowTypes()
+        {
+            Type[] rows = { typeof(Radio), typeof(Codeplug), typeof(Configuration) };
+            return typeof(CruncherData).Assembly.GetTypes().Where(type => rows.Any(row => row != type && row.IsAssignableFrom(type)));
+        }
     }
 }

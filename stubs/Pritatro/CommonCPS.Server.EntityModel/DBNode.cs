@@ -1,8 +1,9 @@
 // Stand-in for the outside library Pritatro.CommonCPS.Server.EntityModel: the DBNode tree in which the DB layer and the
 // product metadata hand over set structures and stored records (sets, records, fields, references). XmlSerializer
-// reads and writes it; only the members that the parts use.
+// reads and writes it (and the data contract serializer, in a cruncher file); only the members that the parts use.
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 namespace Pritatro.CommonCPS.Server.EntityModel
@@ -17,6 +18,12 @@ namespace Pritatro.CommonCPS.Server.EntityModel
     [XmlInclude(typeof(Field))]
     [XmlInclude(typeof(DBField))]
     [XmlInclude(typeof(DBRefField))]
+    [KnownType(typeof(Record))]
+    [KnownType(typeof(RefRecord))]
+    [KnownType(typeof(RefSet))]
+    [KnownType(typeof(Field))]
+    [KnownType(typeof(DBField))]
+    [KnownType(typeof(DBRefField))]
     public partial class DBNode
     {
         public DBNode()
