@@ -123,7 +123,7 @@ namespace Security.Tests.Commands
             }
         }
 
-        private static object Invoke(object target, string name, Type typeArgument, params object[] args)
+        internal static object Invoke(object target, string name, Type typeArgument, params object[] args)
         {
             MethodInfo method = target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
             if (typeArgument != null)
