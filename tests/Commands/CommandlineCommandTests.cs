@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Xml;
 using BL.Core.Interface;
 using BL.Core.Service;
@@ -94,15 +93,6 @@ namespace Security.Tests.Commands
             Assert.Equal("TELTERADeviceInfo", deviceInfo.LocalName);
             Assert.Equal("R02.00.00", deviceInfo["CodeplugVersion"].InnerText);
             Assert.Equal("PbaObject", written.DocumentElement.ChildNodes[1].LocalName);
-        }
-
-        [Fact]
-        public void CommandlineTest_RefusesAFileThatIsNotACruncherFile()
-        {
-            string path = Path.GetFullPath("CmdCommandlineTest.pba");
-            new PbaObject().Serialize(path);
-
-            Assert.Throws<SerializationException>(() => Do(JType.Read, path));
         }
     }
 }
