@@ -258,7 +258,7 @@ namespace ZalraTia
             {
                 try
                 {
-                    fStream = new FileStream(filename, FileMode.Open);
+                    fStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
                     bReader = new BinaryReader(fStream);
 
                     tempBytes = new byte[fileSignature.Length];

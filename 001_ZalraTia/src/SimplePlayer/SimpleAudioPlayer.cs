@@ -73,7 +73,7 @@ namespace ZalraTia.SimplePlayer{
 
             try
             {
-                FileStream fs = new FileStream(filename, FileMode.Open);
+                FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(fs);
 
                 signatureBytes = br.ReadBytes(19);
