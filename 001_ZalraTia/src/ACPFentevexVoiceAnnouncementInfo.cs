@@ -220,6 +220,7 @@ namespace ZalraTia
       // This must stay after compressionCode, compressedDataLength and compressionParam are
       // assigned, because calculateDuration reads all three.
       voiceDurationMS      = calculateDuration();
+      estimatedPackSize    = calculateEstimatedPackSize();
       checkSum32           = crc32;
       referenceCount       = 0;
     }
