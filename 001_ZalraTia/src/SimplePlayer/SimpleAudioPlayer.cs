@@ -66,7 +66,7 @@ namespace ZalraTia.SimplePlayer{
 
         ACPSimpleAudioPlayerCompleteCodes StartPlayAudio(string filename ){
 
-            ACPSimpleAudioPlayerCompleteCodes retCode;
+            ACPSimpleAudioPlayerCompleteCodes retCode = ACPSimpleAudioPlayerCompleteCodes.AUDIO_PLAYBACK_FILE_OTHER;
             byte[] signatureBytes;
             ACPAUDIOFILETYPE fileType = ACPAUDIOFILETYPE.AUDIO_FILE_UNKNOWN;
             bool bError = false;
@@ -117,6 +117,7 @@ namespace ZalraTia.SimplePlayer{
                 {
                     // not supported
                     retCode = ACPSimpleAudioPlayerCompleteCodes.AUDIO_PLAYBACK_FILE_WRONG_FORMAT;
+                    bError = true;
                 }
                 else if (fileType == ACPAUDIOFILETYPE.AUDIO_FILE_FENTEVEX_VF2)
                 {
@@ -138,6 +139,10 @@ namespace ZalraTia.SimplePlayer{
                         bError = true;
                     }
                 }
+                else
+                {
+                    bError = true;
+                }
             }
             catch
             {
@@ -149,7 +154,7 @@ namespace ZalraTia.SimplePlayer{
             {
                 retCode = ACPSimpleAudioPlayerCompleteCodes.AUDIO_PLAYBACK_STARTED;
             } 
-            else{
+            else if (retCode != ACPSimpleAudioPlayerCompleteCodes.AUDIO_PLAYBACK_FILE_WRONG_FORMAT){
                 retCode = ACPSimpleAudioPlayerCompleteCodes.AUDIO_PLAYBACK_FILE_OTHER;
             }
 
@@ -176,6 +181,10 @@ namespace ZalraTia.SimplePlayer{
                 else if (Encoding.ASCII.GetString(signature, 0, FENTEVEX_VF2_SIGNATURE.Length) == FENTEVEX_VF2_SIGNATURE)
                 {
                     retVal = ACPAUDIOFILETYPE.AUDIO_FILE_FENTEVEX_VF2;
+                }
+                else if (Encoding.ASCII.GetString(signature, 0, FENTEVEX_VF1_SIGNATURE.Length) == FENTEVEX_VF1_SIGNATURE)
+                {
+                    retVal = ACPAUDIOFILETYPE.AUDIO_FILE_FENTEVEX_VF1;
                 }
             }
             catch { }
