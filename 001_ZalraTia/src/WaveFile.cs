@@ -58,7 +58,7 @@ namespace ZalraTia
                         if (format.wFormatTag != 1)
                             throw new WaveFileException(WaveFileExceptionCodes.WRONG_DATA_FORMAT);
                         //If the (position pointer + size of the chunk) equals the file length then stop reading the file further
-                        if (reader.GetPosition() + format.dwChunkSize == maindata.dwFileLength)
+                        if (reader.GetPosition() == maindata.dwFileLength)
                         {
                             break;
                         }
@@ -204,10 +204,13 @@ namespace ZalraTia
             int m_channels = 1;     // channels (1 or 2)
             long m_samplingRate = 8000;	// sampling rate
 
-            // These are opened outside any try block. A missing input or an unwritable output
+            // These are opened without any catch block. A missing input or an unwritable output
             // throws to the caller, where the memory variant would return false.
+            WaveFileWriter outputfile = null;
+            try
+            {
             inpFileStream = new System.IO.FileStream(input_PcmFilename, System.IO.FileMode.Open);
-            WaveFileWriter outputfile = new WaveFileWriter(out_WavFilename);
+            outputfile = new WaveFileWriter(out_WavFilename);
 
             pcmFileSize = inpFileStream.Length;
 
@@ -271,7 +274,9 @@ namespace ZalraTia
                 outputfile.WriteUInt32((uint)endChunkPos);
 
             }
-
+            }
+            finally
+            {
             if (inpFileStream != null)
             {
                 inpFileStream.Close();
@@ -281,6 +286,7 @@ namespace ZalraTia
             if (outputfile != null)
             {
                 outputfile.Dispose();
+            }
             }
 
             return true;
@@ -512,7 +518,7 @@ namespace ZalraTia
                 long chunkReadBytes = endPos - startPos;
                 if (chunkReadBytes != fact.dwChunkSize)
                 {
-                    reader.SetPosition(startPos + format.dwChunkSize);
+                    reader.SetPosition(startPos + fact.dwChunkSize);
                 }
             }
             catch
