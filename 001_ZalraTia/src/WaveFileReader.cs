@@ -44,7 +44,7 @@ namespace ZalraTia
 
         internal int Read(byte[] rawData, int offset, int size)
         {
-            return this.reader.Read(rawData, 0, size);
+            return this.reader.Read(rawData, offset, size);
         }
 
         internal uint ReadUInt32()
