@@ -30,7 +30,7 @@ namespace ZalraTia
 
         internal void Write(byte[] rawData, int offset, int size)
         {
-            this.writer.Write(rawData, 0, size);
+            this.writer.Write(rawData, offset, size);
         }
 
         internal void WriteUInt32(uint toWrite)
