@@ -239,9 +239,9 @@ namespace BL.Compile.Service.BLVisitors
                 {
                     set.AppendRecordsWiChildSet(appendNeeded);
                 }
-                else if (appendNeeded < 0)
+                else if ((int)(set.MaxNum - set.TotalNum) < 0)
                 {
-                    for (int i = appendNeeded; i < 0; i++)
+                    for (int i = (int)(set.MaxNum - set.TotalNum); i < 0; i++)
                     {
                         if (set.TotalNum > 0)
                             set.DelRecord(set[set.TotalNum - 1]);
