@@ -31,7 +31,7 @@ namespace BL.Compile.Service.BLVisitors
 
                     string[] referSetNames = virtualField.ReferSetName.Split(RefSetNameSplitChar).TrimSpaceForStringArray();
                     refField.AvaiRefSetTypeLstOriginal = referSetNames;
-                    Loger.Debug("Ref field " + refField.FullName + " AvaiRefSetTypeLst= " + referSetNames.ToString());
+                    Loger.Debug("Ref field " + refField.FullName + " AvaiRefSetTypeLst= " + string.Join(RefSetNameSplitChar.ToString(), referSetNames));
 
                     if (!string.IsNullOrEmpty(virtualField.MasterField))
                     {
