@@ -242,6 +242,8 @@ namespace BL.Compile.Service.Callback
         internal ICallbackFactory GetCallbackFacotry(ProductFamily productFamily, string CPVersion)
         {
             ICallbackFactory factoryInstance = null;
+            lock (myLock)
+            {
             // if dictinary does not contain product family as key, then create one
             if (!_callbackFactoryByPAC.Keys.Contains(productFamily))
             {
@@ -262,6 +264,7 @@ namespace BL.Compile.Service.Callback
             else
             {
                 factoryInstance = _callbackFactoryByPAC[productFamily];
+            }
             }
 
             return factoryInstance;
