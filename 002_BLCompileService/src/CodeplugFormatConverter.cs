@@ -151,7 +151,10 @@ namespace BL.Compile.Service
                         Loger.Debug(string.Format(CultureInfo.InvariantCulture, "Image->Collection => Type: {0}, ID: {1}, Size: {2}", intIshType, intIshID, intIshDataLength));
                         
                         data = new byte[(int)intIshDataLength];
-                        kvp.Value.Read(data, 0, data.Length);
+                        if (kvp.Value.Read(data, 0, data.Length) != data.Length)
+                        {
+                            throw new IOException("End of stream reached");
+                        }
 
                         h = new IshHeader(partition, intIshType, intIshID);
                         item = new IshItem(data.Length, data, SequenceManagerResult.Success);
@@ -161,6 +164,7 @@ namespace BL.Compile.Service
                     catch (IOException e)
                     {
                         System.Diagnostics.Trace.WriteLine("Codeplug convert error : " + e.Message);
+                        throw;
                     }
                 }
 
