@@ -257,6 +257,10 @@ namespace BL.Compile.Service
             if (compileActivity == CompileActivity.Unpacking)
             {
                 this.CPLayoutVersion = CompileUtility.GetPbaCPVersion(sourcePBA); //Cross-PL Refinement.
+                if (inputBLDoc != null || productFamily.HasValue)
+                {
+                    this.ProductFamily = this.ProductFamily; //Rebuild resolver maps for the package layout version.
+                }
             }
 
             this.CPDOC = new CPDocument(ProductFamily, CPLayoutVersion);
