@@ -64,6 +64,7 @@ namespace BL.Compile.Service
         {
             Dictionary<int, MemoryStream> cps = new Dictionary<int, MemoryStream>();
             MemoryStream stream = null;
+            MemoryStream addedStream = null;
             List<MemoryStream> readonlyStreams = new List<MemoryStream>();
             foreach (Partition p in codeplug.Partitions)
             {
@@ -73,6 +74,7 @@ namespace BL.Compile.Service
                     stream.SetLength(p.Image.Length);
                     int partitionV = compileManager.GetPartitionValueByName(compileContext.ProductFamily, p.PartitionType.ToString());
                     cps.Add(partitionV, stream);
+                    addedStream = stream;
                     stream = null;
                 }
                 finally
@@ -87,7 +89,7 @@ namespace BL.Compile.Service
                     }
                     else
                     {
-                        readonlyStreams.Add(stream);
+                        readonlyStreams.Add(addedStream);
                     }
                 }
             }
@@ -759,17 +761,19 @@ namespace BL.Compile.Service
         {
             CompileContext altContext = new CompileContext(null, null, CompileActivity.Packing, null) { CPLayoutVersion = CPLayoutVersion, ProductFamily = productFamily };
             var rfHandlerManager = compileContext.RFHandlerService.GetCompileManager();
-            bool isBigEndian = rfHandlerManager.IsBigEndian(compileContext.ProductFamily);
+            bool isBigEndian = rfHandlerManager.IsBigEndian(altContext.ProductFamily);
+            CPLayout altLayout = CompileMetadataServiceSingleton.Instance.CPLayout.GetCPLayout(altContext.ProductFamily,
+                altContext.CPLayoutVersion, compileContext.MVOEntry == null ? string.Empty : compileContext.MVOEntry.IDString);
 
-            var blockField = CPLayoutManager.FindFieldLayoutByName(cpLayout, fieldName);
-            string partitionTypeName = CPLayoutManager.FindPartitionTypeByBlockName(cpLayout, blockField.Key.Name);
-            bool containISHIndicator = compileManager.ContainIshIndicatorByPartition(compileContext.ProductFamily, partitionTypeName);
+            var blockField = CPLayoutManager.FindFieldLayoutByName(altLayout, fieldName);
+            string partitionTypeName = CPLayoutManager.FindPartitionTypeByBlockName(altLayout, blockField.Key.Name);
+            bool containISHIndicator = rfHandlerManager.ContainIshIndicatorByPartition(altContext.ProductFamily, partitionTypeName);
 
             return PBAParser.ReadField(block, Blockoffset, new FieldParameters
             {
                 ProductFamily = altContext.ProductFamily,
-                cpLayoutStd = _cpLayoutStd,
-                IsBigEndian = this.isBigEndian,
+                cpLayoutStd = (CPLayout_Standard)rfHandlerManager.GetCPLayoutStdByProductFamilty(altContext.ProductFamily),
+                IsBigEndian = isBigEndian,
                 FieldLayout = (blockField.Value.Convert() as FieldLayout),
                 BlkType = blockField.Key.CPBlkParamList[0].IshType,
                 ContainISHIndicator = containISHIndicator,
@@ -789,8 +793,10 @@ namespace BL.Compile.Service
             CompileContext altContext = new CompileContext(null, null, CompileActivity.Packing, null) { CPLayoutVersion = CPLayoutVersion, ProductFamily = productFamily };
             var rfHandlerManager = compileContext.RFHandlerService.GetCompileManager();
             bool isBigEndian = rfHandlerManager.IsBigEndian(compileContext.ProductFamily);
+            CPLayout altLayout = CompileMetadataServiceSingleton.Instance.CPLayout.GetCPLayout(altContext.ProductFamily,
+                altContext.CPLayoutVersion, compileContext.MVOEntry == null ? string.Empty : compileContext.MVOEntry.IDString);
 
-            var blockField = CPLayoutManager.FindFieldLayoutByName(cpLayout, FieldList[0].Key);
+            var blockField = CPLayoutManager.FindFieldLayoutByName(altLayout, FieldList[0].Key);
             if (blockField.Key == null)
             {
                 throw new Exception(" the field name  can not to be found");
@@ -888,6 +894,7 @@ namespace BL.Compile.Service
                             }
                         }
 
+                        if (block.CPLHeaderFieldList != null)
                         foreach (var field in block.CPLHeaderFieldList)
                         {
                             if (field is CPLReferenceField)
