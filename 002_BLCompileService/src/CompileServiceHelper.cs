@@ -116,7 +116,18 @@ namespace BL.Compile.Service
                     // "PARTITION"
                     string strPartition = "PARTITION";
                     byte[] strPByte = new ASCIIEncoding().GetBytes(strPartition);
-                    List<int> intList = IndexOf(byteArray, strPByte);
+                    List<int> intList = new List<int>();
+                    int nPos = 0;
+                    while (nPos + 14 <= byteArray.Length)
+                    {
+                        intList.Add(nPos);
+                        int nImgLength = byteArray[nPos + strPByte.Length + 1] << 24 | byteArray[nPos + strPByte.Length + 2] << 16 | byteArray[nPos + strPByte.Length + 3] << 8 | byteArray[nPos + strPByte.Length + 4];
+                        if (nImgLength < 0 || nImgLength > byteArray.Length - nPos - 14)
+                        {
+                            break;
+                        }
+                        nPos += 14 + nImgLength;
+                    }
 
                     for (int i = 0; i < intList.Count; i++)
                     {
@@ -307,7 +318,7 @@ namespace BL.Compile.Service
                         int shortValue;
                         int ishTye = byteStream[0] << 8 | byteStream[1];
                         Layout oLayout = ptn.Layouts.Find(ishTye);
-                        streamWriter.WriteLine("Block Name: {0}, Ish Type {1}", "layout.Name", ishTye);
+                        streamWriter.WriteLine("Block Name: {0}, Ish Type {1}", oLayout == null ? string.Empty : oLayout.Name, ishTye);
 
                         for (int j = 0; j < ptn.Image.Length; ++j)
                         {
