@@ -86,7 +86,7 @@ namespace BL.Compile.Service
                     dataLength = dataLength - 2;   // Truncate checksum characters
                 }
 
-                if (tempByteOffset < dataLength)   // Check for overflow
+                if (tempByteOffset < dataLength && tempByteOffset + wantedByteLength <= pair.Value.Data.Length)   // Check for overflow
                 {
                     byte[] dataBytes = new byte[wantedByteLength];
                     Array.Copy(pair.Value.Data, tempByteOffset, dataBytes, 0, wantedByteLength);
