@@ -54,7 +54,7 @@ namespace DB.Interface
         DBNode RetriveRecords(string setName, string uiType = "set", bool recusive = false);
 
 
-        [OperationContract]
+        [OperationContract(Name = "RetriveRecordsByUuidList")]
         DBNode RetriveRecords(string setName, List<string> uuidList, string uiType = "set", bool recusive = false);
 
 
