@@ -15,18 +15,15 @@ namespace BL.DBUpgrade
         
         public static DBUpgrade Instance(PACType pacType)
         {
-            if (!instancesCache.ContainsKey(pacType))
+            lock (sync)
             {
-                lock (sync)
+                if(!instancesCache.ContainsKey(pacType))
                 {
-                    if(!instancesCache.ContainsKey(pacType))
-                    {
-                        instancesCache.Add(pacType, new DBUpgrade(pacType));
-                    }
+                    instancesCache.Add(pacType, new DBUpgrade(pacType));
                 }
-            }
 
-            return instancesCache[pacType];
+                return instancesCache[pacType];
+            }
         }
     }
 
