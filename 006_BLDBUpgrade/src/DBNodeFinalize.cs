@@ -136,7 +136,7 @@ namespace BL.DBUpgrade
                     UUID = recordInfo.Record.UUID,
                     RecordType = recordInfo.Name
                 },
-                RelationshipChange = RelationshipModifier.CREATE,
+                RelationshipChange = RelationshipModifier.DELETE,
                 RelationshipName = recordInfo.Name,
                 IsNeedCheckRelationShip = false
             };
