@@ -77,6 +77,8 @@ namespace BL.DBUpgrade
             if(index == 0)
             {
                 InnerNode.AddChild(treeNode.InnerNode);
+                InnerNode.ChildNodesList.Remove(treeNode.InnerNode);
+                InnerNode.ChildNodesList.Insert(0, treeNode.InnerNode);
             }
             else
             {
@@ -112,6 +114,11 @@ namespace BL.DBUpgrade
             if(set != null)
             {
                 set.Childs.Sort(comparison);
+                if(set.InnerNode.ChildNodesList != null)
+                {
+                    set.InnerNode.ChildNodesList.Clear();
+                    set.InnerNode.ChildNodesList.AddRange(set.Childs.Select(x => x.InnerNode));
+                }
             }
         }
         public bool RemoveChildRecord(string setName,string childUuid)
