@@ -391,7 +391,10 @@ namespace BL.DBUpgrade
             var parentRecord = Parent;
             if (parentRecord != null)
             {
-                parentRecord.hostTreeNode.Parent.RemoveChildRecord(Name, UUID);
+                if (!parentRecord.hostTreeNode.RemoveChildRecord(Name, UUID))
+                {
+                    throw new CommonException(CommonErrorCode.RemoveRecordFail);
+                }
             }
 
             SetUpdate(UpdateType.Delete);
