@@ -43,7 +43,10 @@ namespace BL.DBUpgrade
         {
             LazyCreateSet(setName);
 
-            return structuresCache[setName].DBRecord;
+            lock (sync)
+            {
+                return structuresCache[setName].DBRecord;
+            }
         }
 
         /// <summary>
@@ -56,7 +59,13 @@ namespace BL.DBUpgrade
 
             LazyCreateSet(setName);
 
-            return new RecordToDBNodeUtil().Convert(setName, structuresCache[setName].BLRecord)
+            RecordPair pair;
+            lock (sync)
+            {
+                pair = structuresCache[setName];
+            }
+
+            return new RecordToDBNodeUtil().Convert(setName, pair.BLRecord)
                                       .ChildNodesList[0] as Record;
         }
 
@@ -88,14 +97,11 @@ namespace BL.DBUpgrade
         /// <param name="setName"></param>
         private void LazyCreateSet(string setName)
         {
-            if (!structuresCache.ContainsKey(setName))
+            lock (sync)
             {
-                lock (sync)
+                if (!structuresCache.ContainsKey(setName))
                 {
-                    if (!structuresCache.ContainsKey(setName))
-                    {
-                        DeepCreateDefStructureOfSet(setName);
-                    }
+                    DeepCreateDefStructureOfSet(setName);
                 }
             }
         }
