@@ -128,6 +128,8 @@ namespace BL.Constructor.Attribute
             }
 
             Dictionary<string, List<KeyValuePair<T, ChoiceDesc>>> allMapChoices = null;
+            lock (lockObj)
+            {
             if (!_choiceCache.ContainsKey(curPac))
             {
                 lock (lockObj)
@@ -154,6 +156,7 @@ namespace BL.Constructor.Attribute
             else
             {
                 allMapChoices = _choiceCache[curPac];
+            }
             }
 
             if (allMapChoices.ContainsKey(mapChoiceName))
