@@ -49,7 +49,10 @@ namespace BL.Constructor.Attribute
             {
                 astroaskfield = repoManager.GetResourceData<ASTROASKProectedFieldDoc>(DefinitionfileName);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Trace.TraceError("Failed to load field map definition '{0}': {1}", DefinitionfileName, ex);
+            }
 
             return astroaskfield;
         }
