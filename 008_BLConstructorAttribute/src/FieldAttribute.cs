@@ -114,7 +114,7 @@ namespace BL.Constructor.Attribute
 				double[] maxArr;
 				if (string.IsNullOrEmpty(Max))
 				{
-					maxArr = new double[1];
+					maxArr = new double[minArr.Length];
 				}
 				else
 				{
