@@ -389,6 +389,7 @@ namespace BL.Core
             {
                 // the configuration setis the only consumer
                 INode configuration = this.CurConfiguration;
+                if (configuration != null)
                 foreach (var child in configuration.Children)
                 {
                     if (child is IRecSet)
