@@ -271,12 +271,15 @@ namespace BL.Core
         {
             // This throws only when another thread holds the lock; an unlocked document or the
             // caller's own lock passes.
-            if (lockFlagList.Count > 0)
+            lock (lockFlagList)
             {
-                Object tempFlag = GetUniqueLockIDOfCurrentThread();
-                if (!lockFlagList.Contains(tempFlag))
+                if (lockFlagList.Count > 0)
                 {
-                    throw new CommonException(CommonErrorCode.MulitpleThreadGetLocked, "Other thread is change value");
+                    Object tempFlag = GetUniqueLockIDOfCurrentThread();
+                    if (!lockFlagList.Contains(tempFlag))
+                    {
+                        throw new CommonException(CommonErrorCode.MulitpleThreadGetLocked, "Other thread is change value");
+                    }
                 }
             }
         }
@@ -315,13 +318,13 @@ namespace BL.Core
             if (resEditRootNodes == null)
             {
                 resEditRootNodes = new List<Interface.INode>();
-                // A missing top set throws partway through, leaving restricted edit active with
-                // the sets found before it.
+                // A missing top set throws partway through, and restricted edit is left inactive.
                 setNames.ForEach(s =>
                 {
                     Interface.IRecSet set = this.Root.GetRecSetOfTopLevel(s);
                     if (set == null)
                     {
+                        resEditRootNodes = null;
                         throw new CommonException(CommonErrorCode.NestedRestrictedEdit,
                             "the document do not contain top set: " + s);
                     }
