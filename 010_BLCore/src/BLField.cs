@@ -174,7 +174,7 @@ namespace BL.Core
         public virtual IField Make()
         {
             var type = this.GetType();
-            return type.Assembly.CreateInstance(type.Name) as IField;
+            return type.Assembly.CreateInstance(type.FullName) as IField;
         }
 
         /// <summary>
@@ -1412,7 +1412,10 @@ namespace BL.Core
         /// <exception cref="CommonException"> If set value error raise this exception.</exception>
         private void ActionSetFieldValue(T value, bool skipPreCheck)
         {
-            this.DoPrecheckUponResEditRule();
+            if (!this.DoPrecheckUponResEditRule())
+            {
+                return;
+            }
 
             // no need to call set value, as the old value equal to target value
             if (!this.IsDifferentValue(value))
