@@ -86,7 +86,7 @@ namespace BL.Core
 				{
 					if (step > 0)
 					{
-						isValidataSucceed = ValidateValueInStep(t, min, max, step);
+						isValidataSucceed = isValidataSucceed || ValidateValueInStep(t, min, max, step);
 					}
 					else
 					{

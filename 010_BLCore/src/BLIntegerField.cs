@@ -106,7 +106,7 @@ namespace BL.Core
                 {                    
                     if (step > 0)
                     {
-                        bValueInRange = ValidateValueInStep(val, min, max, step);
+                        bValueInRange = bValueInRange || ValidateValueInStep(val, min, max, step);
                     }
                     else
                     {
