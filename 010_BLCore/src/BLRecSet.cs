@@ -205,9 +205,9 @@ namespace BL.Core
             }
 
             clonedRec.SortRecordsByRecNum();
-            _latNodeDic = null;
-            _latRecordByOrderDic = null;
-            _refFieldDic = null;
+            clonedRec._latNodeDic = null;
+            clonedRec._latRecordByOrderDic = null;
+            clonedRec._refFieldDic = null;
 
             return clonedRec;
         }
@@ -2455,6 +2455,8 @@ namespace BL.Core
             {
                 recArray.Remove(recArray[start]);
             }
+
+            UpdateRecNum(start);
         }
 
         public void DelRecords(IList<IRecord> recordLst)
@@ -3013,7 +3015,7 @@ namespace BL.Core
 
                             if (flag != "PassiveValueSetter" && flag != "ActiveValueSetter")
                             {
-                                (key as IFieldHelper).GetFieldInternalValue();
+                                curValue = (key as IFieldHelper).GetFieldInternalValue();
                             }
 
                             AttachLattenRecSetChange(key, curValue);
@@ -3638,7 +3640,7 @@ namespace BL.Core
                     object oldValue = LatNodeDic[field];
                     #region ID:/BLCore/Main/BLRecSet.cs.NullcheckCall
 
-                    if (oldValue == null || curValue.Equals(LatNodeDic[field]))
+                    if (oldValue == null || oldValue.Equals(curValue))
                     {
                         if (this.ConManager != null)
                         {
@@ -3973,7 +3975,7 @@ namespace BL.Core
                     start = index + offset;
                     length = count - offset;
                 }
-                if (start >= 0 && (start + length > this.TotalNum))
+                if (start < 0 || (start + length > this.TotalNum))
                 {
                     throw new CommonException(CommonErrorCode.NotSupportedOperation, "move records, error");
                 }
