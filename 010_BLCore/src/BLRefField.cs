@@ -90,7 +90,7 @@ namespace BL.Core
                 CheckPropertyOfCurReferSetTypeUponSelRecordReady(this, _curRefSetType);
                 if (AvaiRefSetTypeLstOriginal.Count == 1)
                 {
-                    return AvaiRefSetTypeLst[0];
+                    return AvaiRefSetTypeLstOriginal[0];
                 }
 
                 return _curRefSetType;
