@@ -219,19 +219,19 @@ namespace BL.Core
         public bool IsLocalizationField
         {
             get { return _blStringFieldConstData._subType == SubTypeOfStrField.Localization; }
-            set { _blStringFieldConstData._subType = SubTypeOfStrField.Localization; }
+            set { if (value) { _blStringFieldConstData._subType = SubTypeOfStrField.Localization; } else if (_blStringFieldConstData._subType == SubTypeOfStrField.Localization) { _blStringFieldConstData._subType = SubTypeOfStrField.General; } }
         }
 
         public bool IsIPAddrField
         {
             get { return _blStringFieldConstData._subType == SubTypeOfStrField.IPAddr; }
-            set { _blStringFieldConstData._subType = SubTypeOfStrField.IPAddr; }
+            set { if (value) { _blStringFieldConstData._subType = SubTypeOfStrField.IPAddr; } else if (_blStringFieldConstData._subType == SubTypeOfStrField.IPAddr) { _blStringFieldConstData._subType = SubTypeOfStrField.General; } }
         }
 
         public bool IsGeneralStringField
         {
             get { return _blStringFieldConstData._subType == SubTypeOfStrField.General; }
-            set { _blStringFieldConstData._subType = SubTypeOfStrField.General; }
+            set { if (value) { _blStringFieldConstData._subType = SubTypeOfStrField.General; } }
         }
 
         public SubTypeOfStrField SubType
