@@ -36,7 +36,7 @@ namespace BL.Core
         public IList<string[]> ConsAccStopAndRetrieveLastLog()
         {
             this.logConsAcc = false;
-            return accConsLog;
+            return new List<string[]>(accConsLog);
         }
 
         private string[] BuildConsName(INode sourceNode, ConsMethodInfo method)
