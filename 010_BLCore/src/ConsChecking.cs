@@ -192,7 +192,7 @@ namespace BL.Core
                         continue;
                     }
 
-                    IList<string> depSetsList = lastConsMethodInfo.MustLstDepSets;
+                    IList<string> depSetsList = lastConsMethodInfo.MustLstDepSets ?? new List<string>();
                     foreach (string setName in consMethodInfo.MustLstDepSets)
                     {
                         if (!depSetsList.Any(T => T == setName))
@@ -455,7 +455,7 @@ namespace BL.Core
                             string recSetName = checkNodeRecSet.RecSet.Name;
                             if (mi.LstDepSets.Contains(recSetName))
                             {
-                                if (!mi.MustLstDepSets.Contains(recSetName))
+                                if (mi.MustLstDepSets == null || !mi.MustLstDepSets.Contains(recSetName))
                                 {
                                     return;
                                 }
