@@ -248,8 +248,14 @@ namespace BL.Core
             if (isChecking == false)
             {
                 isChecking = true;
-                state.CheckConstraints();
-                isChecking = false;
+                try
+                {
+                    state.CheckConstraints();
+                }
+                finally
+                {
+                    isChecking = false;
+                }
             }
         }
 
@@ -257,6 +263,10 @@ namespace BL.Core
         {
             get
             {
+                if (disableDepReg > 0)
+                {
+                    return true;
+                }
                 if (this.LastConsMethodInfoCheckProperty == "ActiveValueSetter" && LastConsMethodInfo.TriggerNames != null)
                 {
                     return true;
