@@ -131,6 +131,7 @@ namespace BL.Core
             foreach (string item in needToModifyItems)
             {
                 _dicSetData.Remove(item);
+                _curDocPoolData.Remove(item);
             }
         }
 
