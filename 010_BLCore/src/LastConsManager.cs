@@ -142,7 +142,7 @@ namespace BL.Core
                 {
                     throw new CommonException(CommonErrorCode.ErrorInLogic, "document Error that no last Cons data");
                 }
-                last.bAccessMVODefault = true;
+                last.bAccessMVODefault = value;
             }
         }
 
