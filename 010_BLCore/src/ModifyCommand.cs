@@ -50,7 +50,7 @@ namespace BL.Core
 
 
                 if (targetObject is IRefField &&
-                       ((newValue.ToString()).IsUnqiueRecordIdentifier())
+                       newValue != null && ((newValue.ToString()).IsUnqiueRecordIdentifier())
                    )
                 {
                     BLRefField refF = targetObject as BLRefField;
