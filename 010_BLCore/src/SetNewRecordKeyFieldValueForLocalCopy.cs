@@ -202,11 +202,7 @@ namespace BL.Core
             {
                 int defaultIdFormat = intField.GetKeyIntFieldFormat();
                 int pCount = (intField.Parent as IRecord).RecNum + defaultIdFormat;
-                int defaultIntValue = pCount;
-                if (defaultIntValue != defaultIdFormat)
-                {
-                    defaultIntValue = GetDefautValue<int>(intField, string.Empty, pCount, excludesValue);
-                }
+                int defaultIntValue = GetDefautValue<int>(intField, string.Empty, pCount, excludesValue);
 
                 return defaultIntValue;
             }
