@@ -38,15 +38,16 @@ namespace BL.DBNodeOperation
         private static void InitCommonProperty()
         {
             PropertyInfo[] p = typeof(Record).GetProperties();
-            setCommonProperty = new Dictionary<string, string>();
+            Dictionary<string, string> result = new Dictionary<string, string>();
             foreach (PropertyInfo info in p)
             {
                 CreateBLFieldAttribute attrib = (CreateBLFieldAttribute)Attribute.GetCustomAttribute(info, typeof(CreateBLFieldAttribute));
                 if (attrib != null && attrib.CreateBLField)
                 {
-                    setCommonProperty.Add(info.Name, ConvertDBFieldType(info.PropertyType));
+                    result.Add(info.Name, ConvertDBFieldType(info.PropertyType));
                 }
             }
+            setCommonProperty = result;
         }
 
         private static string ConvertDBFieldType(Type type)
