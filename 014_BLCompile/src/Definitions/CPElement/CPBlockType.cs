@@ -165,6 +165,10 @@ namespace BL.Compile.Definitions.CPElement
         public ICPRecord AppendOneDefaultRecord()
         {
             int id = CPRecords.Count;
+            while (_dictCPField.ContainsKey(Name + "[" + id + "]"))
+            {
+                id++;
+            }
             string name = Name + "[" + id + "]";
             CPRecord newRecord = new CPRecord(this, null, id) { Name = name, FullName = name };
             newRecord.CopyFields(DefaultRecord);
