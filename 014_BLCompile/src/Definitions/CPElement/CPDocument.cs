@@ -63,7 +63,7 @@ namespace BL.Compile.Definitions.CPElement
                 ms.SetLength(0L);
                 xmlSerializer.Serialize(ms, this);
                 ms.Flush();
-                ret = System.Text.Encoding.ASCII.GetString(ms.GetBuffer(), 0, (int)ms.Length);
+                ret = System.Text.Encoding.UTF8.GetString(ms.GetBuffer(), 0, (int)ms.Length);
             }
             return ret;
         }
