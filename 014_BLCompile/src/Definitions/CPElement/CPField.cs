@@ -49,7 +49,11 @@ namespace BL.Compile.Definitions.CPElement
             set
             {
                 notExistInCPImage = false;
-                valueIsEqualNull = false;
+                valueIsEqualNull = value == null;
+                if (valueIsEqualNull)
+                {
+                    InternalValue = default(T);
+                }
                 if (value != null)
                 {
                     if (value == (object) ConfigurationProgrammingValue.NotExist)
