@@ -54,7 +54,11 @@ namespace BL.Compile.Definitions.CPElement
         public ICPField IdentifierField
         {
             get { return _identifierField; }
-            set { _identifierField = value; }
+            set
+            {
+                _identifierField = value;
+                _identifierFieldExists = value != null;
+            }
         }
 
         public ICPField KeyField
