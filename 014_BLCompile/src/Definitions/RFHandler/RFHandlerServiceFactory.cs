@@ -17,18 +17,21 @@ namespace BL.Compile.Definitions.RFHandler
         {
             IRFHandlerService ret = null;
 
-            if (!_dictRFHandlerService.Keys.Contains(productFamily))
+            lock (myLock)
             {
-                lock (myLock)
+                if (!_dictRFHandlerService.Keys.Contains(productFamily))
                 {
-                    if (!_dictRFHandlerService.Keys.Contains(productFamily))
-                        ret = AddRFHandlerService(productFamily);
-                    else
-                        ret = _dictRFHandlerService[productFamily];
+                    lock (myLock)
+                    {
+                        if (!_dictRFHandlerService.Keys.Contains(productFamily))
+                            ret = AddRFHandlerService(productFamily);
+                        else
+                            ret = _dictRFHandlerService[productFamily];
+                    }
                 }
+                else
+                    ret = _dictRFHandlerService[productFamily];
             }
-            else
-                ret = _dictRFHandlerService[productFamily];
 
             return ret;
         }
