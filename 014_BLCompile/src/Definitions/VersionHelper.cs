@@ -85,7 +85,7 @@ namespace BL.Compile.Definitions
                 end = new BLVersion(GetEndVersion(version2));
                 high = new BLVersion(GetStartVersion(version1));
             }
-            if (IsRangeVersion(low.ToString()))
+            if (IsRangeVersion(v1Front <= v2Front ? version1 : version2))
                 return high < end;
             else
                 return IsEqual(low.ToString(), high.ToString());
@@ -124,7 +124,7 @@ namespace BL.Compile.Definitions
             if (!IsRangeVersion(ver))
                 return GlobalUtility.RemoveVersionTag(ver);
             int index = ver.IndexOf(VersionRangeFlag);
-            return GlobalUtility.RemoveVersionTag(ver.Substring(index));
+            return GlobalUtility.RemoveVersionTag(ver.Substring(index + 1));
         }
 
         private static string RELEASE_TAG = "R";
