@@ -10,7 +10,7 @@ namespace BL.PackageProcessor.PCR
         eFormat = 0x20746D66,
         eData = 0x61746164,
         eFact = 0x74636166,
-        eWaveList = 0x6E766177,
+        eWaveList = 0x6C766177,
         eSilent = 0x746E6C73,
         eCue = 0x20657563,
         ePlayList = 0x74736C70,
