@@ -117,14 +117,17 @@ namespace BL.RFHooks
         {
             // The cache key is pac followed by name, and it must match RFConfigItem.configName
             // exactly under ordinal comparison.
-            if (!_rfConfiguratorMap.ContainsKey(pac + name))
+            lock (lockObj)
             {
-                AddRFHandlerFactory(name, pac);
-            }
+                if (!_rfConfiguratorMap.ContainsKey(pac + name))
+                {
+                    AddRFHandlerFactory(name, pac);
+                }
 
-            // If no list item matched, the key is still missing and the indexer throws
-            // KeyNotFoundException; a stored handler of another type yields null.
-            return _rfConfiguratorMap[pac + name] as T;
+                // If no list item matched, the key is still missing and the indexer throws
+                // KeyNotFoundException; a stored handler of another type yields null.
+                return _rfConfiguratorMap[pac + name] as T;
+            }
         }
 
         private void AddRFHandlerFactory(string name, string pac)
