@@ -76,6 +76,10 @@ namespace BL.Compile.Metadata.Service
             {
                 throw;
             }
+            finally
+            {
+                if (res != null) res.Dispose();
+            }
         }
 
         private void LoadAliasItemMap()
@@ -102,6 +106,10 @@ namespace BL.Compile.Metadata.Service
             catch (System.Exception)
             {
                 throw;
+            }
+            finally
+            {
+                if (res != null) res.Dispose();
             }
         }
 
