@@ -551,16 +551,15 @@ namespace BL.Compile.Service
                 {
                     try
                     {
-                        if (!BL.Constructor.Service.MVOHandlerFactory.Instance(productFamily.Convert()).CheckModelNumberInModelGroup(productFamily, mvoID, grp))
+                        if (BL.Constructor.Service.MVOHandlerFactory.Instance(productFamily.Convert()).CheckModelNumberInModelGroup(productFamily, mvoID, grp))
                         {
-                            return false;
+                            isPass = true;
                         }
-                        isPass = true;
                     }
                     catch { }
                 }
             }
-            return true;
+            return isPass;
         }
 
         private bool IsHigherVersion(string p, string version)
