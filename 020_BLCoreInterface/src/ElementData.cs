@@ -791,7 +791,7 @@ namespace BL.Core.Interface
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.Name == null ? 0 : this.Name.GetHashCode()) ^ this.Visibility.GetHashCode();
         }
     }
 }
