@@ -56,7 +56,7 @@ namespace BL.Core.Interface
         {
             System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(type);
 
-            if (!Directory.Exists(Path.GetDirectoryName(xmlFilePath)))
+            if (!string.IsNullOrEmpty(Path.GetDirectoryName(xmlFilePath)) && !Directory.Exists(Path.GetDirectoryName(xmlFilePath)))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(xmlFilePath));
             }
