@@ -117,7 +117,8 @@ namespace Client.Commands.AFile
 						fileHeader = new byte[stream.Length];
 						using (BinaryReader reader = new BinaryReader(encStream))
 						{
-							reader.Read(fileHeader, 0, (int)stream.Length);
+							int total = 0, n;
+							while (total < fileHeader.Length && (n = reader.Read(fileHeader, total, fileHeader.Length - total)) > 0) total += n;
 
 							byte[] headBytes = new byte[10];
 							Buffer.BlockCopy(fileHeader, 0, headBytes, 0, 10);
