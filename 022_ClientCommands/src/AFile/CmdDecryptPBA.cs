@@ -58,6 +58,7 @@ namespace Client.Commands.AFile
                 else
                 {
                     System.Windows.Forms.MessageBox.Show("Deserialize PBA failed.");
+                    return;
                 }
                 System.Windows.Forms.MessageBox.Show("Decrypt PBA done!");
             }
@@ -74,6 +75,7 @@ namespace Client.Commands.AFile
             }
             // convert the packct value to string value
             XDocument pbaXml = XDocument.Load(tempFileName);
+            File.Delete(tempFileName);
             pbaXml.XPathSelectElements("PbaObject/Codeplug/Partition/Block/PacketValue").ToList().ForEach(s => s.Value = FromBase64Str(s.Value));
             SaveXML(pbaXml.ToString());
             
