@@ -94,7 +94,7 @@ namespace Client.Commands.AFile
         private static CommonUtil.DeviceInfo CreateTestDeviceInfo(ProductFamily productFamily)
         {
             CommonUtil.DeviceInfo deviceInfo = null;
-            if (productFamily == ProductFamily.Astro)
+            if (productFamily == ProductFamily.ASTRO)
             {
                 deviceInfo = new CommonUtil.AstroDeviceInfo();
             }
