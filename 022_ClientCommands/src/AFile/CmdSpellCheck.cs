@@ -69,8 +69,9 @@ namespace Client.Commands.AFile
                 win.Owner = PureUIControllerSingleTon.Instance.MainWindow;
                 win.ShowDialog();
             }
-            catch
+            catch (System.Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
     }
