@@ -32,6 +32,8 @@ namespace Client.Commands.AFile
                 }
             }
             //3. set clean.
+            if (PureUIControllerSingleTon.Instance.BLDocument == null)
+                return;
             PureUIControllerSingleTon.Instance.BLDocument.SetDocumentClean();
 
             RetriveFeaturesPerMVOAgain(mvo);
