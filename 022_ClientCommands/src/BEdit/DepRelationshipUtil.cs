@@ -122,6 +122,10 @@ namespace Client.Commands.BEdit
             {
                 outputString = string.Format (CultureInfo.InvariantCulture, "      <Record name=\"{0}\"  />", dependNode.FullName);
             }
+            else
+            {
+                outputString = string.Format (CultureInfo.InvariantCulture, "      <Node name=\"{0}\"  />", dependNode.FullName);
+            }
             return outputString;
         }
 
@@ -196,7 +200,7 @@ namespace Client.Commands.BEdit
                             referFieldDep.Add(depNode);
                             fullNameMatchedInTheCheckList = true;
                         }
-                        if (externalDep.Contains(checkNode.Parent))
+                        else if (externalDep.Contains(checkNode.Parent))
                         {//for Filed and Record
                             externalDep.Add(depNode);
                             fullNameMatchedInTheCheckList = true;
