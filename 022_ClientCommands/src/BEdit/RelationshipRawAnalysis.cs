@@ -161,7 +161,7 @@ namespace Client.Commands.BEdit
             // if that set refer to set, and that set is no share, than his are no share
             foreach (SetReferData data in listData)
             {
-                if (dicSetResult[data.setType] != Shareability.CanShare)
+                if (dicSetResult[data.setType] != Shareability.Analysis)
                 {
                     continue;
                 }
