@@ -18,6 +18,10 @@ namespace Client.Commands.CExport
 
         public void DoAction(object arg)
         {
+            if (PureUIControllerSingleTon.Instance.BLDocument == null)
+            {
+                return;
+            }
             ExportDatab2XmlFileVisitor reportVisitor = new ExportDatab2XmlFileVisitor();
             PureUIControllerSingleTon.Instance.BLDocument.Root.Accept(reportVisitor);
             reportVisitor.WriteReferSummary();
