@@ -15,6 +15,8 @@ namespace Client.Commands.CExport
         public void DoAction(object arg)
         {
             ExportRecordVisitor visitor = new ExportRecordVisitor();
+            if (PureUIControllerSingleTon.Instance.BLDocument == null || PureUIControllerSingleTon.Instance.BLDocument.Root == null)
+                return;
             PureUIControllerSingleTon.Instance.BLDocument.Root.Accept(visitor);
 
             ResultWindow resultDialog = new ResultWindow(visitor.Result);
