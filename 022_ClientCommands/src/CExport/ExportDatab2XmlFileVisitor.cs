@@ -152,6 +152,10 @@ namespace Client.Commands.CExport
 
         public override void VisitRecSet(IRecSet set)
         {
+            if (string.IsNullOrEmpty(_lastSetType))
+            {
+                return;
+            }
 
             this.topSetLog.Append("</Table>");
             this.topSetLog.AppendLine();
