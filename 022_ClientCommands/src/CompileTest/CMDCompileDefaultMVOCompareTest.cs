@@ -134,6 +134,8 @@ namespace Client.Commands.CompileTest
 
                     xmlComp.DoBackCmpSource(sourceXML);
                 }
+                else
+                    return;
 
                 this.pba = pbaObject;
 
@@ -219,7 +221,7 @@ namespace Client.Commands.CompileTest
                             string temp4 = xPath.Substring(xPath.IndexOf("BLOCK[") + 6, xPath.Length - xPath.IndexOf("BLOCK[") - 6);
 
                             //this BLOCK NAME can be directly used to locate the source/target alias;
-                            string BLOCK_NAME = temp4.Substring(0, temp4.IndexOf(']'));
+                            string BLOCK_NAME = temp4.Substring(0, temp4.IndexOf(']')).Replace("@Name=", "").Trim('"');
 
                             //there is a special case, where it is under CNV_PER_CHAN_OPTN_TBL[0]/CNV_PER_CHAN_OPTN_LIST_TYPE[22]/CP_USELD
 
@@ -320,8 +322,10 @@ namespace Client.Commands.CompileTest
 
                 XMLCompareResultForGUIList.Clear();
             }
-            catch
+            catch (Exception ex)
             {
+                XMLCompareResultForGUIList.Clear();
+                MessageBox.Show(ex.Message);
             }
         }
 
