@@ -53,7 +53,7 @@ namespace Client.Commands.CompileTest
                 }
                 catch
                 {
-
+                    throw;
                 }
                 
             }
