@@ -50,7 +50,8 @@ namespace Client.Commands.CompileTest
             Microsoft.Win32.OpenFileDialog fd = new Microsoft.Win32.OpenFileDialog();
             fd.Filter = "cruncher Files (*.*)|*.*";
             fd.Multiselect = false;
-            fd.ShowDialog();
+            if (fd.ShowDialog() != true)
+                return;
 
             if (!string.IsNullOrEmpty(fd.FileName))
             {
