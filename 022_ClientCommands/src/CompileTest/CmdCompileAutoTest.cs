@@ -125,6 +125,11 @@ namespace Client.Commands.CompileTest
                 }
             }
 
+            if (!Directory.Exists(this.foldPath))
+            {
+                return;
+            }
+
             if (Filelist.Count==0)
             {
                 GetFiles(this.foldPath);
@@ -161,7 +166,7 @@ namespace Client.Commands.CompileTest
                        string _ext = Path.GetExtension(file);
                        string filename = Path.GetFileName(file);
 
-                        if ((-1 != this.FilterList.IndexOf(filename)) //this file is on black list
+                        if (this.FilterList.Split(new[] { ',', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).Contains(filename) //this file is on black list
                             || !_ext.Equals(".pba")) //extension is not pba
                         {
                             continue;
@@ -287,6 +292,11 @@ namespace Client.Commands.CompileTest
                         return;
                     }
                 }
+            }
+
+            if (!Directory.Exists(this.foldPath))
+            {
+                return;
             }
 
             if (Filelist.Count == 0)
@@ -482,6 +492,8 @@ namespace Client.Commands.CompileTest
             {
                 TextWriterTraceListener txtListener = new TextWriterTraceListener(writer);
                 Trace.Listeners.Add(txtListener);
+                try
+                {
 
                 Trace.WriteLine(header+"\n");
 
@@ -549,8 +561,12 @@ namespace Client.Commands.CompileTest
                 }
 
 
+                }
+                finally
+                {
                 txtListener.Flush();
                 Trace.Listeners.Remove(txtListener);
+                }
             }
         }
 
