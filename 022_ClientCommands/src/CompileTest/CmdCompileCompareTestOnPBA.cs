@@ -830,12 +830,19 @@ namespace Client.Commands.CompileTest
 
             XmlSerializer serializer = new XmlSerializer(typeof(PbaObject));
             string tempFilePath = Path.GetTempFileName();
-            using (Stream stream = new FileStream(tempFilePath, FileMode.Create))
+            try
             {
-                serializer.Serialize(stream, pba);
-            }
+                using (Stream stream = new FileStream(tempFilePath, FileMode.Create))
+                {
+                    serializer.Serialize(stream, pba);
+                }
 
-            xml = XDocument.Load(tempFilePath);
+                xml = XDocument.Load(tempFilePath);
+            }
+            finally
+            {
+                File.Delete(tempFilePath);
+            }
 
             xml.XPathSelectElements("PbaObject/Codeplug/Partition/Block/PacketValue")
                 .ToList()
