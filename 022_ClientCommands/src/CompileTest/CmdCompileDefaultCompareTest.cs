@@ -154,6 +154,7 @@ namespace Client.Commands.CompileTest
                     }
 
                     CPVersion = selCPVersion.SelectedCPVersion;
+                    mvo = null;
                 }
             }
 
@@ -164,6 +165,10 @@ namespace Client.Commands.CompileTest
                 if (!showResult)
                 {
                     DocumentFactorySingleTon.Factory.DisposeAllDocument();
+                }
+                else
+                {
+                    CleanResult();
                 }
                 doc1 = PrepareCompareSource();
 
