@@ -68,7 +68,7 @@ namespace Client.Commands.CompileTest
                     {
                         return;
                     }
-                    System.Windows.Forms.MessageBox.Show("Export xpba done.");
+                    System.Windows.Forms.MessageBox.Show(passed ? "Export xpba done." : "Export xpba failed.");
                 }
                 catch (Exception ex)
                 {
