@@ -36,7 +36,7 @@ namespace Client.Commands.ConstraintTest
             }
             catch (Exception ex)
             {
-
+                System.Windows.MessageBox.Show(ex.Message);
             }
             finally
             {
