@@ -19,7 +19,7 @@ namespace Client.Commands.ConstructTest
             using (CheckFieldAttributeVisitor visitor = new CheckFieldAttributeVisitor())
             {
                 bLDocument.Root.Accept(visitor);
-                list = visitor.ErrorList;
+                list = visitor.ErrorList ?? new List<IField>();
             }
             if (list.Count == 0)
             {

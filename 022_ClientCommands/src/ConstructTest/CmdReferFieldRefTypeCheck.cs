@@ -17,7 +17,7 @@ namespace Client.Commands.ConstructTest
             using (CheckRefFieldReferSetTypeVisitor visitor = new CheckRefFieldReferSetTypeVisitor())
             {
                 bLDocument.Root.Accept(visitor);
-                list = visitor.ErrorList;
+                list = visitor.ErrorList ?? new List<IRefField>();
             }
             if (list.Count == 0)
             {
