@@ -46,7 +46,7 @@ namespace Client.Commands.ConstructTest
 
             List<string> cPSErrorCodeList = cPSErrorCodeStrs.ToList<string>();
             List<string> cPSUnusedErrorCodeList = new List<string>();
-            IDictionary resourceList = RFErrorResources.ResourceManager.GetResourceSet(CultureInfo.CurrentCulture, true, false);
+            IDictionary resourceList = RFErrorResources.ResourceManager.GetResourceSet(CultureInfo.CurrentCulture, true, true);
             foreach (DictionaryEntry item in resourceList)
             {
                 if (!cPSErrorCodeList.Exists(i => i.Equals(item.Key.ToString())))
@@ -208,6 +208,10 @@ namespace Client.Commands.ConstructTest
 
         public string CheckRFResrouce(string value)
         {
+            if (value.Length > 1 && value.StartsWith("'") && value.EndsWith("'"))
+            {
+                value = value.Substring(1, value.Length - 2);
+            }
             value = value.Replace("\"", "");
             foreach (DictionaryEntry item in RFResources.ResourceManager.GetResourceSet(CultureInfo.CurrentCulture, true, true))
             {
