@@ -23,7 +23,8 @@ namespace Client.Commands.DocTest
         {
 
 
-            var dlg = new System.Windows.Forms.OpenFileDialog();
+            using (var dlg = new System.Windows.Forms.OpenFileDialog())
+            {
             dlg.InitialDirectory = @".\";
             dlg.Filter = "DBNode file s (*.xml)|*.xml";
             dlg.Multiselect = false;
@@ -45,6 +46,7 @@ namespace Client.Commands.DocTest
                     PureUIControllerSingleTon.Instance.ReloadUIPerInputDoc(newDoc);
 
                 }
+            }
             }
         }
 
