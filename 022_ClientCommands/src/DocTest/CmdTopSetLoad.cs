@@ -72,8 +72,9 @@ namespace Client.Commands.DocTest
 
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Console.WriteLine("Load of set " + setName + " (" + pacType + ") failed: " + ex);
 
                 }
 
