@@ -64,11 +64,11 @@ namespace Client.Commands
                         productFamily.Add(productID);
                     }
                     productFamily.Add("NOMVO");
-                }
 
-               // Every read reselects the first entry, which reloads Models and resets the model
-               // and options.
-               this.SelectedProductIdentifier = productFamily[0];
+                    // The first fill selects the first entry, which reloads Models and resets the model
+                    // and options.
+                    this.SelectedProductIdentifier = productFamily[0];
+                }
 
                 return this.productFamily;
             }
@@ -189,6 +189,7 @@ namespace Client.Commands
         {
             get 
             {
+                versions.Clear();
                 foreach (BLVersion version in RMCBLLFactory.Get_FeatureOperations_SingleInstance().GetSupportedVersions(this.curProductFamily))
                 {
                     versions.Add(version.ToString());
