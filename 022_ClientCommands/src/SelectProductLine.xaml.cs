@@ -63,11 +63,11 @@ namespace Client.Commands
         {
             get
             {
-                // With nothing chosen yet this reports "ASTRO", so CurProductFamily falls back to
-                // SmartZone.
+                // With nothing chosen yet this reports the first product line offered for the
+                // current PAC type.
                 if (string.IsNullOrEmpty(selectedProductLine))
                 {
-                    return "ASTRO";
+                    return ProductLineChoices[0];
                 }
                 return selectedProductLine;
             }
