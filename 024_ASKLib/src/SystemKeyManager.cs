@@ -538,6 +538,7 @@ namespace ASKLib
                                                  bool bReplaceDuplicateHardwareKey)
         {
             int loadedSysKeysCount = 0;
+            List<ISystemKeyData> preexistingSysKeys = loadedSystemKeys.ToList();
             if (userSysKeyPermissions == null)
                 throw new ArgumentNullException("userSysKeyPermissions");
 
@@ -576,7 +577,7 @@ namespace ASKLib
                     }
                     
                     // Remove the existing key
-                    if(loadedSystemKeys.Remove(duplicateSysKey))
+                    if(loadedSystemKeys.Remove(duplicateSysKey) && !preexistingSysKeys.Contains(duplicateSysKey))
                         --loadedSysKeysCount;
                 }
 
