@@ -377,7 +377,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIIFNEOBTChanAssign
                         break;
                     case 1:
                         {
-                            if (rxEnabledValues[1])
+                            if ((rxEnabledValues[1]) && (rxEndFrequencyMHzValues[0] >= rxStartFrequencyMHzValues[0]))
                             {
                                 int firstRecRxChannelNumber = ((rxEndFrequencyMHzValues[0] - rxStartFrequencyMHzValues[0]) / rxSpacingKHzValues[0]) + 1;
                                 secondRecRxStartNumber = firstRecRxStartNumber + firstRecRxChannelNumber;
@@ -391,7 +391,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIIFNEOBTChanAssign
                         break;
                     case 2:
                         {
-                            if (rxEnabledValues[2])
+                            if ((rxEnabledValues[2]) && (rxEndFrequencyMHzValues[1] >= rxStartFrequencyMHzValues[1]))
                             {
                                 int secondRecRxChannelNumber = ((rxEndFrequencyMHzValues[1] - rxStartFrequencyMHzValues[1]) / rxSpacingKHzValues[1]) + 1;
                                 thirdRecRxStartNumber = secondRecRxStartNumber + secondRecRxChannelNumber;
