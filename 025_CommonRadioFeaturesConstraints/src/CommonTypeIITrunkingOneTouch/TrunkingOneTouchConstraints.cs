@@ -60,8 +60,10 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingOneTouch
         {
             IRecord trunkingSystem = self.RecSet.Parent as IRecord;
             bool flag = true;
-            IListField ergoType = ((INodePath)((INodePath)self).GetRecSetOfTopLevel("Display")[0]).GetField("RadErgoWideDispMenu_A21430") as IListField;
-            IBoolField homeMode = ((INodePath)((INodePath)self).GetRecSetOfTopLevel("RadioErgonomicsWide")[0]).GetField("RadErgoWideHomeModeHomeModeSelection_A8202") as IBoolField;
+            IRecSet displaySet = ((INodePath)self).GetRecSetOfTopLevel("Display");
+            IRecSet ergoWideSet = ((INodePath)self).GetRecSetOfTopLevel("RadioErgonomicsWide");
+            IListField ergoType = displaySet != null && displaySet.Count() > 0 ? ((INodePath)displaySet[0]).GetField("RadErgoWideDispMenu_A21430") as IListField : null;
+            IBoolField homeMode = ergoWideSet != null && ergoWideSet.Count() > 0 ? ((INodePath)ergoWideSet[0]).GetField("RadErgoWideHomeModeHomeModeSelection_A8202") as IBoolField : null;
             IRecord radioType = ((INodePath)self).GetRadioIdentityModelOptionRecord("VirtualRadioModel");
 
             if (index == CommonTrkSysOneTouchFeature_A8614_Lov.ID_STATUS.Key)
@@ -74,7 +76,7 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingOneTouch
             }
             else if (index == CommonTrkSysOneTouchFeature_A8614_Lov.ID_CALLALERT.Key || index == CommonTrkSysOneTouchFeature_A8614_Lov.ID_PRIVATECALL.Key)
             {
-                flag = !((INode)homeMode).TieredOut || !UtilityMack.IsPortable(radioType) || ergoType.Value != RadErgoWideDispMenu_A21430_Lov.ID_DISABLED.Key;
+                flag = homeMode == null || ergoType == null || !((INode)homeMode).TieredOut || !UtilityMack.IsPortable(radioType) || ergoType.Value != RadErgoWideDispMenu_A21430_Lov.ID_DISABLED.Key;
             }
 
             if (flag)
