@@ -421,7 +421,8 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
             }
 
             IListField temp2 = (curRec.GetField(TerminalConstants.TrkSysGeneralCoverageType_A7782) as IListField);
-            if (!temp.Value || temp2.Value == CommonTrkSysGeneralCoverageType_A7782_Lov.ID_SMARTZONE_1.Key)
+            if (!temp.Value || temp2.Value == CommonTrkSysGeneralCoverageType_A7782_Lov.ID_SMARTZONE_1.Key
+                || temp2.Value == CommonTrkSysGeneralCoverageType_A7782_Lov.ID_SMARTZONEOMNILINK.Key)
             {
                 return true;
             }
