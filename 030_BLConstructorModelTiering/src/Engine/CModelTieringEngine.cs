@@ -162,7 +162,8 @@ namespace BL.Constructor.ModelTiering.Engine
                         foreach (MTFSetting currSetting in currField.Visibility.IsVisible)
                         {
                             currSetting.ExpressType = m_modelTieringData.CalulateConditionTypes(currSetting.FullCondition);
-                            return m_modelTieringData.IsIgnoredOptionControl(currSetting.FullCondition, ignoredOptions);
+                            if (m_modelTieringData.IsIgnoredOptionControl(currSetting.FullCondition, ignoredOptions))
+                                return true;
                         }
                     }
                 }
@@ -239,6 +240,7 @@ namespace BL.Constructor.ModelTiering.Engine
         {
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.IgnoreComments = true;
+            settings.CloseInput = true;
 
             using (XmlReader reader = XmlReader.Create(stream, settings))
             {
@@ -609,7 +611,7 @@ namespace BL.Constructor.ModelTiering.Engine
 
                                         string[] currPciFieldDefaultValue = new string[3];
                                         
-                                        if (pciFieldDefaultValue.Attributes["option"].Value == null)
+                                        if (pciFieldDefaultValue.Attributes["option"] == null)
                                             throw new Exception("DefaultValue attribute option does not exist.");
 
                                         currPciFieldDefaultValue[0] = pciFieldDefaultValue.Attributes["option"].Value.Trim();
