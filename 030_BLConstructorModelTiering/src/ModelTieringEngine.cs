@@ -345,7 +345,7 @@ namespace BL.Constructor.ModelTiering.Engine
                 _supportedVer[radioFamily.name.ToUpperInvariant()] = FormatSupportedVers(radioFamily.Version);
 
                 Dictionary<string, bool> speciesMaps = new Dictionary<string, bool>() { { radioFamily.name, true } };
-                string maxVersion = radioFamily.Version.Select(t => t.value).Max();
+                string maxVersion = radioFamily.Version.Select(t => t.value).OrderBy(v => new BLVersion(v)).Last();
                 FilterObj modelTieringDef = new FilterObj();
                 modelTieringDef.ExpandAlias = ConvertKeyToUpper(CModelTieringEngine.BuildAliasEvaluations(maxVersion, modelTieringAliasMap, speciesMaps));
                 modelTieringDef.ModelTieringObj = new CModelTieringData(maxVersion, speciesMaps, null, null);
@@ -390,9 +390,12 @@ namespace BL.Constructor.ModelTiering.Engine
                     foreach (Record record in field.DefaultValuePerRecords.DefaultValuePerRecord.Record)
                     {
                         ProcessNode(record.DefaultValueRecord);
-                        foreach (var embeddedRecord in record.EmbeddedRecord)
+                        if (record.EmbeddedRecord != null)
                         {
-                            ProcessNode(embeddedRecord.DefaultValueEmbeddedRecord);
+                            foreach (var embeddedRecord in record.EmbeddedRecord)
+                            {
+                                ProcessNode(embeddedRecord.DefaultValueEmbeddedRecord);
+                            }
                         }
                     }
                 }
@@ -521,6 +524,10 @@ namespace BL.Constructor.ModelTiering.Engine
             if (!string.IsNullOrEmpty(mtfDefinition.vercondition) && !string.IsNullOrEmpty(mtfDefinition.familycondition))
             {
                 string familycondition = mtfDefinition.familycondition.Replace("a_", "").ToUpperInvariant();
+                if (!_supportedVer.ContainsKey(familycondition) || !modelTieringInstanceDic.ContainsKey(familycondition))
+                {
+                    return true;
+                }
                 var supportedVersion = _supportedVer[familycondition];
                 var expandAlias = modelTieringInstanceDic[familycondition].ExpandAlias;
                 var nodeCondtionVersions = modelTieringInstanceDic[familycondition].ModelTieringObj.EvaluteAvailableVerRange(mtfDefinition.vercondition, supportedVersion, expandAlias);
