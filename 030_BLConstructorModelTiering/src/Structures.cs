@@ -241,7 +241,14 @@ namespace BL.Constructor.ModelTiering
                 var serializer = new System.Runtime.Serialization.DataContractSerializer(typeof(Field));
                 serializer.WriteObject(memStream, obj);
                 memStream.Position = 0;
-                return (Field)serializer.ReadObject(memStream);
+                Field clone = (Field)serializer.ReadObject(memStream);
+                if (clone != null)
+                {
+                    clone._name = obj._name;
+                    clone.NameHashCode = obj.NameHashCode;
+                }
+
+                return clone;
             }
         }
 
