@@ -767,7 +767,7 @@ namespace BL.Constructor.ModelTiering
                 string ret = string.Empty;
                 foreach (var item in productFamilyList)
                 {
-                    if (version != BLVersion.DefaultBLVersion)
+                    if (null != version && version != BLVersion.DefaultBLVersion)
                     {
                         String subVersion = version.ToString().Substring(1, version.ToString().Length - 1);
                         foreach (var bb in SelectMVOFactory.CreateInstance(this.curPac).GetSupportedVersions(item))
