@@ -252,6 +252,10 @@ namespace BL.Constructor.ModelTiering
                 foreach (var item in mte.ModelTieringData.ValueListCPValue)
                 {
                     int index = lstFieldValue.ToList().FindIndex(t => t.Value.Name == item.Key);
+                    if (index < 0)
+                    {
+                        continue;
+                    }
                     lstFieldValue[index] = new KeyValuePair<int, ValueChoiceInfo>(item.Value, lstFieldValue[index].Value);
                 }
 
