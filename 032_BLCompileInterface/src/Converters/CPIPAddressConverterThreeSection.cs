@@ -11,7 +11,7 @@ namespace BL.Compile.Interface.Converters {
         }
 
         public override void UnPack(IField dlField) {
-            ulong ip = (ulong)dlField.CPValue;
+            ulong ip = Convert.ToUInt64(dlField.CPValue, CultureInfo.InvariantCulture);
             if (IPAddress.TryParse(Convert.ToString(ip, CultureInfo.InvariantCulture), out IPAddress ipvalue))
             {
                 byte[] ipArray = ipvalue.GetAddressBytes();
@@ -34,7 +34,7 @@ namespace BL.Compile.Interface.Converters {
                     long result;
 
                     long[] local = new long[3];
-                    for (int i = 0; i< s.Length; i++)
+                    for (int i = 0; i< s.Length && i < local.Length; i++)
                     {                        
                         if (!long.TryParse(s[i], out result))
                         {
