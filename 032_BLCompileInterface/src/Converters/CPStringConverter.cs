@@ -16,7 +16,7 @@ namespace BL.Compile.Interface.Converters {
         public override void UnPack(IField dlField) {
             IStrField strField = ConvertTo<IStrField>(dlField);
 
-            if (dlField.CPValue.GetType().Name == "IshItemName")
+            if (dlField.CPValue != null && dlField.CPValue.GetType().Name == "IshItemName")
             {
                 Trace.WriteLine("Converting IshItemName field for string: ", dlField.FullName);
                 return;                
