@@ -20,8 +20,7 @@ namespace BL.Compile.Interface.Converters {
             if (dlField is IIntegerField intField) {
                 Int32 value = -1;
                 if (intField.CPValue is string) {
-                    Int32.TryParse((string)intField.CPValue, out value);
-                    if (value == -1) {
+                    if (!Int32.TryParse((string)intField.CPValue, out value)) {
                         throw new Exception("Invalid Convert: " + dlField.FullName);
                     }
                 }
