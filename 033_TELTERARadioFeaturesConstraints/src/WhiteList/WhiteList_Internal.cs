@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 using Pritatro.Common.CustomException;
@@ -27,7 +28,7 @@ namespace TELTERA.RadioFeatures.Constraints.WhiteList
                 string id = (record.GetField(TELTERAWhiteListConsts.WhiteListID) as IStrField).Value;
                 string version = (record.GetField(TELTERAWhiteListConsts.WhiteListVersion) as IStrField).Value;
                 string hash = (record.GetField(TELTERAWhiteListConsts.WhiteListHash) as IStrField).Value;
-                string concatString = label + " " + id + " " + version + " " + hash;
+                string concatString = (label ?? "").Length + ":" + label + " " + (id ?? "").Length + ":" + id + " " + (version ?? "").Length + ":" + version + " " + hash;
                 
 
                 if (WhiteList.TryGetValue(concatString, out bufferString))
@@ -46,7 +47,7 @@ namespace TELTERA.RadioFeatures.Constraints.WhiteList
 
                 if (sb.Length > 0)
             {
-                self.SendInvalidError(CPSErrorCodes.PBBWHITELISTAPPALREADYEXISTS, sb.ToString().Substring(0, sb.Length - 1));
+                self.SendInvalidError(CPSErrorCodes.PBBWHITELISTAPPALREADYEXISTS, sb.ToString().Substring(0, sb.Length - Environment.NewLine.Length));
                 return false;
             }
 
