@@ -52,6 +52,10 @@ namespace BL.Operations
                 {
                     syncRecord = syncRecords[recordGuid];
                 }
+                else
+                {
+                    continue;
+                }
                  
                 syncRecord.HOptionData = recordOption.Value;
                 using (FillHOptionReferChildVisitor visitor = new FillHOptionReferChildVisitor(syncRecord, changedLog))
