@@ -442,6 +442,7 @@ namespace BL.Operations
         /// <returns></returns>
         public IBLDocument GetFullFilledDocument(Configuration config, KeyValuePair<Radio, Codeplug> EMRadio)
         {
+            IBLDocument Doc_RadioConfig = null;
             try
             {
                 #region First get P25OTAP object
@@ -454,7 +455,7 @@ namespace BL.Operations
                 MVOEntry mvo = GetMVOEntryFromRadio(EMRadio).MvoEntry;
 
                 #region get document and set to dirty status, then fill in root record set
-                IBLDocument Doc_RadioConfig = BLOperationInternalUtilitiy.FillMissedConfigurationRecords(config, productFamily, mvo, ActionTypes.ActionTypeOpenForErrorFix).UpdatedDoc;
+                Doc_RadioConfig = BLOperationInternalUtilitiy.FillMissedConfigurationRecords(config, productFamily, mvo, ActionTypes.ActionTypeOpenForErrorFix).UpdatedDoc;
                 #endregion
 
                 LoadRadioIntoDocument(Doc_RadioConfig, EMRadio, null);
@@ -463,6 +464,11 @@ namespace BL.Operations
             }
             catch (Exception e)
             {
+                if (Doc_RadioConfig != null)
+                {
+                    Doc_RadioConfig.Dispose();
+                    Doc_RadioConfig = null;
+                }
                 throw ExceptionHelper.ConvertToCommonException(Pritatro.Common.CustomException.CommonErrorCode.ErrorInFillMissedConfigurationRecordsOperation, e);
             }
         }
