@@ -119,6 +119,7 @@ namespace BL.Operations.Utility
                     || (genSettingSet as IRecSetInternal).DefRecord.Children == null)
                 {
                     strMessage.AppendLine("After CreateStructureOfRadioAndConfiguration, GeneralSettings structure incorrect.");
+                    LogManager.GetLogger("Exception_Logger").Error(strMessage.ToString());
                 }
                 else if ((genSettingSet as IRecSetInternal).DefRecord.Children.Length == 0)
                 {
