@@ -20,12 +20,40 @@ namespace BL.Operations.Utility
                 {
                     ReplaceGuidForRecord(e, guidMapDic);
                 }
+                //update ref fields again once every record has its new guid
+                foreach (var e in root.ChildNodesList.Where(child => child is Record).Cast<Record>())
+                {
+                    UpdateRefFields(e, guidMapDic);
+                }
             }
             else
             {
                 throw new Exception("Root child nodes cannot be null or empty!");
             }
             return guidMapDic;
+        }
+        private static void UpdateRefFields(Record record, ConcurrentDictionary<Guid, Guid> guidMapDic)
+        {
+            if (record == null || record.ChildNodesList == null)
+            {
+                return;
+            }
+            foreach (var e in record.ChildNodesList)
+            {
+                var refField = e as DBRefField;
+                Guid oldGuid = Guid.Empty;
+                if (refField != null && Guid.TryParse(refField.Value, out oldGuid) && guidMapDic.ContainsKey(oldGuid))
+                {
+                    refField.Value = guidMapDic[oldGuid].ToString();
+                }
+                else if (e is RefSet && e.ChildNodesList != null)
+                {
+                    foreach (var e1 in e.ChildNodesList.Where(child => child is Record))
+                    {
+                        UpdateRefFields(e1 as Record, guidMapDic);
+                    }
+                }
+            }
         }
         private static void ReplaceGuidForRecord(Record record, ConcurrentDictionary<Guid, Guid> guidMapDic)
         {
