@@ -69,7 +69,7 @@ namespace BL.Operations.Utility
                 System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             }
 
-            internal CreateBLRecordsVisitor(bool newDBNode)
+            internal CreateBLRecordsVisitor(bool newDBNode) : this()
             {
                 this._newDBNode = newDBNode;
             }
