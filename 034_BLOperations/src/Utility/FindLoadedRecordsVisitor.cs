@@ -17,7 +17,7 @@ namespace BL.Operations.Utility
 
         public override void VisitRecord(IRecord record)
         {
-            loadedRecords.Add(record.RecSet.Name, record.UUID);
+            loadedRecords[record.RecSet.Name] = record.UUID;
         }
 
 
