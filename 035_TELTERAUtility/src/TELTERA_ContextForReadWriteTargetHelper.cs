@@ -424,6 +424,7 @@ namespace TELTERA.Utility
             var currCP = (IPBBCodeplug)contextForWriteTarget.CurrentCodeplug;
 
             FileSet cert = new FileSet("TELTERACertificate");
+            if (targetCP.TELTERACertificates != null)
             foreach (var c in targetCP.TELTERACertificates)
             {
                 FileItem fileItem = new FileItem() { URI = c.FileUuid.ToString(), Name = c.PackageName };
