@@ -191,10 +191,9 @@ namespace Pritatro.Common.RadioSyncAlgorithm.RecordToConfigurationHandler
                 }
             }
             bool isTextToSpeech = false;
-            // Order matters. Once TextToSpeechDataHandler has run, its entry is a non-null
-            // dictionary even when its string is null, so any earlier TextToSpeech record empties
-            // this list.
-            if (dataSource.ContainsKey(SyncDataTypes.TextToSpeech) && dataSource[SyncDataTypes.TextToSpeech] != null)
+            // An earlier TextToSpeech record empties this list only when it kept a value.
+            var textToSpeechEntry = dataSource.ContainsKey(SyncDataTypes.TextToSpeech) ? dataSource[SyncDataTypes.TextToSpeech] as Dictionary<Guid, string> : null;
+            if (textToSpeechEntry != null && textToSpeechEntry.Values.Any(v => v != null))
             {
                 isTextToSpeech = true;
             }
@@ -232,7 +231,7 @@ namespace Pritatro.Common.RadioSyncAlgorithm.RecordToConfigurationHandler
                 foreach (var item in record.FieldItems)
                 {
                     strTextToSpeech = item.FieldValue as string;
-                    if (!strTextToSpeech.Contains("_"))
+                    if (strTextToSpeech != null && !strTextToSpeech.Contains("_"))
                     {
                         strTextToSpeech = null;
                     }
