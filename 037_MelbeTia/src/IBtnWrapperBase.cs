@@ -149,6 +149,7 @@ namespace MelbeTia
 					btnCommon.CreateFile(hSession, out file_handle,  fEntry, out MaxWrite);
 					btnCommon.WriteFile(hSession, file_handle, pFileData, numDataBytes);
 					btnCommon.CloseFile(hSession, ref file_handle);
+					file_handle = -1;
 				}			
 				else 
 				{
@@ -162,7 +163,15 @@ namespace MelbeTia
 			catch(Exception ex)
 			{
 				throw ex;
-			}			
+			}
+			finally 
+			{
+				if (file_handle > -1)
+				{
+					btnCommon.CloseFile(hSession, ref file_handle);
+					file_handle = -1;
+				}
+			}
 		}
 
 		public void ReadFile(string fileName, ref short pNumBytes, out byte[] pFileData)
@@ -499,6 +508,10 @@ namespace MelbeTia
 							}
 						}
 					}
+					if (!bargs_valid)
+					{
+						throw new Exception("[D2] Invalid arg passed to InitButton.");
+					}
 				}
 				else 
 				{
@@ -539,6 +552,7 @@ namespace MelbeTia
 				if (this.hSession > 0)
 				{
 					btnCommon.EndSession(hSession);
+					this.hSession = 0;
 				}
 				this.btnCommon = null;
 				this.bButtonOpened = false;
