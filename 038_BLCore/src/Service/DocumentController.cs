@@ -70,7 +70,7 @@ namespace BL.Core.Service
         {
             get
             {
-                if (accIndicator > Int32.MaxValue)
+                if (accIndicator >= Int32.MaxValue)
                 {
                     accIndicator = 0;
                 }
@@ -120,10 +120,10 @@ namespace BL.Core.Service
 
         public void DisposeAllDocument()
         {
-            IList<int> docKeyList = documentList.Keys.ToList();
-
             lock (documentListLock)
             {
+                IList<int> docKeyList = documentList.Keys.ToList();
+
                 foreach (int docKey in docKeyList)
                 {
                     IBLDocument doc = documentList[docKey].Document;
