@@ -156,7 +156,7 @@ namespace BL.Core.Service
                 {
                     doc.Dispose();
                 }
-                return null;
+                throw;
             }
         }
 
