@@ -36,7 +36,7 @@ namespace BL.Core.Service
         // 这里只需要进行比对，不需要修改文档
         private void FindChanged(INode node)
         {
-            if (!backUpData.ContainsKey(node)) return;
+            if (!backUpData.ContainsKey(node) && !((this.comparePropInfo != null) && (node is IRecSet))) return;
 
             // 是否是RadioSpecific：wimvo,collection
             if (node.IsRadioSpecific && !node.Document.IsCurConfiguationWiMVO)
