@@ -43,7 +43,8 @@ namespace BL.Compile.Core.BLVisitor
         /// <param name="field"></param>
         public override void VisitField(IField field)
         {
-            List<ICPFieldContainer> cpRecList = _bl2CPItemMap[field.Parent.FullName];
+            List<ICPFieldContainer> cpRecList = null;
+            _bl2CPItemMap.TryGetValue(field.Parent.FullName, out cpRecList);
             
             if (cpRecList != null)
             {
