@@ -299,7 +299,7 @@ namespace BL.Compile.Core.CPHandler
             provider.Writer.BaseStream.Position = itCtx.ishItemBeginPosition + 7;
 
             logHelper.LogStartHeader(provider.Logger, provider.Writer.BaseStream.Position,
-                (int)IshBlockHeaderDataSize.ListHeader);
+                (int)IshBlockHeaderDataSize.ListListlet);
                         
             logHelper.LogIntegerField(provider.Logger, "Listlet Count", provider.Writer.BaseStream.Position,
                 (ushort)listletCount);
