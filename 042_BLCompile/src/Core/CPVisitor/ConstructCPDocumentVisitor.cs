@@ -56,6 +56,7 @@ namespace BL.Compile.Core.CPVisitor
                         if (blkType == null)
                         {
                             Loger.Debug("something$#(*)#$#)$ with " + composite.Layout.Name);
+                            continue;
                         }
                         Loger.Debug("composite: " + composite.Layout.Name);
                         ICPRecord cpRecord = AppendCPRecord(blkType, composite);
@@ -96,6 +97,7 @@ namespace BL.Compile.Core.CPVisitor
                                 if (blkType == null)
                                 {
                                     Loger.Debug("something$#(*)#$#)$ with " + headDictKey);
+                                    break;
                                 }
                                 headrBlkType = AppendCPRecord(blkType, headerItem);
 
