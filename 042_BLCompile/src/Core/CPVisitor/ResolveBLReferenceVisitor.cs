@@ -170,6 +170,10 @@ namespace BL.Compile.Core.CPVisitor
                         }
 
                     }
+                    else
+                    {
+                        needResolvePre = true;
+                    }
 
                     if (needResolvePre)
                     {
