@@ -56,10 +56,7 @@ namespace BL.Compile.Core.Encodings
             if (this.startNibble == Nibble.Low)
             {
                 byteValue = this.GetNibble(bytes[index2], Nibble.Low);
-                if (byteValue > 9)
-                {
-                    throw new EncoderFallbackException();
-                }
+                this.Validate(byteValue);
 
                 charCount++;
                 index2++;
