@@ -57,12 +57,12 @@ namespace BL.Compile.Core.Encodings
 
             int byteCount = 0;
 
-            bool isHighNibble = true;
+            bool isHighNibble = this.startNibble != Nibble.Low;
             for (int i = index; i < index + count; i++)
             {
                 this.Validate(chars[i]);
 
-                if (isHighNibble) byteCount++;
+                if (isHighNibble || (i == index && this.startNibble == Nibble.Low)) byteCount++;
 
                 isHighNibble = !isHighNibble;
             }
