@@ -405,7 +405,7 @@ namespace BL.Compile.Core.Ish {
             int pos;
             if ((pos = (position += 4)) > length) {
                 position = length;
-                return 0;
+                throw new IOException("End of stream was reached");
             }
 
             return (uint) (buffer[pos - 4] | buffer[pos - 3] << 8 | buffer[pos - 2] << 16 | buffer[pos - 1] << 24);
@@ -546,7 +546,7 @@ namespace BL.Compile.Core.Ish {
                 default:
                     throw new ArgumentException("loc");
             }
-            return position;
+            return position - origin;
         }
 
         //********************************************************************
