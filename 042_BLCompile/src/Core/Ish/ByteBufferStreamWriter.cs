@@ -161,7 +161,7 @@ namespace BL.Compile.Core.Ish
             this.buffer[13] = (byte) (num4 >> 8);
             this.buffer[14] = (byte) (num4 >> 0x10);
             this.buffer[15] = (byte) (num4 >> 0x18);
-            if (bigEndian && value != 0)
+            if (bigEndian)
             {
                 Array.Reverse(buffer, 0, 16);
             }
@@ -179,7 +179,7 @@ namespace BL.Compile.Core.Ish
             this.buffer[5] = (byte) (num >> 40);
             this.buffer[6] = (byte) (num >> 0x30);
             this.buffer[7] = (byte) (num >> 0x38);
-            if (bigEndian && value != 0)
+            if (bigEndian)
             {
                 Array.Reverse(buffer, 0, 8);
             }
@@ -253,7 +253,7 @@ namespace BL.Compile.Core.Ish
             this.buffer[1] = (byte) (num >> 8);
             this.buffer[2] = (byte) (num >> 0x10);
             this.buffer[3] = (byte) (num >> 0x18);
-            if (bigEndian && value != 0)
+            if (bigEndian)
             {
                 Array.Reverse(buffer, 0, 4);
             }
