@@ -161,8 +161,16 @@ namespace BL.Compile.Core.Ish.Collections {
 
 		public int Count {
 			get {
-				return this.siComposites.Count + this.miComposites.Count + this.siListHeaders.Count + this.miListHeaders.Count + this.miListListlets.Count;
+				return this.siComposites.Count + CountItems(this.miComposites) + this.siListHeaders.Count + CountItems(this.miListHeaders) + CountItems(this.miListListlets);
 			}
+		}
+
+		private static int CountItems<T>(Dictionary<int, List<T>> lists) {
+			int count = 0;
+			foreach (var list in lists.Values) {
+				count += list.Count;
+			}
+			return count;
 		}
 		
 		public bool IsReadOnly {
@@ -287,7 +295,7 @@ namespace BL.Compile.Core.Ish.Collections {
 
 		int ICollection<CompositeItem>.Count {
 			get {
-				return this.siComposites.Count + this.miComposites.Count;
+				return this.siComposites.Count + CountItems(this.miComposites);
 			}
 		}
 
@@ -367,7 +375,7 @@ namespace BL.Compile.Core.Ish.Collections {
 
 		int ICollection<ListHeaderItem>.Count {
 			get {
-				return this.siListHeaders.Count + this.miListHeaders.Count;
+				return this.siListHeaders.Count + CountItems(this.miListHeaders);
 			}
 		}
 
@@ -436,7 +444,7 @@ namespace BL.Compile.Core.Ish.Collections {
 
 		int ICollection<ListListletItem>.Count {
 			get {
-				return this.miListListlets.Count;
+				return CountItems(this.miListListlets);
 			}
 		}
 
@@ -578,7 +586,7 @@ namespace BL.Compile.Core.Ish.Collections {
 
 			if (ishType.IsSingleInstance) {
 				if (this.siComposites.ContainsKey(ishType.Value)) {
-					return this.siComposites.Values;
+					return new CompositeItem[] { this.siComposites[ishType.Value] };
 				}
 			} else {
 				List<CompositeItem> collection;
@@ -678,7 +686,7 @@ namespace BL.Compile.Core.Ish.Collections {
 
 			if (ishType.IsSingleInstance) {
 				if (this.siListHeaders.ContainsKey(ishType.Value)) {
-					return this.siListHeaders.Values;
+					return new ListHeaderItem[] { this.siListHeaders[ishType.Value] };
 				}
 			} else {
 				List<ListHeaderItem> collection;
