@@ -81,6 +81,18 @@ namespace BL.Compile.Core.Ish.Collections
             this.listletListLayouts.Clear();
         }
 
+        void ICollection<CompositeLayout>.Clear()
+        {
+            foreach (var layout in this.compositeLayouts.Values)
+            {
+                foreach (var ishType in layout.IshTypes)
+                {
+                    ishType.Partition = null;
+                }
+            }
+            this.compositeLayouts.Clear();
+        }
+
         public bool Contains(StructureLayout layout)
         {
             if (layout == null)
@@ -111,6 +123,22 @@ namespace BL.Compile.Core.Ish.Collections
             get
             {
                 return this.compositeLayouts.Count + this.headerListLayouts.Count;
+            }
+        }
+
+        int ICollection<CompositeLayout>.Count
+        {
+            get
+            {
+                return this.compositeLayouts.Count;
+            }
+        }
+
+        int ICollection<ListLayout>.Count
+        {
+            get
+            {
+                return this.headerListLayouts.Count;
             }
         }
 
@@ -224,15 +252,15 @@ namespace BL.Compile.Core.Ish.Collections
             }
 
             ListLayout layout2;
-            if (ishType is ListHeaderType && this.headerListLayouts.TryGetValue(ishType.Value, out layout2))
+            if (ishType is ListHeaderType)
             {
-                return layout2;
+                return this.headerListLayouts.TryGetValue(ishType.Value, out layout2) ? layout2 : null;
             }
 
             ListLayout layout3;
-            if (ishType is ListListletType && this.listletListLayouts.TryGetValue(ishType.Value, out layout3))
+            if (ishType is ListListletType)
             {
-                return layout3;
+                return this.listletListLayouts.TryGetValue(ishType.Value, out layout3) ? layout3 : null;
             }
 
             throw new InvalidCastException();
@@ -287,12 +315,21 @@ namespace BL.Compile.Core.Ish.Collections
                 throw new ArgumentNullException("layout");
             }
 
+            if (this.compositeLayouts.ContainsKey(layout.CompositeType.Value))
+            {
+                throw new ArgumentException("layout");
+            }
+
             foreach (var ishType in layout.IshTypes)
             {
                 if (ishType.Partition != null)
                 {
                     throw new ArgumentException("layout");
                 }
+            }
+
+            foreach (var ishType in layout.IshTypes)
+            {
                 ishType.Partition = this.partition;
             }
 
@@ -395,12 +432,22 @@ namespace BL.Compile.Core.Ish.Collections
                 throw new ArgumentNullException("layout");
             }
 
+            if (this.headerListLayouts.ContainsKey(layout.HeaderType.Value)
+                || (layout.ListletType != null && this.listletListLayouts.ContainsKey(layout.ListletType.Value)))
+            {
+                throw new ArgumentException("layout");
+            }
+
             foreach (var ishType in layout.IshTypes)
             {
                 if (ishType.Partition != null)
                 {
                     throw new ArgumentException("layout");
                 }
+            }
+
+            foreach (var ishType in layout.IshTypes)
+            {
                 ishType.Partition = this.partition;
             }
 
