@@ -57,6 +57,9 @@ namespace BL.Compile.Core.Ish {
             var name = new IshItemName(resvIn2_Hi, resvIn2_Lo);
 
             headerDataStreamPosition = layout.HeaderDataAreaSize;
+            if (listEntrySize != 0) {
+                listEntryCount = (length - 12 - headerDataStreamPosition) / listEntrySize;
+            }
 
             var headerStream = reader.BaseStream;
             var buf = headerStream.InternalGetBuffer();
