@@ -40,7 +40,7 @@ namespace BL.Compile.Core.Ish.Layouts
         private int GenerateMask(int bitOffset, int bitSize, out int shift)
         {
             shift = bitOffset - bitSize + 1;
-            return ((1 << bitSize) - 1) << shift;
+            return (int)(((1L << bitSize) - 1) << shift);
         }
         #endregion
 
