@@ -193,7 +193,7 @@ namespace BL.Compile.Core.Ish.Loggers
 
         public void WriteStartStructure(string name, long offset, int size, string type)
         {
-            this.WriteStartElement("Structure", null, offset, new WriteEndElementDelegate(this.WriteEndStructure), WriteState.Structure, WriteState.ItemData);
+            this.WriteStartElement("Structure", name, offset, new WriteEndElementDelegate(this.WriteEndStructure), WriteState.Structure, WriteState.ItemData);
             this.writer.WriteStartAttribute("size");
             this.writer.WriteValue(size);
             this.writer.WriteEndAttribute();
@@ -392,6 +392,8 @@ namespace BL.Compile.Core.Ish.Loggers
             }
             if (this.error)
             {
+                this.closed = true;
+                this.writer.Close();
                 throw new InvalidOperationException();
             }
             this.writer.Flush();
@@ -402,7 +404,10 @@ namespace BL.Compile.Core.Ish.Loggers
                 {
                     context.WriteEndElement();
                 }
-                this.contextStack.Pop();
+                else
+                {
+                    this.contextStack.Pop();
+                }
             }
             this.closed = true;
             this.writer.Close();
