@@ -52,6 +52,7 @@ namespace BL.Compile.Core
             if (!_dictReferenceMapsKeyByRecord[targetRecord].Contains(ishItemName))
             {
                 _dictReferenceMapsKeyByRecord[targetRecord].Add(ishItemName);
+                _referenceMaps.Add(new ReferenceMap { IshItemName = ishItemName, TargetRecord = targetRecord });
             }
         }
 
