@@ -227,7 +227,7 @@ namespace BL.Compile.Core.Ish.Layouts
                 throw new InvalidDataException();
             }
 
-            return Convert.ToChar(data);
+            return (char)('0' + data);
         }
 
         private char UnpackBchCharacter(ByteBufferStreamReader reader, CharFieldLayout layout, int offset)
