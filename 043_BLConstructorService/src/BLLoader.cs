@@ -616,7 +616,7 @@ namespace BL.Constructor.Service
             }
             catch (Exception ex)
             {
-                throw new CommonException((CommonErrorCode)ConstructorErrorCode.GENERATERADIOSETANDVIRTUALOPTIONMODELFAILURE, ex);
+                throw new CommonException((CommonErrorCode)ConstructorErrorCode.GENERATEDEFAULTCONFIGURATIONFAILURE, ex);
             }
         }
 
