@@ -25,7 +25,7 @@ namespace BL.Constructor.Service
             }
             for (int i = set.TotalNum; i < set.MaxNum; i++)
             {
-                if((existRecordsCount+i)> set.MaxPoolNum)
+                if((existRecordsCount+i)>= set.MaxPoolNum)
                 {
                     return;
                 }
