@@ -34,7 +34,7 @@ namespace BL.Constructor.Service
             {
                 Exist = true;
             }
-            if (_isRecursion && set.Name == _setName && CheckRefSetIsLoaded(set))
+            if (_isRecursion && set.Name == _setName && set.Children != null && CheckRefSetIsLoaded(set))
             {
                 Exist = true;
             }
