@@ -28,7 +28,7 @@ namespace BL.Constructor.Service
 
             var tempNode = StructureCache.GetSetsStructureWithoutChildNode(pacType).ContainsKey(node.Name) ? StructureCache.GetSetsStructureWithoutChildNode(pacType)[node.Name, pacType] :null;
             //filter top set belongs to different ProductFamily
-            if ((tempNode.ProductFamily & (int)_productFamily) == 0)
+            if (tempNode == null || (tempNode.ProductFamily & (int)_productFamily) == 0)
             {
                 return null;
             }
