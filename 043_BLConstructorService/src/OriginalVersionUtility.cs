@@ -74,7 +74,7 @@ namespace BL.Constructor.Service
                     {
                         originalVersion = childOriginalVer;
                     }
-                    else if (string.Compare(originalVersion, childOriginalVer, StringComparison.Ordinal) > 0)
+                    else if (new BLVersion(originalVersion) > new BLVersion(childOriginalVer))
                     {
                         originalVersion = childOriginalVer;
                     }
