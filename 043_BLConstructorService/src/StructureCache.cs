@@ -34,8 +34,11 @@ namespace BL.Constructor.Service
 
         private static List<string> GetAllSharedSets(PACType pacType)
         {
-            LoadSharedSetList(pacType);
-            return sharedSets[pacType];
+            lock (lockObj)
+            {
+                LoadSharedSetList(pacType);
+                return sharedSets[pacType];
+            }
         }
 
         private static List<string> FilterNotSupporttedSet(PACType pacType, List<string> temp)
@@ -62,8 +65,11 @@ namespace BL.Constructor.Service
 
         public static List<string> GetAllGlobalSets(PACType pacType)
         {
-            LoadSharedSetList(pacType);
-            return globalSharedSets[pacType];
+            lock (lockObj)
+            {
+                LoadSharedSetList(pacType);
+                return globalSharedSets[pacType];
+            }
         }
 
         private static void LoadSharedSetList(PACType pacType)
@@ -86,32 +92,26 @@ namespace BL.Constructor.Service
         /// </summary>
         public static Dictionary<string, string> GetSetFullPath(PACType pacType)
         {
-            if (!setFullPath.ContainsKey(pacType))
+            lock (lockObj)
             {
-                lock (lockObj)
+                if (!setFullPath.ContainsKey(pacType))
                 {
-                    if (!setFullPath.ContainsKey(pacType))
-                    {
-                        Init(pacType);
-                    }
+                    Init(pacType);
                 }
+                return setFullPath[pacType];
             }
-            return setFullPath[pacType];
         }
 
         public static SetStructureDic GetSetsStructureWithoutChildNode(PACType pacType)
         {
-            if (!setsStructure.ContainsKey(pacType))
+            lock (lockObj)
             {
-                lock (lockObj)
+                if (!setsStructure.ContainsKey(pacType))
                 {
-                    if (!setsStructure.ContainsKey(pacType))
-                    {
-                        Init(pacType);
-                    }
+                    Init(pacType);
                 }
+                return setsStructure[pacType];
             }
-            return setsStructure[pacType];
         }
 
         public static DBNode GetStructureWithChildNode(string setName, PACType curPac)
@@ -183,8 +183,8 @@ namespace BL.Constructor.Service
             // sort ShareableSet by alphabetical order.
             setNameList.Sort();
 
-            sharedSets.Add(pacType, setNameList);
             globalSharedSets.Add(pacType, globalSetNameList);
+            sharedSets.Add(pacType, setNameList);
         }
 
         private static void AddTopSet(List<string> setNameList, PACType pacType, DBNode temp)
