@@ -23,22 +23,25 @@ namespace BL.Constructor.Service
                 return MVOHandlerFactory.Instance(productFamily.Convert()).GetMaxSupportedVersion(productFamily);
             }
 
-            if (!MaxSupporttedVersion.ContainsKey(productFamily))
+            lock (lockObj)
             {
-                lock (lockObj)
+                if (!MaxSupporttedVersion.ContainsKey(productFamily))
                 {
-                    if (!MaxSupporttedVersion.ContainsKey(productFamily))
+                    lock (lockObj)
                     {
-                        BLVersion supporttedVersion = MVOHandlerFactory.Instance(productFamily.Convert()).GetMaxSupportedVersion(productFamily);
-                        MaxSupporttedVersion.Add(productFamily, supporttedVersion);
-                        return supporttedVersion;
+                        if (!MaxSupporttedVersion.ContainsKey(productFamily))
+                        {
+                            BLVersion supporttedVersion = MVOHandlerFactory.Instance(productFamily.Convert()).GetMaxSupportedVersion(productFamily);
+                            MaxSupporttedVersion.Add(productFamily, supporttedVersion);
+                            return supporttedVersion;
+                        }
+
+                        return MaxSupporttedVersion[productFamily];
                     }
-
-                    return MaxSupporttedVersion[productFamily];
                 }
-            }
 
-            return MaxSupporttedVersion[productFamily];
+                return MaxSupporttedVersion[productFamily];
+            }
         }
     }
 }
