@@ -313,6 +313,10 @@ namespace SSLMangrComp.ConnectionLayer
             }
             catch (Exception ex)
             {
+                if (m_stop)
+                {
+                    return;
+                }
 
                 report.ErrorID = (uint)IACommonErrorCode.Ssl_SSLListenerError;
                 report.ErrCat = (uint)ErrorReportCategory.Network;
@@ -449,6 +453,11 @@ namespace SSLMangrComp.ConnectionLayer
                 }
 
                 issuerName.Dispose();
+
+                if (cert != null)
+                {
+                    break;
+                }
             }
 
             return cert;
@@ -524,14 +533,7 @@ namespace SSLMangrComp.ConnectionLayer
                 case VerifyResult.X509_V_ERR_UNABLE_TO_GET_ISSUER_CERT_LOCALLY:
                 case VerifyResult.X509_V_ERR_UNABLE_TO_VERIFY_LEAF_SIGNATURE:
                 case VerifyResult.X509_V_ERR_CERT_UNTRUSTED:
-                    if (CheckCert(cert, chain))
-                    {
-                        m_validationResult = true;
-                    }
-                    else
-                    {
-                        m_validationResult = false;
-                    }
+                    m_validationResult = false;
                     break;
                 default:
                     m_validationResult = false;
