@@ -166,7 +166,6 @@
                           certificateSelected = certificateFromList;
                           break;
                       }
-                      certificateFromList.Dispose();
                   }
                   issuerName.Dispose();
               }

@@ -175,7 +175,6 @@
                           certificateSelected = certificateFromList;
                           break;
                       }
-                      certificateFromList.Dispose();
                   }
                   issuerName.Dispose();
               }

@@ -449,7 +449,6 @@ namespace SSLMangrComp.ConnectionLayer
                                     cert = certificate;
                                     break;
                                 }
-                    certificate.Dispose();
                 }
 
                 issuerName.Dispose();

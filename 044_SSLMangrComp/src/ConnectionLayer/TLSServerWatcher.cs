@@ -125,7 +125,6 @@
                             certificateSelected = certificateFromList;
                             break;
                         }
-                        certificateFromList.Dispose();
                     }
                     issuerName.Dispose();
                 }
