@@ -98,9 +98,9 @@ namespace SSLMangrComp.ConnectionLayer
                             }
                         }
                     }
-                    sslSt.Close();
-                    tcpClient.Close();
                 }
+                sslSt.Close();
+                tcpClient.Close();
             }
             catch (IACommonException e)
             {
@@ -120,6 +120,7 @@ namespace SSLMangrComp.ConnectionLayer
                 {
                     ErrorReceived(error);
                 }
+                sslSt.Close();
                 tcpClient.Close();
             }
         }
