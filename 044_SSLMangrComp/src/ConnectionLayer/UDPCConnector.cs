@@ -162,11 +162,11 @@ namespace SSLMangrComp.ConnectionLayer
             AutoResetEvent recvThreadCompletedEvent = new AutoResetEvent(false);
             DateTime dtReceiveTime = DateTime.Now;
 
-            udp = new UdpClient(myPort);
             IPEndPoint remoteIpEndPoint = new IPEndPoint(IPAddress.Any, 0);
 
             try
             {
+                udp = new UdpClient(myPort);
                 while (!stop)
                 {
                     byte[] receiveBytes = udp.Receive(ref remoteIpEndPoint);
@@ -174,10 +174,11 @@ namespace SSLMangrComp.ConnectionLayer
                     //handle packet
                     HandlePackage(receiveBytes);
 
-                    if (DateTime.Now.Subtract(dtReceiveTime) >= m_TimeOutSpan)
+                    if (m_TimeOutSpan > TimeSpan.Zero && DateTime.Now.Subtract(dtReceiveTime) >= m_TimeOutSpan)
                     {
                         throw new IACommonException(IACommonErrorCode.Udp_TimeoutError) { Source = strMethodTage };
                     }
+                    dtReceiveTime = DateTime.Now;
 
                     ShutdownServer();
                 }
