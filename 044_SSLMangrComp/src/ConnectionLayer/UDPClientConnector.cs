@@ -82,7 +82,8 @@ namespace SSLMangrComp.ConnectionLayer
 
                 if (udp == null)
                 {
-                    udp = new UdpClient(AddressFamily.InterNetwork);
+                    udp = new UdpClient(0, AddressFamily.InterNetwork);
+                    myPort = ((IPEndPoint)udp.Client.LocalEndPoint).Port;
                 }
 
             }
