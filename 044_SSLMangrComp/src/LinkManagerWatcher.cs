@@ -15,6 +15,7 @@ namespace SSLMangrComp
     {
         private IClientWatcher clientConnector;
         private static IServerWatcher serverListener;
+        private IServerWatcher registeredListener;
 
         public event LinkManagerWatcher.PacketSendOrRecievedHandle PacketSentOrRecived;
         public event LinkManagerWatcher.ErrorRecievedHandle ErrorReceived;
@@ -69,6 +70,7 @@ namespace SSLMangrComp
             {
                 er.ErrCat = Convert.ToUInt32(ErrorCategory.Interface);
                 er.ErrorID = (uint)ErrorID.ArgumentException;
+                m_activeSubscriptionList.Remove(packet);
 
                 if (ErrorReceived != null)
                 {
@@ -79,6 +81,7 @@ namespace SSLMangrComp
             {
                 er.ErrCat = Convert.ToUInt32(ErrorCategory.Interface);
                 er.ErrorID = (uint)ErrorID.SocketException;
+                m_activeSubscriptionList.Remove(packet);
 
                 if (ErrorReceived != null)
                 {
@@ -89,6 +92,7 @@ namespace SSLMangrComp
             {
                 er.ErrCat = Convert.ToUInt32(ErrorCategory.Interface);
                 er.ErrorID = (uint)ErrorID.General_SubscribeFailure;
+                m_activeSubscriptionList.Remove(packet);
 
                 if (ErrorReceived != null)
                 {
@@ -223,9 +227,13 @@ namespace SSLMangrComp
                 if (serverListener == null || serverListener.IsServerRunning() == false)
                 {
                     serverListener = new TLSServerWatcher();
+                }
 
+                if (registeredListener != serverListener)
+                {
                     serverListener.RegisterIncomingPacketHandler(new PacketRecivedHandle(handleIncomingPacket));
                     serverListener.RegisterIncomingErrorHandler(new ErrorReceivedHandle(handleIncomingError));
+                    registeredListener = serverListener;
                 }
             }
             else if (Mode == SubscriptionType.Reliable)
@@ -235,8 +243,13 @@ namespace SSLMangrComp
                 if (serverListener == null || serverListener.IsServerRunning() == false)
                 {
                     serverListener = new TCPServerListener();
+                }
+
+                if (registeredListener != serverListener)
+                {
                     serverListener.RegisterIncomingPacketHandler(new PacketRecivedHandle(handleIncomingPacket));
                     serverListener.RegisterIncomingErrorHandler(new ErrorReceivedHandle(handleIncomingError));
+                    registeredListener = serverListener;
                 }
             }
 
