@@ -100,6 +100,7 @@ namespace SSLMangrComp.Packets
                                 int b = data[i + 1];
                                 this.Entities = Encoding.Unicode.GetString(data, i + 2, b);
                                 entityFound = true;
+                                i += b + 2;
                             }
                             else
                             {
