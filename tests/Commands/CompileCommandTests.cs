@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
+using BL.Core;
 using BL.Core.Interface;
 using BL.Core.Service;
 using BL.Operations;
@@ -175,6 +177,41 @@ namespace Security.Tests.Commands
         private static object Invoke(object target, string name)
         {
             return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
+        }
+
+        /// <summary>
+        /// CmdCompileAutoTest.OutputDiff on a decimal field whose old value is empty: the parse fails, and the
+        /// listener it added to Trace (its writer then closed) is removed again.
+        /// </summary>
+        [Fact]
+        public void AutoTestOutputDiff_RemovesItsTraceListenerWhenADecimalFailsToParse()
+        {
+            int listeners = Trace.Listeners.Count;
+            var diff = new CompareResult
+            {
+                Node = new BLDecimalField(),
+                OldValues = new Dictionary<string, object> { { "StrValue", "" } },
+                NewValues = new Dictionary<string, object> { { "StrValue", "1.5" } }
+            };
+
+            Assert.Throws<FormatException>(() => CmdCompileAutoTest.OutputDiff(Path.GetFullPath("CmdCompileAutoTest_diff.txt"), true, new List<CompareResult> { diff }, "header"));
+
+            Assert.Equal(listeners, Trace.Listeners.Count);
+        }
+
+        /// <summary>
+        /// CmdCompileCompareTestOnPBA.ConvertPBA, run on both PBAs of every compare, leaves no temporary file behind.
+        /// </summary>
+        [Fact]
+        public void CompareTestOnPBA_ConvertPBALeavesNoTemporaryFile()
+        {
+            PbaObject pba = PbaObject.DeserializeFrom(CompiledPba(MockModel));
+            string[] before = Directory.GetFiles(Path.GetTempPath(), "*.tmp");
+
+            XmlDocument converted = CmdCompileCompareTestOnPBA.ConvertPBA(pba);
+
+            Assert.Equal("PbaObject", converted.DocumentElement.Name);
+            Assert.DoesNotContain(Directory.GetFiles(Path.GetTempPath(), "*.tmp").Except(before), f => File.Exists(f) && File.ReadAllText(f).Contains("<PbaObject"));
         }
     }
 }
