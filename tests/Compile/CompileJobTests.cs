@@ -157,5 +157,29 @@ namespace Security.Tests.Compile
             }
             Assert.IsType<OverflowException>(cause);
         }
+
+        [Fact]
+        public void FullWidthMaskKeepsTheValue()
+        {
+            var mask = new BL.Compile.Core.Ish.Layouts.IntMask(31, 32);
+            Assert.Equal(0x12345678, mask.Apply(0x12345678, BL.Compile.Core.Ish.Layouts.MaskApplication.Pack));
+        }
+
+        [Fact]
+        public void BigEndianNegativeZeroIsWrittenSignFirst()
+        {
+            var stream = new BL.Compile.Core.Ish.ByteBufferStream();
+            new BL.Compile.Core.Ish.ByteBufferStreamWriter(stream, true).Write(-0.0d);
+            Assert.Equal(new byte[] { 0x80, 0, 0, 0, 0, 0, 0, 0 }, stream.ToArray());
+        }
+
+        [Fact]
+        public void BcdCharUnpacksToItsDigit()
+        {
+            var reader = new BL.Compile.Core.Ish.ByteBufferStreamReader(new BL.Compile.Core.Ish.ByteBufferStream(new byte[] { 0x57 }), false);
+            var fields = new BL.Compile.Core.Ish.Collections.FieldCollection();
+            new BL.Compile.Core.Ish.Layouts.CharFieldLayout("Digit", BL.Compile.Core.Ish.Layouts.CharEncoding.BCD, 0, BL.Compile.Core.Ish.Layouts.Nibble.Upper).Unpack(reader, fields, 0);
+            Assert.Equal('5', ((BL.Compile.Core.Ish.Fields.CharField)fields[0]).Value);
+        }
     }
 }
