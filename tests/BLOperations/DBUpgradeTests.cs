@@ -4,6 +4,7 @@ using Pritatro.CommonCPS.Server.EntityModel;
 using RMCBLL;
 using Security.Tests.Constructor;
 using Xunit;
+using Record = Pritatro.CommonCPS.Server.EntityModel.Record;
 
 namespace Security.Tests.BLOperations
 {
@@ -30,6 +31,30 @@ namespace Security.Tests.BLOperations
             DBNode upgradedNetwork = StoredConfiguration.Networks(upgraded).ChildNodesList.Single();
             Assert.Equal("Home", ((DBField)upgradedNetwork.GetChild("TELTERAWiFiSSID")).Value);
             Assert.Equal("ID_TELTERAWifiEncryption_Lov_WEP", ((DBField)upgradedNetwork.GetChild("TELTERAWiFiEncryption")).Value);
+        }
+
+        [Fact]
+        public void NetworkLeftOutOfTheSavedEditHasItsLinkDeleted()
+        {
+            DBNode networks = StoredConfiguration.Networks(StoredConfiguration.WithNetworks(new[] { "Depot", "ID_TELTERAWifiEncryption_Lov_WEP" }));
+            BL.DBUpgrade.DBUpgrade upgrade = BL.DBUpgrade.DBUpgradeFactory.Instance(PACType.TELTERA);
+            var preData = upgrade.GetDBUpgradeFinalizeChangeData(networks);
+            var saveData = new BLEditSaveDataArg();
+
+            upgrade.ProcessDBUpgradeSaveData(saveData, preData);
+
+            Assert.Equal(RelationshipModifier.DELETE, Assert.Single(saveData.RelationshipChanges).RelationshipChange);
+        }
+
+        [Fact]
+        public void NetworkInsertedFirstIsStoredFirst()
+        {
+            DBNode networks = StoredConfiguration.Networks(StoredConfiguration.WithNetworks(new[] { "Depot", "ID_TELTERAWifiEncryption_Lov_WEP" }));
+            var network = new Record { Name = "Wifi", UUID = "first" };
+
+            new BL.DBUpgrade.DBNodeTreeNode(networks).InsertChildRecord(new BL.DBUpgrade.DBNodeTreeNode(network), 0);
+
+            Assert.Same(network, networks.ChildNodesList[0]);
         }
     }
 }

@@ -181,5 +181,19 @@ namespace Security.Tests.Compile
             new BL.Compile.Core.Ish.Layouts.CharFieldLayout("Digit", BL.Compile.Core.Ish.Layouts.CharEncoding.BCD, 0, BL.Compile.Core.Ish.Layouts.Nibble.Upper).Unpack(reader, fields, 0);
             Assert.Equal('5', ((BL.Compile.Core.Ish.Fields.CharField)fields[0]).Value);
         }
+
+        [Fact]
+        public void ByteArrayFileIsSplitByItsStoredPartitionLengths()
+        {
+            // One partition (type byte 0 is read as Normal) of one item whose ten data bytes hold "PARTITION".
+            byte[] item = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x0A }.Concat(Encoding.ASCII.GetBytes("PARTITION!")).ToArray();
+            byte[] file = Encoding.ASCII.GetBytes("PARTITION").Concat(new byte[] { 0, 0, 0, 0, (byte)item.Length }).Concat(item).ToArray();
+            System.IO.File.WriteAllBytes("TELTERA.bin", file);
+
+            PbaObject pba = Compiler.ConverterPba("TELTERA.bin", "R02.00.00", "R02.00.00", ProductFamily.TELTERA);
+
+            DataPartition partition = Assert.Single(pba.CodeplugData.DataPartitions);
+            Assert.Equal("PARTITION!", Encoding.ASCII.GetString(Assert.Single(partition.DataBlocks).PacketValue));
+        }
     }
 }

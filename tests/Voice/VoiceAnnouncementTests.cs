@@ -176,5 +176,29 @@ namespace Security.Tests.Voice
             }
             return pcm;
         }
+
+        [Fact]
+        public void WavWithATinyDataChunkKeepsItsSamples()
+        {
+            // After the fmt chunk, 16 bytes remain: as many as the fmt chunk's own size.
+            string wav = Path.Combine(folder, "tiny.wav");
+            MakeWav(wav, 8000, 4);
+
+            var wave = new WaveFile();
+            wave.LoadFromFile(wav);
+            Assert.Equal(4u, wave.data.dwNumSamples);
+        }
+
+        [Fact]
+        public void PcmFileIsClosedWhenItsWaveFileCannotBeWritten()
+        {
+            string pcm = Path.Combine(folder, "tone.pcm");
+            File.WriteAllBytes(pcm, new byte[100]);
+
+            Assert.ThrowsAny<IOException>(() => new WaveFile().ConvertPCMFileToWaveFile(pcm, Path.Combine(folder, "missing", "tone.wav")));
+            using (new FileStream(pcm, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
+        }
     }
 }
