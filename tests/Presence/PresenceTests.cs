@@ -182,5 +182,14 @@ namespace Security.Tests.Presence
                 Assert.Equal((uint)IACommonErrorCode.Ssl_SSLListenerError, reported.Single().ErrorID);
             }
         }
+
+        [Fact]
+        public void NotifyListsItsEntityOnce()
+        {
+            Subscription read = Subscription.Decode(new UnreliableSubscriptionPacket(7, 60, EntitiesTypes.DeviceID, "1001", "12").getData());
+            string[,] parameters = PacketFactory.GetPacket(PNServer.Notify(true, read, "192.0.2.11"), 2).GetAllParameters();
+
+            Assert.Single(Enumerable.Range(0, parameters.GetLength(0)), i => parameters[i, 1] == "1001");
+        }
     }
 }
