@@ -177,5 +177,19 @@ namespace Security.Tests.Operations
             Assert.Contains("<parm name=\"WIFI_STA_WEP_KEY\" value=\"NotConfigured\" index=\"1\" />", xml);
             Assert.DoesNotContain("standalone", xml);
         }
+
+        /// <summary>
+        /// A target codeplug that holds no certificate list is written like one whose list is empty.
+        /// </summary>
+        [Fact]
+        public void ATargetWithoutCertificatesIsWritten()
+        {
+            IBLDocument doc = NewDocument("HK2062A");
+            TELTERACodeplug target = new TELTERACodeplug { ConfigurationUuid = Guid.NewGuid() };
+
+            PbaObject pba = Write(doc, new TELTERACodeplug(), target);
+
+            Assert.Equal(new[] { "Configuration" }, pba.FileSetList.Select(set => set.Name));
+        }
     }
 }
