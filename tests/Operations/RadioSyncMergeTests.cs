@@ -91,5 +91,37 @@ namespace Security.Tests.Operations
             Assert.Throws<Exception>(() => RecordToConfigurationProcessForImport.FillSyncDatasourceOfConfiguration(config));
             Assert.Null(config.ConfigurationExt.OSyncDataSource);
         }
+
+        /// <summary>
+        /// A text-to-speech value without "_" is no value: it leaves the announcements merged after it as they are.
+        /// </summary>
+        [Fact]
+        public void TextToSpeechWithoutAValueKeepsTheAnnouncements()
+        {
+            Guid top = Guid.NewGuid();
+            var announcement = new SyncData_FieldItem("Announcement", new List<SyncData_FieldItem> { new SyncData_FieldItem("Name", "Zone 1") });
+            var record = new SyncDataSourceOfRecord
+            {
+                Uuid = top,
+                BLLSyncData = new Dictionary<SyncDataTypes, List<SyncData_FieldItem>>
+                {
+                    { SyncDataTypes.TextToSpeech, new List<SyncData_FieldItem> { new SyncData_FieldItem("TextToSpeech", "off") } },
+                    { SyncDataTypes.VoiceAnnouncement, new List<SyncData_FieldItem> { new SyncData_FieldItem("Announcements", new List<SyncData_FieldItem> { announcement }) } }
+                }
+            };
+            var configDB = new DBNode("Configs");
+            configDB.ChildNodesList.Add(new Pritatro.CommonCPS.Server.EntityModel.Record { UUID = top.ToString() });
+            var config = new Configuration
+            {
+                DBNode = configDB,
+                ProductFamily = ProductFamily.TELTERA,
+                ConfigurationExt = new ConfigurationExtention { SyncRecords = new Dictionary<Guid, SyncDataSourceOfRecord> { { top, record } } }
+            };
+
+            RecordToConfigurationProcessForImport.FillSyncDatasourceOfConfiguration(config);
+
+            var announcements = (Dictionary<Guid, List<string>>)config.ConfigurationExt.OSyncDataSource.BLLSyncData[SyncDataTypes.VoiceAnnouncement];
+            Assert.Equal(new[] { "Zone 1" }, announcements[top]);
+        }
     }
 }
