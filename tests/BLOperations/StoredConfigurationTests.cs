@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using BL.Core.Interface;
 using BL.Operations;
@@ -66,6 +67,26 @@ namespace Security.Tests.BLOperations
             // Cafe moves up into Lab's place: its new order is saved beside the deletion.
             Assert.Equal(new[] { RelationshipModifier.delete + " " + lab.UUID, RelationshipModifier.order + " " + networks[1].UUID },
                 saveData.RelationshipChanges.Select(r => r.RelationshipChange + " " + r.Child.UUID));
+        }
+
+        /// <summary>
+        /// A copied set takes new record ids, and a reference follows its record to the new id even when that record
+        /// comes after it.
+        /// </summary>
+        [Fact]
+        public void CopiedRecordsKeepTheirReferencesUnderNewIds()
+        {
+            var referrer = new Record { UUID = Guid.NewGuid().ToString() };
+            var referred = new Record { UUID = Guid.NewGuid().ToString() };
+            var reference = new DBRefField { Name = "Network", Value = referred.UUID };
+            referrer.ChildNodesList.Add(reference);
+            var root = new DBNode("CopySet");
+            root.ChildNodesList.Add(referrer);
+            root.ChildNodesList.Add(referred);
+
+            BL.Operations.Utility.DBNodeUuidReplaceUtility.ReplaceGuid(root);
+
+            Assert.Equal(referred.UUID, reference.Value);
         }
     }
 }
