@@ -36,13 +36,13 @@ namespace BL.Operations.Utility
         /// <returns></returns>
         public static bool CanAddEnhance(IRecSet recset, int duplicatedCount, out List<CPSMessage> error)
         {
-            Func<IRecSet, int> isEqualFun = (set) => { return recset.Name == set.Name ? duplicatedCount : set.DefaultNum * duplicatedCount; };
-            using (ValidateMaxPoolVisitor bReferFieldVisitor = new ValidateMaxPoolVisitor(duplicatedCount, isEqualFun))
+            Func<IRecSet, int> poolCountPerSet = (set) => { return recset.Name == set.Name ? duplicatedCount : set.DefaultNum * duplicatedCount; };
+            using (ValidateMaxPoolVisitor maxPoolVisitor = new ValidateMaxPoolVisitor(duplicatedCount, poolCountPerSet))
             {
-                recset.Accept(bReferFieldVisitor);
-                if (bReferFieldVisitor.ErrorMsg.Count > 0)
+                recset.Accept(maxPoolVisitor);
+                if (maxPoolVisitor.ErrorMsg.Count > 0)
                 {
-                    error = bReferFieldVisitor.ErrorMsg;
+                    error = maxPoolVisitor.ErrorMsg;
                     return false;
                 }
             }
@@ -64,7 +64,7 @@ namespace BL.Operations.Utility
             int duplicatedCount, bool isNeedCopyForceLoadSet,
             out List<CPSMessage> error)
         {
-            Func<IRecSet, int> isEqualFun = (set) => {
+            Func<IRecSet, int> poolCountPerSet = (set) => {
                 int ri = 1;
                 if ((set.Parent.Parent as IRecSet).RecSetType == SetType.Repeated)
                 {
@@ -87,12 +87,12 @@ namespace BL.Operations.Utility
                     return duplicatedCount;
                 }
             };
-            using (ValidateMaxPoolVisitor bReferFieldVisitor = new ValidateMaxPoolVisitor(duplicatedCount, isEqualFun))
+            using (ValidateMaxPoolVisitor maxPoolVisitor = new ValidateMaxPoolVisitor(duplicatedCount, poolCountPerSet))
             {
-                targetRecord.Accept(bReferFieldVisitor);
-                if (bReferFieldVisitor.ErrorMsg.Count > 0)
+                targetRecord.Accept(maxPoolVisitor);
+                if (maxPoolVisitor.ErrorMsg.Count > 0)
                 {
-                    error = bReferFieldVisitor.ErrorMsg;
+                    error = maxPoolVisitor.ErrorMsg;
                     return false;
                 }
             }
@@ -102,12 +102,12 @@ namespace BL.Operations.Utility
                 List<IRecord> forceLoadSets = FindForceLoadSets(targetRecord);
                 foreach (var item in forceLoadSets)
                 {
-                    using (ValidateMaxPoolVisitor bReferFieldVisitor = new ValidateMaxPoolVisitor(duplicatedCount, isEqualFun))
+                    using (ValidateMaxPoolVisitor maxPoolVisitor = new ValidateMaxPoolVisitor(duplicatedCount, poolCountPerSet))
                     {
-                        item.Accept(bReferFieldVisitor);
-                        if (bReferFieldVisitor.ErrorMsg.Count > 0)
+                        item.Accept(maxPoolVisitor);
+                        if (maxPoolVisitor.ErrorMsg.Count > 0)
                         {
-                            error = bReferFieldVisitor.ErrorMsg;
+                            error = maxPoolVisitor.ErrorMsg;
                             return false;
                         }
                     }
@@ -145,8 +145,8 @@ namespace BL.Operations.Utility
         /// <returns></returns>
         public static int GetThresholdNumForAdd(IRecSet recset)
         {
-            Func<IRecSet, int> isEqualFun = (set) => { return recset.Name == set.Name ? 1 : set.DefaultNum; };
-            using (GetThresholdNumBasedOnMaxPoolNumberVisitor visitor = new GetThresholdNumBasedOnMaxPoolNumberVisitor(isEqualFun))
+            Func<IRecSet, int> poolCountPerSet = (set) => { return recset.Name == set.Name ? 1 : set.DefaultNum; };
+            using (GetThresholdNumBasedOnMaxPoolNumberVisitor visitor = new GetThresholdNumBasedOnMaxPoolNumberVisitor(poolCountPerSet))
             {
                 recset.Accept(visitor);
                 if (visitor.ThresNum >= 0)
@@ -166,7 +166,7 @@ namespace BL.Operations.Utility
         /// <returns></returns>
         public static int GetThresholdNumForLocalCopy(IRecord targetRecord, bool isNeedCopyForceLoadSet)
         {
-            Func<IRecSet, int> isEqualFun = (set) => {
+            Func<IRecSet, int> poolCountPerSet = (set) => {
                 int ri = 1;
                 if ((set.Parent.Parent as IRecSet).RecSetType == SetType.Repeated)
                 {
@@ -190,7 +190,7 @@ namespace BL.Operations.Utility
                 }
             };
             int maxEnhanceForTargetRecord = 0;
-            using (GetThresholdNumBasedOnMaxPoolNumberVisitor visitor = new GetThresholdNumBasedOnMaxPoolNumberVisitor(isEqualFun))
+            using (GetThresholdNumBasedOnMaxPoolNumberVisitor visitor = new GetThresholdNumBasedOnMaxPoolNumberVisitor(poolCountPerSet))
             {
                 targetRecord.Accept(visitor);
                 maxEnhanceForTargetRecord = visitor.ThresNum;
@@ -206,7 +206,7 @@ namespace BL.Operations.Utility
                 List<IRecord> forceLoadSets = FindForceLoadSets(targetRecord);
                 foreach (var item in forceLoadSets)
                 {
-                    using (GetThresholdNumBasedOnMaxPoolNumberVisitor visitor = new GetThresholdNumBasedOnMaxPoolNumberVisitor(isEqualFun))
+                    using (GetThresholdNumBasedOnMaxPoolNumberVisitor visitor = new GetThresholdNumBasedOnMaxPoolNumberVisitor(poolCountPerSet))
                     {
                         item.Accept(visitor);
                         maxEnhanceForTargetRecord = Math.Min(maxEnhanceForTargetRecord, visitor.ThresNum);
@@ -241,8 +241,8 @@ namespace BL.Operations.Utility
         {
             if(!(set as INodeInternal).IsCurDocumentUsed)
             { return; }
-            int fcstMsg = -1;
-            int currentNum = ((INode)set).DocumentInternal.GetCurrentEmSetPoolNumber(set, out fcstMsg);
+            int topRecordThres = -1;
+            int currentNum = ((INode)set).DocumentInternal.GetCurrentEmSetPoolNumber(set, out topRecordThres);
             if(this._algorithm(set) == 0)
             { return; }
             int needAdd = (set.MaxPoolNum - currentNum) / this._algorithm(set);
@@ -278,9 +278,9 @@ namespace BL.Operations.Utility
             //Only for repeated/force load record sets validate max pool.
             if (set.RecSetType == SetType.Repeated || set.RecSetNatureType == NatureType.ForceLoad)
             {
-                int fcstMsg = -1;
-                int addnum = ((INode)set).DocumentInternal.GetCurrentEmSetPoolNumber(set, out fcstMsg);
-                int totalNum = this._algorithm(set) + addnum;
+                int topRecordThres = -1;
+                int currentNum = ((INode)set).DocumentInternal.GetCurrentEmSetPoolNumber(set, out topRecordThres);
+                int totalNum = this._algorithm(set) + currentNum;
                 if (totalNum > set.MaxPoolNum && !errorRecsetName.Contains(set.Name))
                 {
                     string[] errorMsg = { totalNum.ToString(CultureInfo.InvariantCulture), set.MaxPoolNum.ToString(CultureInfo.InvariantCulture) };
