@@ -29,7 +29,7 @@ namespace BL.RadioDataHandler.Interface
                 return null;
             }
             string XmlString = (string)emValue;
-            MultipleFieldsXML XmlSerializer = MultipleFieldsXML.DeserializeFromXML(XmlString);
+            MultipleFieldsXML multipleFields = MultipleFieldsXML.DeserializeFromXML(XmlString);
 
 
 
@@ -37,14 +37,14 @@ namespace BL.RadioDataHandler.Interface
             {
                 foreach (INode node in blNodes)
                 {
-                    object tmpValue = XmlSerializer.GetValue(node.Name);
+                    object tmpValue = multipleFields.GetValue(node.Name);
                     if (null != tmpValue)
                     {
                         (node as IField).SetFieldValue(tmpValue);
                     }
                 }
             }
-            return XmlSerializer.ConvertToDictionary();
+            return multipleFields.ConvertToDictionary();
         }
 
 

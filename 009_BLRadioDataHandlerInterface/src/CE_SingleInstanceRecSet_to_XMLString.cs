@@ -31,9 +31,9 @@ namespace BL.RadioDataHandler.Interface
                 return null;
             }
             string XmlString = (string)emValue;
-            var XmlSerializer = MultipleFieldsXML.DeserializeFromXML(XmlString);
+            var multipleFields = MultipleFieldsXML.DeserializeFromXML(XmlString);
 
-            Dictionary<string, object> pairs = XmlSerializer.ConvertToDictionary();
+            Dictionary<string, object> pairs = multipleFields.ConvertToDictionary();
 
             if (null != blNodes)
             {
