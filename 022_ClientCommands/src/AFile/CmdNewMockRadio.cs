@@ -29,11 +29,11 @@ namespace Client.Commands.AFile
                 return;
             }
 
-            KeyValuePair<Pritatro.CommonCPS.Server.EntityModel.Radio, Codeplug> receiveAndNameList = MockData.GetMockEMRadioCodeplug(selectProductLine.CurProductFamily, null);
+            KeyValuePair<Pritatro.CommonCPS.Server.EntityModel.Radio, Codeplug> mockRadioAndCodeplug = MockData.GetMockEMRadioCodeplug(selectProductLine.CurProductFamily, null);
             
             //create document
             IBLDocument docInHand = BLOperationsForTest_Factory.SingleInstance.CreateDefaultConfiguration(selectProductLine.CurProductFamily, null);
-            BLOperationsForTest_Factory.SingleInstance.LoadRadioIntoDocument(docInHand, receiveAndNameList);
+            BLOperationsForTest_Factory.SingleInstance.LoadRadioIntoDocument(docInHand, mockRadioAndCodeplug);
             CheckBLNodeExist(docInHand, "/Configs[0]");
             CheckBLNodeExist(docInHand, "/Configs[0]/VirtualRadioOptions[0]");
             CheckBLNodeExist(docInHand, "/Configs[0]/VirtualRadioModel[0]");
