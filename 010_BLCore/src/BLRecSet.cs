@@ -1398,11 +1398,11 @@ namespace BL.Core
                 return false;
             }
 
-            IField oppoStatusTlb = latNode as IField;
-            if (LatNodeDic.Keys.Contains(oppoStatusTlb))
+            IField latField = latNode as IField;
+            if (LatNodeDic.Keys.Contains(latField))
             {
-                object curVale = (oppoStatusTlb as IFieldHelper).GetFieldInternalValue();
-                if (curVale.Equals(LatNodeDic[oppoStatusTlb]))
+                object curVale = (latField as IFieldHelper).GetFieldInternalValue();
+                if (curVale.Equals(LatNodeDic[latField]))
                 {
                     //dd-node in validating list
                     return true;
