@@ -105,11 +105,11 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIIFNEOBTChanAssign
                 record.GetField("TrkSysOBTChannelAssignmentListRxSpacingKHz_A9004") as IListField;
 
             int space = spacingField.ValueChoiceMap.FindCPValueByStringValue(spacingField.Value);
-            IRecord tmp = self.GetRecSetOfTopLevel("RadioWide")[0];
+            IRecord radioWideRecord = self.GetRecSetOfTopLevel("RadioWide")[0];
             #endregion
 
             #region Check the result of band split
-            foreach (var item in TxRxFlag == 0 ? tmp.GetRecSetByAbsOrRelPath("TxFrequencySplit") : tmp.GetRecSetByAbsOrRelPath("RxFrequencySplit"))
+            foreach (var item in TxRxFlag == 0 ? radioWideRecord.GetRecSetByAbsOrRelPath("TxFrequencySplit") : radioWideRecord.GetRecSetByAbsOrRelPath("RxFrequencySplit"))
             {
                 #region Get Band split values that will be used in the following code
 
@@ -360,9 +360,9 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIIFNEOBTChanAssign
             if (trkSysGeneralTypeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_VHF.Key)
             {
 
-                IRecord tmp = (self.GetRecSetOfTopLevel("RadioWide"))[0];
-                foreach (var item in TxRxFlag == 0 ? tmp.GetRecSetByAbsOrRelPath("TxFrequencySplit") :
-                    tmp.GetRecSetByAbsOrRelPath("RxFrequencySplit"))
+                IRecord radioWideRecord = (self.GetRecSetOfTopLevel("RadioWide"))[0];
+                foreach (var item in TxRxFlag == 0 ? radioWideRecord.GetRecSetByAbsOrRelPath("TxFrequencySplit") :
+                    radioWideRecord.GetRecSetByAbsOrRelPath("RxFrequencySplit"))
                 {
                     string bandSplit = TxRxFlag == 0 ? (item.GetField("RadWideLabtoolTxBandSplitName_A24799") as IListField).Value :
                         (item.GetField("RadWideLabtoolRxBandSplitName_A24797") as IListField).Value;
@@ -402,9 +402,9 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIIFNEOBTChanAssign
             if (trkSysGeneralTypeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_UHF1.Key)
             {
 
-                IRecord tmp = (self.GetRecSetOfTopLevel("RadioWide"))[0];
-                foreach (var item in TxRxFlag == 0 ? tmp.GetRecSetByAbsOrRelPath("TxFrequencySplit") :
-                    tmp.GetRecSetByAbsOrRelPath("RxFrequencySplit"))
+                IRecord radioWideRecord = (self.GetRecSetOfTopLevel("RadioWide"))[0];
+                foreach (var item in TxRxFlag == 0 ? radioWideRecord.GetRecSetByAbsOrRelPath("TxFrequencySplit") :
+                    radioWideRecord.GetRecSetByAbsOrRelPath("RxFrequencySplit"))
                 {
                     string bandSplit = TxRxFlag == 0 ? (item.GetField("RadWideLabtoolTxBandSplitName_A24799") as IListField).Value :
                         (item.GetField("RadWideLabtoolRxBandSplitName_A24797") as IListField).Value;
@@ -444,9 +444,9 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIIFNEOBTChanAssign
             if (trkSysGeneralTypeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_UHF2.Key)
             {
 
-                IRecord tmp = (self.GetRecSetOfTopLevel("RadioWide"))[0];
-                foreach (var item in TxRxFlag == 0 ? tmp.GetRecSetByAbsOrRelPath("TxFrequencySplit") :
-                    tmp.GetRecSetByAbsOrRelPath("RxFrequencySplit"))
+                IRecord radioWideRecord = (self.GetRecSetOfTopLevel("RadioWide"))[0];
+                foreach (var item in TxRxFlag == 0 ? radioWideRecord.GetRecSetByAbsOrRelPath("TxFrequencySplit") :
+                    radioWideRecord.GetRecSetByAbsOrRelPath("RxFrequencySplit"))
                 {
                     string bandSplit = TxRxFlag == 0 ? (item.GetField("RadWideLabtoolTxBandSplitName_A24799") as IListField).Value :
                         (item.GetField("RadWideLabtoolRxBandSplitName_A24797") as IListField).Value;

@@ -1505,12 +1505,12 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingPersonality
             {
                 if (refRecord.UUID == value)//Find the selected system.
                 {
-                    var fna = (refRecord.GetField("TrkSysFixedNetworkEquipment_42165") as IRefField);
-                    if (fna != null)
+                    var fneRefField = (refRecord.GetField("TrkSysFixedNetworkEquipment_42165") as IRefField);
+                    if (fneRefField != null)
                     {
-                        var fna_1 = fna.SelRecord;
-                        if(fna_1!=null){
-                    if (((INodePath)fna_1).GetRecSetFromSelf("CommonTypeIIFNETalkgroup").TotalNum < 1)
+                        var fneRecord = fneRefField.SelRecord;
+                        if(fneRecord!=null){
+                    if (((INodePath)fneRecord).GetRecSetFromSelf("CommonTypeIIFNETalkgroup").TotalNum < 1)
                     {
                         result = false;
                         break;

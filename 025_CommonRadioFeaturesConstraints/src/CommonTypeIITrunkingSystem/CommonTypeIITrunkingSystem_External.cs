@@ -413,16 +413,16 @@ namespace Common.RadioFeatures.Constraints.CommonTypeIITrunkingSystem
         [ReferSet("CommonTypeIIFixedNetworkEquipment")]
         public static bool ConSiteAliasInvalidWhenEnabledAndInapplicable(INode self)
         {
-            IBoolField temp = self as IBoolField;
+            IBoolField siteAliasEnableField = self as IBoolField;
             IRecord curRec = (self.GetSibling(TerminalConstants.TrkSysFixedNetworkEquipment_42165) as IRefField).SelRecord;
             if (curRec == null)
             {
                 return true;
             }
 
-            IListField temp2 = (curRec.GetField(TerminalConstants.TrkSysGeneralCoverageType_A7782) as IListField);
-            if (!temp.Value || temp2.Value == CommonTrkSysGeneralCoverageType_A7782_Lov.ID_SMARTZONE_1.Key
-                || temp2.Value == CommonTrkSysGeneralCoverageType_A7782_Lov.ID_SMARTZONEOMNILINK.Key)
+            IListField coverageTypeField = (curRec.GetField(TerminalConstants.TrkSysGeneralCoverageType_A7782) as IListField);
+            if (!siteAliasEnableField.Value || coverageTypeField.Value == CommonTrkSysGeneralCoverageType_A7782_Lov.ID_SMARTZONE_1.Key
+                || coverageTypeField.Value == CommonTrkSysGeneralCoverageType_A7782_Lov.ID_SMARTZONEOMNILINK.Key)
             {
                 return true;
             }
