@@ -41,10 +41,10 @@ namespace BL.Constructor.Service
             }
         }
 
-        private static List<string> FilterNotSupporttedSet(PACType pacType, List<string> temp)
+        private static List<string> FilterNotSupporttedSet(PACType pacType, List<string> setNames)
         {
             List<string> sharedSets = new List<string>();
-            foreach (var set in temp)
+            foreach (var set in setNames)
             {
                 DBNode relatedNode = GetSetsStructureWithoutChildNode(pacType).ContainsKey(set) ? GetSetsStructureWithoutChildNode(pacType)[set] : GetSetsStructureWithoutChildNode(pacType)[set, pacType];
                 //filter unsurpported set
@@ -165,15 +165,15 @@ namespace BL.Constructor.Service
             var setNamelistForPac = RFHandlerFactory.Instance().GetRepositoryManager(pacType).GetManifest(MetaDataType.VarSizedTable);
             var setNameForCommon = RFHandlerFactory.Instance().GetCommonRepositoryManager().GetManifest(MetaDataType.VarSizedTable);
 
-            foreach (var temp in setNamelistForPac)
+            foreach (var setResourceName in setNamelistForPac)
             {
-                var node = RFHandlerFactory.Instance().GetRepositoryManager(pacType).GetResourceData<DBNode>(temp);
+                var node = RFHandlerFactory.Instance().GetRepositoryManager(pacType).GetResourceData<DBNode>(setResourceName);
                 AddTopSet(setNameList, pacType, node);
                 AddGlobalSet(globalSetNameList, pacType, node);
             }
-            foreach (var temp in setNameForCommon)
+            foreach (var setResourceName in setNameForCommon)
             {
-                var node = RFHandlerFactory.Instance().GetCommonRepositoryManager().GetResourceData<DBNode>(temp);
+                var node = RFHandlerFactory.Instance().GetCommonRepositoryManager().GetResourceData<DBNode>(setResourceName);
                 if ((node.ProductFamily & (int)pacType.GetProductFamiliesEnum()) != 0)
                 {
                     AddTopSet(setNameList, pacType, node);
@@ -187,22 +187,22 @@ namespace BL.Constructor.Service
             sharedSets.Add(pacType, setNameList);
         }
 
-        private static void AddTopSet(List<string> setNameList, PACType pacType, DBNode temp)
+        private static void AddTopSet(List<string> setNameList, PACType pacType, DBNode setNode)
         {
-            if ((temp.Type == RelationShipType.Containment.ToString() || temp.Type == RelationShipType.Aggregation.ToString()) &&
-            temp.Nature != NatureType.Implicit.ToString() && temp.Nature != NatureType.StrictReferenceSetForImport.ToString() && temp.Nature != NatureType.OutOfBoxConfiguration.ToString()
-           && temp.IsVisible && PhoenixTempRemove.IsTopSetUIVisbile(pacType, temp))
+            if ((setNode.Type == RelationShipType.Containment.ToString() || setNode.Type == RelationShipType.Aggregation.ToString()) &&
+            setNode.Nature != NatureType.Implicit.ToString() && setNode.Nature != NatureType.StrictReferenceSetForImport.ToString() && setNode.Nature != NatureType.OutOfBoxConfiguration.ToString()
+           && setNode.IsVisible && PhoenixTempRemove.IsTopSetUIVisbile(pacType, setNode))
             {
-                setNameList.Add(temp.Name);
+                setNameList.Add(setNode.Name);
             }
         }
 
-        private static void AddGlobalSet(List<string> globalSetNameList, PACType pacType, DBNode temp)
+        private static void AddGlobalSet(List<string> globalSetNameList, PACType pacType, DBNode setNode)
         {
             //update the global shared set vurieable.
-            if (temp.Nature == NatureType.Global.ToString() || temp.Nature == NatureType.LowestGlobal.ToString())
+            if (setNode.Nature == NatureType.Global.ToString() || setNode.Nature == NatureType.LowestGlobal.ToString())
             {
-                globalSetNameList.Add(temp.Name);
+                globalSetNameList.Add(setNode.Name);
             }
         }
 
