@@ -198,10 +198,10 @@ namespace BL.Constructor.ModelTiering
                 //----Remove Invisible or tiered out records for pack cp-------
                 if (actionType == ActionTypes.Pack_CP)
                 {
-                    using (FindNoNeed2PackRecordsVisitor nde2packRecordVisitor = new FindNoNeed2PackRecordsVisitor())
+                    using (FindNoNeed2PackRecordsVisitor noNeedToPackVisitor = new FindNoNeed2PackRecordsVisitor())
                     {
-                        doc.Root.Accept(nde2packRecordVisitor);
-                        foreach (IRecord item in nde2packRecordVisitor.Records)
+                        doc.Root.Accept(noNeedToPackVisitor);
+                        foreach (IRecord item in noNeedToPackVisitor.Records)
                         {
                             ((IRecSetOperation)item.RecSet).DelRecord(item);
                         }
@@ -421,10 +421,10 @@ namespace BL.Constructor.ModelTiering
                     mtf.RemoveNodeFromStructureForPacking(doc);
                 }
 
-                using (FindNoNeed2PackRecordsVisitor nde2packRecordVisitor = new FindNoNeed2PackRecordsVisitor())
+                using (FindNoNeed2PackRecordsVisitor noNeedToPackVisitor = new FindNoNeed2PackRecordsVisitor())
                 {
-                    doc.Root.Accept(nde2packRecordVisitor);
-                    foreach (IRecord item in nde2packRecordVisitor.Records)
+                    doc.Root.Accept(noNeedToPackVisitor);
+                    foreach (IRecord item in noNeedToPackVisitor.Records)
                     {
                         ((IRecSetOperation)item.RecSet).DelRecord(item);
                     }
@@ -514,10 +514,10 @@ namespace BL.Constructor.ModelTiering
             }
 
             List<IRecSet> recsetList = null;
-            using (ListAllRecsetsVisitor lrRe = new ListAllRecsetsVisitor())
+            using (ListAllRecsetsVisitor listAllRecsetsVisitor = new ListAllRecsetsVisitor())
             {
-                defRecord.AcceptStructureOnly(lrRe);
-                recsetList = lrRe.Res;
+                defRecord.AcceptStructureOnly(listAllRecsetsVisitor);
+                recsetList = listAllRecsetsVisitor.Res;
             }
 
             foreach (IRecSet recset in recsetList)
