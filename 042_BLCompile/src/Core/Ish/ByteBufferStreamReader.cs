@@ -149,35 +149,35 @@ namespace BL.Compile.Core.Ish
         /// </summary>
         private int InternalReadChars(char[] buffer, int index, int count)
         {
-            int num = 0;
-            int num2 = 0;
-            int count2 = count;
+            int charsRead = 0;
+            int bytesToRead = 0;
+            int charsRemaining = count;
             if (this.charBytes == null)
             {
                 this.charBytes = new byte[128];
             }
-            while (count2 > 0)
+            while (charsRemaining > 0)
             {
-                num2 = count2;
+                bytesToRead = charsRemaining;
                 // Each UTF-16 char takes two bytes, so the byte request is doubled and then capped
                 // at 128. For example, 100 chars asks for 200 bytes, which is capped to 128.
                 if (this.twoBytesPerChar)
                 {
-                    num2 = num2 << 1;
+                    bytesToRead = bytesToRead << 1;
                 }
-                if (num2 > 0x80)
+                if (bytesToRead > 0x80)
                 {
-                    num2 = 0x80;
+                    bytesToRead = 0x80;
                 }
                 int position = stream.InternalGetPosition();
-                num2 = stream.InternalEmulateRead(num2);
-                if (num2 == 0)
+                bytesToRead = stream.InternalEmulateRead(bytesToRead);
+                if (bytesToRead == 0)
                 {
-                    return (count - count2);
+                    return (count - charsRemaining);
                 }
-                num = this.decoder.GetChars(this.stream.InternalGetBuffer(), position, num2, buffer, index);
-                count2 -= num;
-                index += num;
+                charsRead = this.decoder.GetChars(this.stream.InternalGetBuffer(), position, bytesToRead, buffer, index);
+                charsRemaining -= charsRead;
+                index += charsRead;
             }
             return count;
         }
@@ -533,16 +533,16 @@ namespace BL.Compile.Core.Ish
                 Array.Reverse(buffer, 0, len);
             }
             uint num = (uint) ((buffer[0] | (buffer[1] << 8)) | (buffer[2] << 0x10) | (buffer[3] << 0x18));
-            uint num2 = buffer[4];
+            uint high = buffer[4];
             if ((len - 5) > 0)
             {
                 for (int i = 0; i < (len-5); i++)
                 {
-                    num2 |= (uint) (buffer[i + 5] << (8 * (i + 1)));
+                    high |= (uint) (buffer[i + 5] << (8 * (i + 1)));
                 }
             }
-            long num2Tim = ((long) num2) << 32;
-            return num2Tim | num;
+            long highShifted = ((long) high) << 32;
+            return highShifted | num;
         }
 
         public virtual sbyte ReadSByte()

@@ -534,8 +534,8 @@ namespace BL.Compile.Core.Ish.Collections {
 		#region IIshItemCollectionFind<CompositeItem, CompositeType> implementation
 
 		CompositeItem IIshItemCollectionFind<CompositeItem, CompositeType>.Find(int type, int id) {
-			IshItemName iin = new IshItemName(type, id);
-			return (this as IIshItemCollectionFind<CompositeItem, CompositeType>).Find(iin);
+			IshItemName itemName = new IshItemName(type, id);
+			return (this as IIshItemCollectionFind<CompositeItem, CompositeType>).Find(itemName);
 		}
 
 		CompositeItem IIshItemCollectionFind<CompositeItem, CompositeType>.Find(IshItemName name) {
@@ -631,8 +631,8 @@ namespace BL.Compile.Core.Ish.Collections {
 		#region IIshItemCollectionFind<ListHeaderItem, ListHeaderType> implementation
 
 		ListHeaderItem IIshItemCollectionFind<ListHeaderItem, ListHeaderType>.Find(int type, int id) {
-			IshItemName iin = new IshItemName(type, id);
-			return (this as IIshItemCollectionFind<ListHeaderItem, ListHeaderType>).Find(iin);
+			IshItemName itemName = new IshItemName(type, id);
+			return (this as IIshItemCollectionFind<ListHeaderItem, ListHeaderType>).Find(itemName);
 		}
 
 		ListHeaderItem IIshItemCollectionFind<ListHeaderItem, ListHeaderType>.Find(IshItemName name) {
@@ -659,10 +659,10 @@ namespace BL.Compile.Core.Ish.Collections {
 			}
 
 			if (ishType.IsSingleInstance) {
-				IshItemName iin = new IshItemName(ishType.Value, id);
+				IshItemName itemName = new IshItemName(ishType.Value, id);
 
 				ListHeaderItem value;
-				if (this.siListHeaders.TryGetValue((int)iin, out value)) {
+				if (this.siListHeaders.TryGetValue((int)itemName, out value)) {
 					return value;
 				}
 			} else {
@@ -731,8 +731,8 @@ namespace BL.Compile.Core.Ish.Collections {
 		#region IIshItemCollectionFind<ListListletItem, ListListletType> implementation
 
 		ListListletItem IIshItemCollectionFind<ListListletItem, ListListletType>.Find(int type, int id) {
-			IshItemName iin = new IshItemName(type, id);
-			return (this as IIshItemCollectionFind<ListListletItem, ListListletType>).Find(iin);
+			IshItemName itemName = new IshItemName(type, id);
+			return (this as IIshItemCollectionFind<ListListletItem, ListListletType>).Find(itemName);
 		}
 
 		ListListletItem IIshItemCollectionFind<ListListletItem, ListListletType>.Find(IshItemName name) {
