@@ -342,7 +342,7 @@ namespace ZalraTia
                     bWriter.Write((int)0); // gonna write next at this position...
                     bWriter.Write((int)0); // ...so write placeholder
                     bWriter.Write((int)0); // placeholder for data file byte offset
-                    bWriter.Write((int)compressedDataLength); // length of our data in bytes
+                    bWriter.Write(compressedDataLength); // length of our data in bytes
 
                     dataStart = (int)bWriter.BaseStream.Position;
 

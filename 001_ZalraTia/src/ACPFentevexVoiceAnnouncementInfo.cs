@@ -340,28 +340,28 @@ namespace ZalraTia
 
         switch(compressionParam)
         {
-          case 0: // MR475
+          case (int)AMR_COMPRESSION_MODES.MR475:
             bitsPerSegment = 13;
             break;
-          case 1: // MR515
+          case (int)AMR_COMPRESSION_MODES.MR515:
             bitsPerSegment = 14;
             break;
-          case 2: // MR59
+          case (int)AMR_COMPRESSION_MODES.MR59:
             bitsPerSegment = 16;
             break;
-          case 3: // MR67
+          case (int)AMR_COMPRESSION_MODES.MR67:
             bitsPerSegment = 18;
             break;
-          case 4: // MR74
+          case (int)AMR_COMPRESSION_MODES.MR74:
             bitsPerSegment = 20;
             break;
-          case 5:  // MR795
+          case (int)AMR_COMPRESSION_MODES.MR795:
             bitsPerSegment = 21;
             break;
-          case 6:  // MR102
+          case (int)AMR_COMPRESSION_MODES.MR102:
             bitsPerSegment = 27;
             break;
-          case 7: // MR122
+          case (int)AMR_COMPRESSION_MODES.MR122:
             bitsPerSegment = 32;
             break;
           default:
