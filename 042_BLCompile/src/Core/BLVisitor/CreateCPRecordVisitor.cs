@@ -199,7 +199,7 @@ namespace BL.Compile.Core.BLVisitor
 
                     if (needed > 0)
                     {
-                        ((ICPRecord)record).AppendDefaultListEntries(needed);
+                        record.AppendDefaultListEntries(needed);
                         Loger.Debug("Append CPListEntries: " + needed + " " + record.FullName);
                     }
                 }

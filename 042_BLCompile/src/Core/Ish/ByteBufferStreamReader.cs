@@ -53,7 +53,7 @@ namespace BL.Compile.Core.Ish
             this.decoder = encoding.GetDecoder();
             // Sizes the char buffer in ReadString so that one 128-byte chunk always decodes into
             // it.
-            this.maxCharsSize = encoding.GetMaxCharCount(128);
+            this.maxCharsSize = encoding.GetMaxCharCount(MaxCharBytesSize);
             int num = encoding.GetMaxByteCount(1);
             // The buffer holds at least 16 bytes so that FillBuffer can take a whole decimal, the
             // widest fixed read.
@@ -154,7 +154,7 @@ namespace BL.Compile.Core.Ish
             int charsRemaining = count;
             if (this.charBytes == null)
             {
-                this.charBytes = new byte[128];
+                this.charBytes = new byte[MaxCharBytesSize];
             }
             while (charsRemaining > 0)
             {
@@ -165,9 +165,9 @@ namespace BL.Compile.Core.Ish
                 {
                     bytesToRead = bytesToRead << 1;
                 }
-                if (bytesToRead > 0x80)
+                if (bytesToRead > MaxCharBytesSize)
                 {
-                    bytesToRead = 0x80;
+                    bytesToRead = MaxCharBytesSize;
                 }
                 int position = stream.InternalGetPosition();
                 bytesToRead = stream.InternalEmulateRead(bytesToRead);
@@ -199,7 +199,7 @@ namespace BL.Compile.Core.Ish
             }
             if (this.charBytes == null)
             {
-                this.charBytes = new byte[128];
+                this.charBytes = new byte[MaxCharBytesSize];
             }
             if (this.singleChar == null)
             {
@@ -588,7 +588,7 @@ namespace BL.Compile.Core.Ish
             }
             if (this.charBytes == null)
             {
-                this.charBytes = new byte[128];
+                this.charBytes = new byte[MaxCharBytesSize];
             }
             if (this.charBuffer == null)
             {
@@ -597,7 +597,7 @@ namespace BL.Compile.Core.Ish
             StringBuilder builder = null;
             do
             {
-                int chLen = ((num2 - num) > 0x80) ? 0x80 : (num2 - num);
+                int chLen = ((num2 - num) > MaxCharBytesSize) ? MaxCharBytesSize : (num2 - num);
                 int num4 = stream.Read(this.charBytes, 0, chLen);
                 if (num4 == 0)
                 {

@@ -275,10 +275,10 @@ namespace BL.Compile.Core.Ish
             this.Write7BitEncodedInt(byteCount);
             if (this.largeByteBuffer == null)
             {
-                this.largeByteBuffer = new byte[0x100];
-                this.maxChars = 0x100 / this.encoding.GetMaxByteCount(1);
+                this.largeByteBuffer = new byte[LargeByteBufferSize];
+                this.maxChars = LargeByteBufferSize / this.encoding.GetMaxByteCount(1);
             }
-            if (byteCount <= 0x100)
+            if (byteCount <= LargeByteBufferSize)
             {
                 this.encoding.GetBytes(value, 0, value.Length, this.largeByteBuffer, 0);
                 this.OutStream.Write(this.largeByteBuffer, 0, byteCount);
@@ -298,7 +298,7 @@ namespace BL.Compile.Core.Ish
 	                    {
 	                        fixed (byte* numRef2 = this.largeByteBuffer)
 	                        {
-	                            count = this.encoder.GetBytes((ptr + index), num2, numRef2, 0x100, num2 == charCount);
+	                            count = this.encoder.GetBytes((ptr + index), num2, numRef2, LargeByteBufferSize, num2 == charCount);
 	                        }
 	                    }
                         this.OutStream.Write(this.largeByteBuffer, 0, count);

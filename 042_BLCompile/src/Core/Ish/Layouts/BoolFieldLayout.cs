@@ -65,7 +65,7 @@ namespace BL.Compile.Core.Ish.Layouts
             if (ioProvider.Writer.BaseStream.Length - ioProvider.Writer.BaseStream.Position < 1)
             {
                 ioProvider.Writer.BaseStream.SetLength(ioProvider.Writer.BaseStream.Position + 1);
-                boolByteValue = (byte)boolValue;
+                boolByteValue = boolValue;
             }
             else
             {
