@@ -169,8 +169,7 @@ namespace BL.Compile.Service
                             partition = new Partition(tPType, tAccessRight, nLength);
                             byte[] partitionImg = new byte[nLength];
                             Array.Copy(partitionByte, header.Length, partitionImg, 0, nLength);
-                            ByteBufferStream byteBufferStream = new ByteBufferStream(partitionImg, 0, nLength, true, true);
-                            partition.Image = byteBufferStream;
+                            partition.Image = new ByteBufferStream(partitionImg, 0, nLength, true, true);
                             oPartition = partition;
                             partition = null;
 

@@ -121,7 +121,7 @@ namespace BL.Compile.Service.BLVisitors
                 {
                     // AddVirtualCPNodeVisitor will only add virtual set for it
                     // so the set declared as non-virtual in CPField.xml should be found in structure.xml
-                    if (((IRecSet)rs).IsNodeInStructure(aSet.Name) == false)
+                    if (rs.IsNodeInStructure(aSet.Name) == false)
                     {
                         BL.Compile.Definitions.Loger.Error("Virtual CP Field definition error: -" + aSet.Name + "- does not exist in the parent -" + rs.Name + "-");
                     }

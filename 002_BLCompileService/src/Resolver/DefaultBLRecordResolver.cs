@@ -164,9 +164,7 @@ namespace BL.Compile.Service.Resolver
         {
             int recIndex = 0;
 
-            FeatureIdentifier temp = fid;
-
-            foreach (FeatureSetMap fsm in temp.FeatureSetMapList)
+            foreach (FeatureSetMap fsm in fid.FeatureSetMapList)
             {
                 if (blRec.Parent.Name != fsm.SetName)
                 {
