@@ -40,7 +40,7 @@ namespace BL.DBUpgrade
                                         Guid persitUUID;
                                         if (persit != null && persit is DBRefField && Guid.TryParse((persit as DBRefField).Value,out persitUUID))
                                         {
-                                            conventionalUUIDs.Add((Guid)persitUUID);
+                                            conventionalUUIDs.Add(persitUUID);
                                         }
                                     }
                                 }
