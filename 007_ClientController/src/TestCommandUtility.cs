@@ -67,8 +67,7 @@ namespace Client.Controller
                     var Command = new TestCommand();
                     Command.CommandLabel = type.Name.Replace("Cmd","");
                     IMenuCommand cmd = Activator.CreateInstance(type) as IMenuCommand;
-                    ICommand commandsss = new RelayCommand(cmd.DoAction, cmd.CanAction);
-                    Command.CommandAction = commandsss;
+                    Command.CommandAction = new RelayCommand(cmd.DoAction, cmd.CanAction);
                     if (CmdMap.ContainsKey(GroupTag))
                     {
                         CmdMap[GroupTag].Add(Command);
