@@ -132,8 +132,7 @@ namespace BL.Operations.Utility
             {
                 if (item.SelRecord != null && item.SelRecord.RecSet.RecSetNatureType == NatureType.ForceLoad)
                 {
-                    IRecord parent = item.SelRecord;
-                    forceLoadSets.Add(parent);
+                    forceLoadSets.Add(item.SelRecord);
                 }
             }
             return forceLoadSets;
