@@ -57,7 +57,7 @@ namespace Common.RadioFeatures.Constraints.Utility
                 IRecord recTrkPerGeneralSystemRecord = (self.GetSibling("TrkPerGeneralSystem_A9237") as IRefField).SelRecord;
                 if (null != recTrkPerGeneralSystemRecord)
                 {
-                    recFNE = ((recTrkPerGeneralSystemRecord as IRecord).GetField("TrkSysFixedNetworkEquipment_42165") as IRefField).SelRecord;
+                    recFNE = (recTrkPerGeneralSystemRecord.GetField("TrkSysFixedNetworkEquipment_42165") as IRefField).SelRecord;
                 }
             }
             //if recFNE is still null, return true.
@@ -104,7 +104,7 @@ namespace Common.RadioFeatures.Constraints.Utility
             //take diiferent measure according to the band of type II of FNE
             else if (typeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_VHF.Key || typeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_UHF1.Key || typeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_UHF2.Key)
             {
-                IRecSet typeIIBandSelection = (recFNE as IRecord).GetChild("CommonTypeIIFNEOBTChanAssign") as IRecSet;
+                IRecSet typeIIBandSelection = recFNE.GetChild("CommonTypeIIFNEOBTChanAssign") as IRecSet;
 
                 foreach (IRecord recFleetMapping in typeIIBandSelection)
                 {
@@ -196,7 +196,7 @@ namespace Common.RadioFeatures.Constraints.Utility
                 IRecord recTrkPerGeneralSystemRecord = (self.GetSibling("TrkPerGeneralSystem_A9237") as IRefField).SelRecord;
                 if (null != recTrkPerGeneralSystemRecord)
                 {
-                    recFNE = ((recTrkPerGeneralSystemRecord as IRecord).GetField("TrkSysFixedNetworkEquipment_42165") as IRefField).SelRecord;
+                    recFNE = (recTrkPerGeneralSystemRecord.GetField("TrkSysFixedNetworkEquipment_42165") as IRefField).SelRecord;
                 }
             }
             //if recFNE is still null, return true.
@@ -244,7 +244,7 @@ namespace Common.RadioFeatures.Constraints.Utility
             //take diiferent measure according to the band of type II of FNE
             else if (typeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_VHF.Key || typeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_UHF1.Key || typeIIFrequencyBandField.Value == CommonTrkSysGeneralTypeIIFrequencyBand_A12491_Lov.ID_UHF2.Key)
             {
-                IRecSet typeIIBandSelection = (recFNE as IRecord).GetChild("CommonTypeIIFNEOBTChanAssign") as IRecSet;
+                IRecSet typeIIBandSelection = recFNE.GetChild("CommonTypeIIFNEOBTChanAssign") as IRecSet;
 
                 foreach (IRecord recFleetMapping in typeIIBandSelection)
                 {
