@@ -76,17 +76,16 @@ namespace BL.Core
 		protected override bool ValidateValueInDefinedRange(decimal[][] checkRangeSections, decimal step, decimal checkVal)
 		{
 			bool isValidataSucceed = false;
-			decimal t = (decimal)checkVal;
 
 			for (int i = 0; i < checkRangeSections.Length; i++)
 			{
 				decimal min = checkRangeSections[i][0];
 				decimal max = checkRangeSections[i][1];
-				if (t >= min && t <= max)
+				if (checkVal >= min && checkVal <= max)
 				{
 					if (step > 0)
 					{
-						isValidataSucceed = isValidataSucceed || ValidateValueInStep(t, min, max, step);
+						isValidataSucceed = isValidataSucceed || ValidateValueInStep(checkVal, min, max, step);
 					}
 					else
 					{
@@ -111,7 +110,7 @@ namespace BL.Core
 				Int64 intValInTermsOfStep = Convert.ToInt64((val - min) / step);
 				Decimal valInTermsOfStep = intValInTermsOfStep * step;
 
-				if (Convert.ToDecimal(val - min) == Convert.ToDecimal(valInTermsOfStep))
+				if (val - min == valInTermsOfStep)
 				{
 					return true;
 				}

@@ -1367,8 +1367,7 @@ namespace BL.Core
                 ml = MessageLevel.MVOInapplicable;
             }
 
-            CPSMessage msg = new CPSMessage(this, ml, errorCodeID, parameters);
-            _tempInvalidError = msg;
+            _tempInvalidError = new CPSMessage(this, ml, errorCodeID, parameters);
         }
 
         public void SendInvalidError(CPSErrorCodes errorCodeID)
@@ -1379,8 +1378,7 @@ namespace BL.Core
                 ml = MessageLevel.MVOInapplicable;
             }
 
-            CPSMessage msg = new CPSMessage(this, ml, errorCodeID);
-            _tempInvalidError = msg;
+            _tempInvalidError = new CPSMessage(this, ml, errorCodeID);
         }
 
         protected void SetInvalidErrorInternal(CPSErrorCodes errorCodeID, string[] parameters = null)

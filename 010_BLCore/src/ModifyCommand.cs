@@ -114,8 +114,8 @@ namespace BL.Core
             info.TagNode = this.targetObject;
             info.OldValue = oldValueStr;
             info.NewValue = newValueStr;
-            info.OldInfo = oldInfo as ArrayList;
-            info.NewInfo = newInfo as ArrayList;
+            info.OldInfo = oldInfo;
+            info.NewInfo = newInfo;
 
             return info;
         }

@@ -39,7 +39,7 @@ namespace BL.Core.Interface
                 {
                     if (!DepRefList.Keys.Contains(item))
                         DepRefList.Add((item as IRecSet), new List<INode>());
-                    DepRefList[(item as IRecSet)].Add((set as IRecSet));
+                    DepRefList[(item as IRecSet)].Add(set);
                 }
                 if (item is IField)
                 {
@@ -47,7 +47,7 @@ namespace BL.Core.Interface
                     object value = f.GetFieldValue();
                     if (!DepRefList.Keys.Contains(f))
                         DepRefList.Add(f, new List<INode>());
-                    DepRefList[f].Add(set as IRecSet);
+                    DepRefList[f].Add(set);
                 }
             }
             foreach(var key in (set as IRecSetInternal).LatRecordByOrderDic.Keys)
