@@ -678,8 +678,8 @@ namespace BL.Compile.Service
                 else if (fd is CPLStringField || fd is CPLByteArrayField || fd is CPLItemReferenceField
                 || fd is CPLIndexReferenceField || fd is CPLIPAddressField || fd is CPLDynamicItemReferenceField || fd is CPLReferenceField)
                 {
-                    layout = (fd as CPLField).ByteOffset * 8;
-                    bitArray = (fd as CPLField).Size * 8;
+                    layout = fd.ByteOffset * 8;
+                    bitArray = fd.Size * 8;
                 }
                 else
                 {
