@@ -50,9 +50,8 @@ namespace BL.Compile.Interface.Converters
                 multiplier = 1000;
             else
                 multiplier = 1000000; // scale to MHz
-            decimal GUIvalue = (decimal)(gui * multiplier);
-            decimal Stepdecimal = Convert.ToDecimal(@field.Step) * multiplier;
-            decimal Step = Convert.ToDecimal(Stepdecimal); // friendly stepping, won't bark at dws table that is off a little on step
+            decimal GUIvalue = gui * multiplier;
+            decimal Step = @field.Step * multiplier; // friendly stepping, won't bark at dws table that is off a little on step
             //-------------Not on Step Check-------------
             decimal m = GUIvalue - Math.Floor(GUIvalue / Step) * Step;
             if (m == (decimal)0.0)
