@@ -47,8 +47,7 @@ namespace BL.RFHooks
                         if (field.FieldType.GenericTypeArguments[1].FullName.Contains(typeof(T).Name))
                         {
                             var choiceDesc = new ChoiceDesc();
-                            var choiceInfo = new ValueChoiceInfo() { Name = ((KeyValuePair<string, Nullable<T>>)field.GetValue(null)).Key, Visibility = true };
-                            choiceDesc.ValueChoiceInfo = choiceInfo;
+                            choiceDesc.ValueChoiceInfo = new ValueChoiceInfo() { Name = ((KeyValuePair<string, Nullable<T>>)field.GetValue(null)).Key, Visibility = true };
                             choiceDesc.OriginalReleaseVer = string.Empty;
                             var attribute = System.Attribute.GetCustomAttribute(field, typeof(OriginalReleaseVer));
                             if (attribute != null)
