@@ -66,8 +66,7 @@ namespace BL.RadioDataOperation
             {
                 if (!DicOfInstance.ContainsKey(CurrentPAC))
                 {
-                    IRadioDataTransporter instance = new RadioDataTransporter(CurrentPAC);
-                    DicOfInstance[CurrentPAC] = instance;
+                    DicOfInstance[CurrentPAC] = new RadioDataTransporter(CurrentPAC);
                 }
 
                 return DicOfInstance[CurrentPAC];
