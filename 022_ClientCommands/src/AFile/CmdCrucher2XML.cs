@@ -185,8 +185,7 @@ namespace Client.Commands.AFile {
                     {
                         if ((cruncherData.Codeplug as APXCodeplug).DeviceInfoFields != null)
                         {
-                            string isDeviceInfoFields = "DeviceInfoFields";
-                            AppendChildtoXMLDoc(tempDoc, (cruncherData.Codeplug as APXCodeplug).DeviceInfoFields,isDeviceInfoFields);
+                            AppendChildtoXMLDoc(tempDoc, (cruncherData.Codeplug as APXCodeplug).DeviceInfoFields,"DeviceInfoFields");
                             (cruncherData.Codeplug as APXCodeplug).DeviceInfoFields = "";
                         }
                     }
@@ -194,8 +193,7 @@ namespace Client.Commands.AFile {
                     {
                         if ((cruncherData.Codeplug as MatrixCodeplug).DeviceInfoFields != null)
                         {
-                            string isDeviceInfoFields = "DeviceInfoFields";
-                            AppendChildtoXMLDoc(tempDoc, (cruncherData.Codeplug as MatrixCodeplug).DeviceInfoFields, isDeviceInfoFields);
+                            AppendChildtoXMLDoc(tempDoc, (cruncherData.Codeplug as MatrixCodeplug).DeviceInfoFields, "DeviceInfoFields");
                             (cruncherData.Codeplug as MatrixCodeplug).DeviceInfoFields = "";
                         }
                     }
