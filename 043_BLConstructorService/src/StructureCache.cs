@@ -314,8 +314,7 @@ namespace BL.Constructor.Service
         {
             if (path.Count > 0)
             {
-                int temp = path.Count - 1;
-                path.RemoveAt(temp);
+                path.RemoveAt(path.Count - 1);
             }
         }
     }
