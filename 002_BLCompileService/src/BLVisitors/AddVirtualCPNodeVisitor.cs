@@ -203,7 +203,6 @@ namespace BL.Compile.Service.BLVisitors
         private List<IRecSet> need2AppendRecordsForNewSet = new List<IRecSet>();
         /// <summary>
         /// if a set's original version is higher than current cp version, the set should be appended once.
-        /// Bug#422
         /// </summary>
         public List<IRecSet> Need2AppendRecordsForNewSet
         {
@@ -214,8 +213,6 @@ namespace BL.Compile.Service.BLVisitors
         {
             if (BLPathHelper.IsEmbeddedRecSet(set))
             {
-                // SPR#59345
-                // Bug#422
                 string curVer = set.Document.CodeplugVersion;
 
                 if (GlobalUtility.CompareVersion(set.OriginalVersion, curVer) > 0)
@@ -233,7 +230,7 @@ namespace BL.Compile.Service.BLVisitors
         {
             if (BLPathHelper.IsEmbeddedRecSet(set) && IsNeededtoFixup(set))
             {
-                // SPR#59345 - append/delete records for laptool recsets to meet the lower/upper limit
+                // append/delete records for laptool recsets to meet the lower/upper limit
                 int appendNeeded = (int)(set.MinNum - set.TotalNum);
                 if (appendNeeded > 0)
                 {

@@ -290,7 +290,6 @@ namespace BL.Compile.Service.Callback
         {
             if (field.CPValue != null)   // the cp value has been set before, not need to calculate again
             {
-                // SPR55637
                 // artificial handle empty valuechoice
                 if (field.CPValue == CPValue.NotExist && !(field is IRefField))
                 {

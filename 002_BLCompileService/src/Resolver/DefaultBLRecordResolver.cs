@@ -109,7 +109,7 @@ namespace BL.Compile.Service.Resolver
 
         #endregion
 
-        #region Exception CPS-121265
+        #region Exception
         private static List<CPRecordDescriptor> FindMappedCPBlockTypeForBLRecord_DefaultEx(IRecord blRec, ICPDocument cpDoc, int index = DefaultBLRecordResolver.INVALID_INDEX)
         {
             return ResolverHelper.FindMappedCPBlockTypeForBLRecord_DefaultEx(blRec, cpDoc, index, CompleteBlockTypeDescriptor);
