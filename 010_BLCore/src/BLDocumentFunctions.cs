@@ -995,7 +995,7 @@ namespace BL.Core
 
         private void ClearUndoRedo()
         {
-            //please refer to MANTIS #6025: when invalid node's value is set to the set value
+            //when invalid node's value is set to the set value
             //after leave edit mode, the value set back operation is prohibited.
             //while the document validate but doesn't check constraints, when exit edit mode, it comes to the set back 
             //to node's set value problem.

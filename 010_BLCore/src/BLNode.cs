@@ -452,7 +452,7 @@ namespace BL.Core
                 throw new CommonException(CommonErrorCodes.ERR_BLL_CONSTRAINTS_ERROR, " Constraints checking error");
             }
             //refer obey constraint.
-            bool foundSet = IfDependsSetObserved(constraint, consProperty); //[#issue157] dep set obey false.
+            bool foundSet = IfDependsSetObserved(constraint, consProperty); //dep set obey false.
             return foundSet;
         }
         

@@ -1125,7 +1125,7 @@ namespace BL.Core
         #region ID:/BLCore/Main/BLRecSet.cs.CHK_REC_VALID_LOGIC
         private bool ValidateCountOfRecords(IRecSet recSet)
         {
-            // PCSW#65462-3: Fix the issue by skipping invisible recordset checking
+            // Skip invisible recordset checking
             if (BLRecSet.IsAutoFixupRecsetWhenPacking(recSet))
             {
                 return true;
@@ -1219,7 +1219,7 @@ namespace BL.Core
 
         private bool ValidateMaxPoolNum(IRecSet recSet)
         {
-            // PCSW#65462-3,QA passtestcase,workaround
+            // QA passtestcase,workaround
             if (IsAutoFixupRecsetWhenPacking(recSet))
             {
                 return true;
@@ -2668,7 +2668,7 @@ namespace BL.Core
                 #endregion ID:/BLCore/Main/BLRecSet.cs.LOCK_RECSET
 
                 #region ID:/BLCore/Main/BLRecSet.cs.Check_For_Embedded_Set
-                //Fix CR#107814, pass to deal with embedded recset, send in RecSetOp by RecSetOp, 
+                //pass to deal with embedded recset, send in RecSetOp by RecSetOp, 
                 //RecSetOpe for add operation is delt with regardless of weak type table.
                 //can't add for embeaddable
                 if (this.RecSetType == SetType.EmbedwithRecord && !this.IsNodesValidatingOngoing)
@@ -3887,33 +3887,30 @@ namespace BL.Core
                     return true;
                 }
 
-                // PCSW#4654. To fix the document pack up error due to empty child recordset.
+                // To fix the document pack up error due to empty child recordset.
                 if (!this.IsCurDocumentUsed)
                 {
                     return true;
                 }
 
-                // PCSW Issue #104996, version\revision is invalid.
+                // version\revision is invalid.
                 if (Document.DocMode == DocMode.Data && !this.IsInheritedPBAUsed)
                 {
                     return true;
                 }
 
-                // PCSW #3283, no need to check specail set if cfg size is 0
+                // no need to check specail set if cfg size is 0
                 //If the set is specific set or CFGRecord. I didn't new a IRelationSet interface to define this property.
                 //because the property is rarely used.
-                // PCSW #38066, remove IsCFGRecord.
+                // remove IsCFGRecord.
                 if (this.TieredOut)
                 {
                     return false;
                 }
 
-                #region PCSW Issue #96291/92281.
-                // PCSW Issue #96291/92281.
                 // Return true in UI use if the Recset's number is not suitable,
                 // because the error is caused by constrains.
                 return !this.Applicable;
-                #endregion
             }
         }
 
@@ -4148,7 +4145,6 @@ namespace BL.Core
 
 
         /// <summary>
-        /// PCSW#43373-7
         /// The return record list is deep copy, please do not change record's order.
         /// </summary>
         /// <param name="comparer"></param>

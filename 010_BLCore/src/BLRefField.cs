@@ -313,7 +313,7 @@ namespace BL.Core
             }
             else if (RelationshipType == ReferRelationshipType.MultipleTable)
             {
-                // PRID 693425 : No need to absolutely attach to recset.
+                // No need to absolutely attach to recset.
                 BLRecSet recSetOfFind = null;
                 if (selRecord == null)
                 {
@@ -1404,7 +1404,7 @@ namespace BL.Core
                         sValue = prependKeyValueList[index].Value.Name;
                         return true;
                     }
-                    // PRID 856263 : This part of code is missing which caused issues in PM and Transer cons
+                    // This part of code is missing which caused issues in PM and Transer cons
                     else
                     {
                         int recIndex = index - this.prependKeyValueList.Count;
@@ -1439,7 +1439,6 @@ namespace BL.Core
             bool ret = this.ValidateInternal();
             if (ret)
             {
-                // for PRID 574686
                 if (self2.selRecord != null)
                 {
                     IRecord rec = self2.selRecord;
@@ -1486,13 +1485,12 @@ namespace BL.Core
                 }
                 else if (Value != selRecord.UUID)
                 {
-                    // PRID: 243307
                     Value = selRecord.UUID;
                 }
             }
             else if (this.InternalValue.IsUnqiueRecordIdentifier())
             {
-                // PRID: 243307 - Case selRecord change from NVS to value.
+                // Case selRecord change from NVS to value.
                 UpdateSelRecord();
                 if (selRecord != null)
                 {
@@ -1600,7 +1598,7 @@ namespace BL.Core
                 }
 
                 // Priority: cur set , avar sets, avar sets delete => invalid
-                // PRID: 410488 - Case of Multiple refer case refer refer to same type record but different attribute value.
+                // Case of Multiple refer case refer refer to same type record but different attribute value.
                 if (RelationshipType == ReferRelationshipType.MultipleTable
                     && !string.IsNullOrEmpty(_curRefSetType))
                 {
@@ -1684,7 +1682,6 @@ namespace BL.Core
                 }
 
                 // Invalid Record check
-                // PRID: 422220
                 // Need to check refer method name before error occurs. Otherwise Ref method name
                 // would be stale.
                 if (selRecord != null && !IsValidRecord((selRecord.RecSet as INode).Name, selRecord))
@@ -1734,7 +1731,6 @@ namespace BL.Core
                     return false;
                 }
 
-                // PRID: 636020
                 // Make sure refer set is ready.
                 if (!this.CheckReferSetAvailable())
                 {
@@ -2044,11 +2040,11 @@ namespace BL.Core
                 return isValid;
             }
 
-            // Check for duplicate value - PRID 689710, if duplicate Set as Invalid with ConstraintSmallerCode
+            // Check for duplicate value, if duplicate Set as Invalid with ConstraintSmallerCode
             IList<object> dups = (this.RecSet as BLRecSet).GetDupValueList(this.Name, this.RecSet);
             if (dups != null)
             {
-                if (dups.Contains(this.Value)) // Key field value already exists - Resolution for PRID 689710
+                if (dups.Contains(this.Value)) // Key field value already exists
                 {
                     this.SetInvalidErrorInternal(CPSErrorCodes.KEY_DUPLICATE_VALUES, null);
                     isValid = false;
