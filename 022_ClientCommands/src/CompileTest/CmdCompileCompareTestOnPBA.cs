@@ -245,7 +245,7 @@ namespace Client.Commands.CompileTest
                 }
                 else
                 {
-                    //#868 For WAVE5500 checked-in xpba file too old, it always checked-in failed in interface.
+                    //For WAVE5500 checked-in xpba file too old, it always checked-in failed in interface.
                     if (ResultList.Count > 0 
                         && this.productFamily == ProductFamily.ASTRO25)
                     {
