@@ -524,11 +524,11 @@ namespace BL.Operations
         /// <param name="mvo"></param>
         /// <returns>an instance of BLDocument.</returns>
         /// <exception cref="CommonException">If there is any error, should throw a CommonException.</exception>
-        /// <remarks>Change for SCR-1308 Performance Data Collection:
+        /// <remarks>Performance Data Collection:
         /// the time taken to construct the document from the DB nodes is measured.</remarks>
         public IBLDocument OpenConfiguration(Configuration config, MVOEntry mvo = null)
         {
-            //SCR-1308 Performance Data Collection
+            //Performance Data Collection
             Stopwatch stopwatch = new Stopwatch();
             stopwatch.Start();
             ProductFamily productFamily = (ProductFamily)config.DBNode.ChildNodesList[0].ProductFamily;
@@ -537,7 +537,7 @@ namespace BL.Operations
             {
                 doc = BLOperationInternalUtilitiy.OpenBLDocument(productFamily.Convert(), config, productFamily, DocMode.Configuration, mvo);
 
-                // SCR-1308 Performance Data Collection
+                // Performance Data Collection
                 stopwatch.Stop();
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Construct document from DB Nodes takes [{0}] milliseconds.", stopwatch.ElapsedMilliseconds));
                 DocumentFactorySingleTon.Factory.BeginEditDocument(doc);

@@ -465,7 +465,7 @@ namespace BL.Operations.Utility
 
         /// <summary>
         /// This is for validation screen in WMTS to populate Validation fields under 3 categories CodePlug Info and PBA Info and Device Info
-        /// as per PM/PD requests during RDT-1397
+        /// as per PM/PD requests
         /// </summary>
         /// <param name="ValidationInforList"></param>
         /// <param name="productFamily"></param>
@@ -690,7 +690,7 @@ namespace BL.Operations.Utility
 
         /// <summary>
         /// Get Available weak type of top set,
-        /// Step 2: create the structure of whole target DOC with all child sets created with DefRecord
+        /// create the structure of whole target DOC with all child sets created with DefRecord
         /// 
         /// Be caution, if bNeedPrecheck is set to True, then when returned type array is empty, means there is no suitable type found.
         /// Otherwise, it will return all the possible weak types.
