@@ -41,9 +41,7 @@ namespace BL.Compile.Core.Ish
             {
                 throw new ArgumentNullException("itemFactory");
             }
-            #region MPX6422_v2.0, DT8495
             this.crcGenerator = new Crc16Generator();
-            #endregion MPX6422_v2.0, DT8495
             itemFactory = IshItemFactoryCreator.Instance().CreateIshItemFactory(cpLayoutStd);
 
             this.cpDocument = cpD;
@@ -100,7 +98,7 @@ namespace BL.Compile.Core.Ish
             {
                 throw new PackUnpackException("Pack process aborted", new ArgumentException("Codeplug must contain at least 1 partition"));
             }
-            #region MPX0517_v2.3, DT9415, Handling Checksum exception
+            #region Handling Checksum exception
             try
             {
                 UnpackPartitions(codeplug.Partitions);
@@ -119,7 +117,7 @@ namespace BL.Compile.Core.Ish
             {
                 ClearAllPartitionItems(codeplug);
             }
-            #endregion MPX0517_v2.3, DT9415, Handling Checksum exception
+            #endregion Handling Checksum exception
 
         }
 
@@ -129,7 +127,6 @@ namespace BL.Compile.Core.Ish
         [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "double",
             Justification = "Reviewed. Suppression is OK here - Sequence Exception.")]
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "Reviewed. Suppression is OK here.")]
-        //CR 21332,21313
         public ICPDocument ExportCPDocument(Codeplug codeplug)
         {
             if (codeplug == null)
@@ -235,14 +232,14 @@ namespace BL.Compile.Core.Ish
             }
         }
 
-        #region MPX0517_v2.3, DT9415, Handling Checksum exception
+        #region Handling Checksum exception
         protected virtual void UnpackPartition(Partition partition)
         {
             ParsePartitionImage(partition);
             AssembleListFragments(partition);
             UnpackPartitionItems(partition);
         }
-        #endregion MPX0517_v2.3, DT9415, Handling Checksum exception
+        #endregion Handling Checksum exception
 
 
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope")]
@@ -266,7 +263,7 @@ namespace BL.Compile.Core.Ish
             #endregion Code Changes For Generic Unpack Fix
         }
 
-        #region CR19198 CPS Integration MPX0407_v1.9 DT7991
+        #region CPS Integration
         /// <exception cref="BL.Compile.Core.Ish.Exceptions.PackUnpackException">PackUnpackException</exception>
         protected virtual void DoDataExchange(PartitionCollection partitions, IBLDocument doc)
         {
@@ -276,7 +273,7 @@ namespace BL.Compile.Core.Ish
 
             contextHelper.FixCPDocumentOnUnpacking(cpDocument);
 
-            //CR#17779, Visitor has been created to resolve reference id
+            //Visitor has been created to resolve reference id
             using (ResolveCPReferenceVisitor resolveCPReferenceVisitor = new ResolveCPReferenceVisitor(cpDocument))
             #endregion Code Changes For Generic Unpack Fix
             {
@@ -286,7 +283,7 @@ namespace BL.Compile.Core.Ish
             using (BuildField2RecSetMapVisitor buildField2RecSetMapVisitor = new BuildField2RecSetMapVisitor())
             {
                 doc.Root.AcceptStructureOnly(buildField2RecSetMapVisitor);
-                #region CR18067, 18068 and 18083 changes: Added two parameters in constructor
+                #region Added two parameters in constructor
                 #region Code Changes For Generic Unpack Fix
                 using (CreateBLRecordVisitor createBLRecordVisitor = new CreateBLRecordVisitor(doc, contextHelper, listletItemMap, buildField2RecSetMapVisitor.Field2RecsetMap))
                 #endregion Code Changes For Generic Unpack Fix
@@ -305,10 +302,10 @@ namespace BL.Compile.Core.Ish
                     }
                 }
             }
-            #endregion CR18067, 18068 and 18083 changes: Added two parameters in constructor
+            #endregion Added two parameters in constructor
             #endregion Added for CPS Generic Unpacking
         }
-        #endregion CR19198 CPS Integration MPX0407_v1.9 DT7991
+        #endregion CPS Integration
         /// <exception cref="BL.Compile.Core.Ish.Exceptions.PackUnpackException">PackUnpackException</exception>
         /// <exception cref="BL.Compile.Core.Ish.Exceptions.PackUnpackException">PackUnpackException</exception>
         [SuppressMessage("Microsoft.Usage", "CA2201:DoNotRaiseReservedExceptionTypes")]
@@ -329,7 +326,7 @@ namespace BL.Compile.Core.Ish
         }
 
         /// <summary>
-        /// CR#18010, Parse the partition with the additional flag containishIndicator
+        /// Parse the partition with the additional flag containishIndicator
         /// </summary>
         /// <param name="partition">Partition</param>
         /// <exception cref="BL.Compile.Core.Ish.Exceptions.PackUnpackException">PackUnpackException</exception>
@@ -403,12 +400,12 @@ namespace BL.Compile.Core.Ish
                 CompositeLayout layout = partition.Layouts.Find(composite.Type);
                 if (layout == null)
                 {
-                    #region CR19971, MPX0421_v2.2, DT9222 - Localizing hard coded string
+                    #region Localizing hard coded string
                     string message = String.Format(CultureInfo.InvariantCulture,
                         "Cannot find layout for ISH type {0} ({1})",
                         composite.Type.Value, composite.Type.Name);
                     throw new PackUnpackException("StructureLayoutNotFoundException - " + message);
-                    #endregion CR19971, MPX0421_v2.2, DT9222 - Localizing hard coded string
+                    #endregion Localizing hard coded string
                 }
                 UnpackItem(composite, layout);
             }
@@ -435,11 +432,11 @@ namespace BL.Compile.Core.Ish
                 ListLayout layout = partition.Layouts.Find(listHeader.Type);
                 if (layout == null)
                 {
-                    #region CR19971, MPX0421_v2.2, DT9222 - Localizing hard coded string
+                    #region Localizing hard coded string
                     string message = String.Format(CultureInfo.InvariantCulture,
                         "Cannot find layout for ISH type {0} ({1})", listHeader.Type.Value, listHeader.Type.Name);
                     throw new PackUnpackException("StructureLayoutNotFoundException - " + message);
-                    #endregion CR19971, MPX0421_v2.2, DT9222 - Localizing hard coded string
+                    #endregion Localizing hard coded string
                 }
                 UnpackItem(listHeader, layout);
 
@@ -548,9 +545,7 @@ namespace BL.Compile.Core.Ish
                     }
                     if (fieldLayout is ByteArrayFieldLayout)
                     {
-                        #region MPX6422_v2.0, DT8495
                         (fieldLayout as ByteArrayFieldLayout).Unpack(item, reader, unpackedFields, baseOffset);
-                        #endregion MPX6422_v2.0, DT8495
                     }
                     else
                     {

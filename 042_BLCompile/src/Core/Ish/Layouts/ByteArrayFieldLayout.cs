@@ -41,10 +41,10 @@ namespace BL.Compile.Core.Ish.Layouts
             }
             else
             {
-                #region CR19171: MaxTonalOff change. Remove after updatePCR layout
+                #region MaxTonalOff change. Remove after updatePCR layout
                 PackByteArrayField_RemoveAfterUpdatePCRLayout(ioProvider, logHelper, this, value,
                     dataAreaBaseOffset);
-                #endregion CR19171: MaxTonalOff change. Remove after updatePCR layout
+                #endregion MaxTonalOff change. Remove after updatePCR layout
             }
         }
 
@@ -58,18 +58,16 @@ namespace BL.Compile.Core.Ish.Layouts
         {
             throw new NotSupportedException();
         }
-        #region MPX6422_v2.0, DT8495
-        #region CR19198 CPS Integration MPX0407_v1.9 DT7991
+        #region CPS Integration
         /// <summary>
         /// Unpack data - with item calculation.
         /// </summary>
         /// <param name="item">Used to determine the proper size of the buffer.</param>
         public void Unpack(IshItem item, ByteBufferStreamReader reader, FieldCollection unpackedFields, int baseOffset)
-        #endregion CR19198 CPS Integration MPX0407_v1.9 DT7991
+        #endregion CPS Integration
         {
             UnpackByteArrayField(item, reader, this, unpackedFields, baseOffset + Offset);
         }
-        #endregion MPX6422_v2.0, DT8495
 
         private void PackByteArrayField(PartitionIOProvider ioProvider, BL.Compile.Core.Utility.LogHelper logHelper, ByteArrayFieldLayout layout, object value, long dataAreaBaseOffset)
         {
@@ -80,7 +78,7 @@ namespace BL.Compile.Core.Ish.Layouts
             ioProvider.Writer.Write(buffer);
         }
 
-        #region CR19171: MaxTonalOff change. Remove after updatePCR layout
+        #region MaxTonalOff change. Remove after updatePCR layout
         private void PackByteArrayField_RemoveAfterUpdatePCRLayout(PartitionIOProvider ioProvider, BL.Compile.Core.Utility.LogHelper logHelper, ByteArrayFieldLayout layout, object value,
             long dataAreaBaseOffset)
         {
@@ -90,8 +88,7 @@ namespace BL.Compile.Core.Ish.Layouts
             logHelper.LogIntegerField(ioProvider.Logger, layout.Name, ioProvider.Writer.BaseStream.Position, data);
             ioProvider.Writer.Write(data);
         }
-        #endregion CR19171: MaxTonalOff change. Remove after updatePCR layout
-        #region MPX6422_v2.0, DT8495
+        #endregion MaxTonalOff change. Remove after updatePCR layout
 
         private void UnpackByteArrayField(IshItem item, ByteBufferStreamReader reader, ByteArrayFieldLayout layout,
             FieldCollection unpackedFields, int offset)
@@ -100,7 +97,7 @@ namespace BL.Compile.Core.Ish.Layouts
             ByteBufferStream stream = reader.BaseStream;
             int length = 0;
 
-            #region CR19198 CPS Integration MPX0407_v1.9 DT7991
+            #region CPS Integration
             if (item is ListHeaderItem)
             {
                 ListHeaderItem listHeaderItem = (ListHeaderItem)item;
@@ -119,9 +116,8 @@ namespace BL.Compile.Core.Ish.Layouts
             {
                 throw new NotSupportedException();
             }
-            #endregion CR19198 CPS Integration MPX0407_v1.9 DT7991
+            #endregion CPS Integration
             unpackedFields.Add(new ByteArrayField(layout, stream.InternalGetBuffer(), stream.InternalGetPosition(), length));
         }
-        #endregion MPX6422_v2.0, DT8495
     }
 }
