@@ -1,4 +1,4 @@
-// Example for 044_SSLMangrComp: asks the PN server named in the configuration whether radio 1001 is present and
+// Example for SSLMangrComp: asks the PN server named in the configuration whether radio 1001 is present and
 // prints the PresenceNotification. The PN server is the stand-in of PNServer.cs, started here on 127.0.0.1.
 //   mono PresenceClient.exe               subscription over UDP
 //   mono PresenceClient.exe tls <folder>  subscription over mutually authenticated TLS; the folder holds ca.cer

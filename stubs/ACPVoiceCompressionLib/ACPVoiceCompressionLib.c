@@ -1,4 +1,4 @@
-/* Stand-in for the outside native codec ACPVoiceCompressionLib.dll that 001_ZalraTia calls through P/Invoke
+/* Stand-in for the outside native codec ACPVoiceCompressionLib.dll that ZalraTia calls through P/Invoke
  * (InflateDeflate.AMRInflateDeflate). It holds the three entry points the code calls and hands the AMR-NB work
  * to Debian's libopencore-amrnb. Speech is raw 16-bit 8 kHz mono PCM; the bitstream is the AMR storage format
  * ("#!AMR\n", then one frame per 20 ms, each led by its frame header byte). Every entry point returns 0 on

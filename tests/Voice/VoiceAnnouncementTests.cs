@@ -8,7 +8,7 @@ using ZalraTia;
 namespace Security.Tests.Voice
 {
     /// <summary>
-    /// 001_ZalraTia's jobs on WAV and .mva files that the tests make, through the AMR codec stand-in.
+    /// ZalraTia's jobs on WAV and .mva files that the tests make, through the AMR codec stand-in.
     /// </summary>
     public class VoiceAnnouncementTests : IDisposable
     {
