@@ -358,5 +358,39 @@ namespace Security.Tests.Core
             Assert.Equal(7, fields);
             Assert.Contains("Channels", detail);
         }
+
+        [Fact]
+        public void RecordsLeftAfterADeleteInConstructModeAreRenumbered()
+        {
+            IBLDocument doc = NewDocument();
+            IRecSet channels = Channels(doc);
+            factory.BeginConstructDocument(doc);
+            channels.AppendRecordsWiChildSet(2);
+            IRecord last = channels[3];
+
+            channels.DelRecordsInConstructMode(1, 2);
+
+            Assert.Same(last, channels[1]);
+            Assert.Equal(1, last.RecNum);
+        }
+
+        [Fact]
+        public void ConfigurationDocumentWithoutConfigsHasNoTopSets()
+        {
+            IBLDocument doc = factory.CreateBLDocument(DocMode.Configuration, ProductFamily.XTSSeries);
+
+            Assert.Empty(doc.GetTopSetList());
+        }
+
+        [Fact]
+        public void ValueOnTheStepOfOneOfOverlappingRangesIsValid()
+        {
+            IIntegerField freq = Channels(NewDocument())[0].GetField<IIntegerField>("Freq");
+            freq.SetFieldRange(new[] { new[] { 0, 100 }, new[] { 52, 60 } }, 5);
+
+            freq.Value = 55;
+
+            Assert.True(freq.Valid);
+        }
     }
 }

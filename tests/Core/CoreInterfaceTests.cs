@@ -44,5 +44,21 @@ namespace Security.Tests.Core
             Assert.Equal("0AFF00", data.ToString());
             Assert.Equal(0, data.CompareTo(new byte[] { 0x0A, 0xFF, 0x00 }));
         }
+
+        [Fact]
+        public void ObjectIsSavedToABareFileName()
+        {
+            string name = Path.GetRandomFileName() + ".xml";
+            try
+            {
+                SerializerUtility.SerializeToXmlFile(name, typeof(Sample), new Sample { Name = "A" });
+
+                Assert.Equal("A", ((Sample)SerializerUtility.DeserializeFromXmlFile(name, typeof(Sample))).Name);
+            }
+            finally
+            {
+                File.Delete(name);
+            }
+        }
     }
 }
