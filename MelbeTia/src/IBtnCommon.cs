@@ -211,29 +211,34 @@ namespace MelbeTia
 
             if (hSession > TMEXAPI.SESSION_INVALID)
             {
-                if (bRunSetup)
+                try
                 {
-                    this.DoTMSetup(hSession);
-                    this.bRunSetup = false;
-
-                    if (tFamilyType != 0xFF)
+                    if (bRunSetup)
                     {
-                        DoFamilySearchSetup(hSession, tFamilyType);
-                    }
+                        this.DoTMSetup(hSession);
+                        this.bRunSetup = false;
 
-                    this.FindDevice(hSession, ref tFamilyType);
-                    this.ReadROMSerialNum(hSession, out romSerialNum);
+                        if (tFamilyType != 0xFF)
+                        {
+                            DoFamilySearchSetup(hSession, tFamilyType);
+                        }
 
-                    if (romSerialNum[0] != tFamilyType)
-                    {
-                        throw new TMEXException("[D10] Device found does not match specified iButton family type.");
+                        this.FindDevice(hSession, ref tFamilyType);
+                        this.ReadROMSerialNum(hSession, out romSerialNum);
+
+                        if (romSerialNum[0] != tFamilyType)
+                        {
+                            throw new TMEXException("[D10] Device found does not match specified iButton family type.");
+                        }
                     }
                 }
-
-                if (hSession > TMEXAPI.SESSION_INVALID)
+                finally
                 {
-                    EndSession(hSession);
-                    hSession = TMEXAPI.SESSION_INVALID;
+                    if (hSession > TMEXAPI.SESSION_INVALID)
+                    {
+                        EndSession(hSession);
+                        hSession = TMEXAPI.SESSION_INVALID;
+                    }
                 }
             }
             else

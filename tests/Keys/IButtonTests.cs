@@ -115,6 +115,22 @@ namespace Security.Tests.Keys
         }
 
         [Fact]
+        public void AButtonOfAnotherFamilyLeavesNoSessionOpen()
+        {
+            // more refused opens than the reader's 64 sessions
+            IButtonReader.Attach(Ds1963);
+            for (int i = 0; i < 64; i++)
+            {
+                var refused = Assert.Throws<Exception>(() => new SglBtnWrapper().OpenNonTorlalioBtn(0));
+                Assert.Contains("[D10]", refused.Message);
+            }
+
+            SglBtnWrapper button = FormattedButton();
+            Assert.False(button.DoesFileExist("AB.1"));
+            button.CloseButton();
+        }
+
+        [Fact]
         public void DaysLeftAreCountedToTheExpiryAlarm()
         {
             // a clock alarm 45 days after midnight tonight (the clock counter starts at 0)
