@@ -203,7 +203,14 @@ namespace MelbeTia
             {
                 for (portNum = 1; portNum <= 15; portNum++)
                 {
-                    GetSessionHandle(ref hSession);
+                    try
+                    {
+                        GetSessionHandle(ref hSession);
+                    }
+                    catch (TMEXException)
+                    {
+                        continue;
+                    }
                     if (hSession > TMEXAPI.SESSION_INVALID)
                         break;
                 }
