@@ -60,7 +60,7 @@ namespace MelbeTia
         public const int MAPF_COMMUNITY_LEN = 2;
         public const int MAPF_USERID_START = 16;
         public const int MAPF_USERID_LEN = 10;
-        public const int MAPF_PASSWORD = 25;
+        public const int MAPF_PASSWORD = 26;
         public const int MAPF_PASSWORD_LEN = 8;
 
 
