@@ -19,6 +19,7 @@ namespace Client.Commands.BEdit
             using (InApplicableVisitor visitor = new InApplicableVisitor())
             {
                 ((INode)doc.Root).AcceptStructureOnly(visitor);
+                new ResultWindow(visitor.Result) { Owner = PureUIControllerSingleTon.Instance.MainWindow }.Show();
             }
 
         }
