@@ -228,7 +228,7 @@ namespace TELTERA.Utility
                 {
                     FileItem fileItem = new FileItem() { Name = app.PackageName };
                     if (targetCP.TELTERAApplications == null ||
-                        (targetCP.TELTERAApplications != null && targetCP.TELTERAApplications.Count(p => p.PackageName == app.PackageName && p.PackageVersionCode <= app.PackageVersionCode) == 0))
+                        (targetCP.TELTERAApplications != null && targetCP.TELTERAApplications.Count(p => p.PackageName == app.PackageName && p.PackageVersionCode >= app.PackageVersionCode) == 0))
                     {
                         uninstallFileSet.FileItemsList.Add(fileItem);
                     }

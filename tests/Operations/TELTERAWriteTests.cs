@@ -133,7 +133,7 @@ namespace Security.Tests.Operations
             Assert.Equal("2.1", pba.ValidationInfos.Single(info => info.Name == "FirmwareSupportedDevCfgVer").Value);
             Assert.Equal(target.RadioUuid.ToString(), pba.RadioUuid);
             Assert.Equal(new[] { "com.maps", "com.ptt" }, pba.FileSetList[1].FileItemsList.Select(item => item.Name));
-            Assert.Equal(new[] { "com.maps", "com.old" }, pba.FileSetList[2].FileItemsList.Select(item => item.Name));
+            Assert.Equal(new[] { "com.old" }, pba.FileSetList[2].FileItemsList.Select(item => item.Name));
 
             FileItem wifiList = pba.FileSetList[3].FileItemsList.Single();
             Assert.Equal("WiFiList", wifiList.Name);
@@ -144,6 +144,26 @@ namespace Security.Tests.Operations
             Assert.DoesNotContain("WIFI_WEP_KEY", xml);
         }
     
+        [Fact]
+        public void AnAppGoingBackToAnOlderVersionIsUninstalledAndAnUpgradedOneIsNot()
+        {
+            IBLDocument doc = NewDocument("HK2155A");
+            TELTERACodeplug current = new TELTERACodeplug
+            {
+                TELTERAApplications = new List<TELTERAApplication> { App("com.maps", 1), App("com.ptt", 5) }
+            };
+            TELTERACodeplug target = new TELTERACodeplug
+            {
+                TELTERAApplications = new List<TELTERAApplication> { App("com.maps", 2), App("com.ptt", 4) },
+                TELTERACertificates = new List<TELTERACertificate>()
+            };
+
+            PbaObject pba = Write(doc, current, target);
+
+            Assert.Equal(new[] { "com.maps", "com.ptt" }, pba.FileSetList.Single(set => set.Name == "TELTERAApplicationInstall").FileItemsList.Select(item => item.Name));
+            Assert.Equal(new[] { "com.ptt" }, pba.FileSetList.Single(set => set.Name == "TELTERAApplicationUninstall").FileItemsList.Select(item => item.Name));
+        }
+
         [Fact]
         public void AFactoryResetSendsNothingElse()
         {
