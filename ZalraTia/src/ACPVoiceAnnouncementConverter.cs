@@ -156,34 +156,42 @@ namespace ZalraTia
             {
                 throw new InvalidOperationException("This class can only handle 1 async request at a time");
             }
-            if (!Directory.Exists(inputDirectory))
+            try
             {
-                throw new DirectoryNotFoundException("Input Directory: " + inputDirectory + " not found");
-            }
-            if (!Directory.Exists(outputDirectory))
-            {
-                throw new DirectoryNotFoundException("Output Directory: " + outputDirectory + " not found");
-            }
+                if (!Directory.Exists(inputDirectory))
+                {
+                    throw new DirectoryNotFoundException("Input Directory: " + inputDirectory + " not found");
+                }
+                if (!Directory.Exists(outputDirectory))
+                {
+                    throw new DirectoryNotFoundException("Output Directory: " + outputDirectory + " not found");
+                }
 
-            if (compressCompletedDelegate == null)
-            {
-                throw new ArgumentException("Completion delegate needs to be specified", "compressCompletedDelegate");
-            }
+                if (compressCompletedDelegate == null)
+                {
+                    throw new ArgumentException("Completion delegate needs to be specified", "compressCompletedDelegate");
+                }
 
-            if (overwriteOption == ACPVoiceCompressOverwriteOptions.PROMPT_BEFORE_OVERWRITE && userPromptDelegate == null)
-            {
-                throw new ArgumentException("The User Prompt delegate must be specified if the overwrite option is PROMPT_BEFORE_OVERWRITE");
-            }
+                if (overwriteOption == ACPVoiceCompressOverwriteOptions.PROMPT_BEFORE_OVERWRITE && userPromptDelegate == null)
+                {
+                    throw new ArgumentException("The User Prompt delegate must be specified if the overwrite option is PROMPT_BEFORE_OVERWRITE");
+                }
 
-            overwriteType = overwriteOption;
-            cancelRequestedCompress = false;
-            ParameterizedThreadStart st = new ParameterizedThreadStart(CompressAudioFilesInDirectory);
-            compressionThread = new Thread(st);
-            ProgressDelegate = progressDelegate;
-            CompressCompletedDelegate = compressCompletedDelegate;
-            AskUserDelegate = userPromptDelegate;
+                overwriteType = overwriteOption;
+                cancelRequestedCompress = false;
+                ParameterizedThreadStart st = new ParameterizedThreadStart(CompressAudioFilesInDirectory);
+                compressionThread = new Thread(st);
+                ProgressDelegate = progressDelegate;
+                CompressCompletedDelegate = compressCompletedDelegate;
+                AskUserDelegate = userPromptDelegate;
             
-            compressionThread.Start(new ACPVoiceAnnouncementCompressParam(inputDirectory, outputDirectory));
+                compressionThread.Start(new ACPVoiceAnnouncementCompressParam(inputDirectory, outputDirectory));
+            }
+            catch
+            {
+                requestingContext = null;
+                throw;
+            }
 
         }
 

@@ -108,6 +108,17 @@ namespace Security.Tests.Voice
         }
 
         [Fact]
+        public void MissingInputFolderLeavesTheConverterFreeForTheNextJob()
+        {
+            string outDir = Directory.CreateDirectory(Path.Combine(folder, "out")).FullName;
+            Assert.Throws<DirectoryNotFoundException>(() => RunInBackground(done => converter.CompressAudioFilesInDirectoryAsync(
+                Path.Combine(folder, "missing"), outDir, ACPVoiceCompressOverwriteOptions.OVERWRITE_ALL_FILES, null, null, c => done.Set())));
+
+            Assert.True(RunInBackground(done => converter.CompressAudioFilesInDirectoryAsync(folder, outDir,
+                ACPVoiceCompressOverwriteOptions.OVERWRITE_ALL_FILES, null, null, c => done.Set())));
+        }
+
+        [Fact]
         public void VoiceDataInMemoryIsWrittenToMvaFilesInTheBackground()
         {
             string wav = Path.Combine(folder, "tone.wav"), mva = Path.Combine(folder, "tone.mva");
