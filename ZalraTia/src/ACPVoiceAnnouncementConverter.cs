@@ -343,6 +343,7 @@ namespace ZalraTia
                     if(p.convertDirectory)
                     {
                         filesInPcmFormat = dirUtil.GetAudioFileList(p.InputDirectory, "wav");
+                        errorOcurred = (filesInPcmFormat == null);
                     }
                     else
                     {
