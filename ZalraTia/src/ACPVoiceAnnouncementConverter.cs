@@ -201,20 +201,20 @@ namespace ZalraTia
                                                        ACPVoiceAnnouncementCompressAskUser userPromptDelegate,
                                                        ACPVoiceAnnouncementCompressCompleted compressCompletedDelegate)
         {
-            try
+            if (requestingContext == null)
             {
+                requestingContext = SynchronizationContext.Current;
                 if (requestingContext == null)
                 {
-                    requestingContext = SynchronizationContext.Current;
-                    if (requestingContext == null)
-                    {
-                        throw new InvalidOperationException("No Synchronization Context Found");
-                    }
+                    throw new InvalidOperationException("No Synchronization Context Found");
                 }
-                else
-                {
-                    throw new InvalidOperationException("This class can only handle 1 async request at a time");
-                }
+            }
+            else
+            {
+                throw new InvalidOperationException("This class can only handle 1 async request at a time");
+            }
+            try
+            {
                 if (!Directory.Exists(inputDirectory))
                 {
                     throw new DirectoryNotFoundException("Input Directory: " + inputDirectory + " not found");
@@ -262,20 +262,20 @@ namespace ZalraTia
                                                        ACPVoiceAnnouncementCompressAskUser userPromptDelegate,
                                                        ACPVoiceAnnouncementCompressCompleted compressCompletedDelegate)
         {
-            try
+            if (requestingContext == null)
             {
+                requestingContext = SynchronizationContext.Current;
                 if (requestingContext == null)
                 {
-                    requestingContext = SynchronizationContext.Current;
-                    if (requestingContext == null)
-                    {
-                        throw new InvalidOperationException("No Synchronization Context Found");
-                    }
+                    throw new InvalidOperationException("No Synchronization Context Found");
                 }
-                else
-                {
-                    throw new InvalidOperationException("This class can only handle 1 async request at a time");
-                }
+            }
+            else
+            {
+                throw new InvalidOperationException("This class can only handle 1 async request at a time");
+            }
+            try
+            {
                 if (!Directory.Exists(outputDirectory))
                 {
                     throw new DirectoryNotFoundException("Output Directory: " + outputDirectory + " not found");

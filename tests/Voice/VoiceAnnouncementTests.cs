@@ -119,6 +119,26 @@ namespace Security.Tests.Voice
         }
 
         [Fact]
+        public void SecondRequestWhileAConversionRunsLeavesItToFinish()
+        {
+            MakeWav(Path.Combine(folder, "tone.wav"), 8000, 8000);
+            File.WriteAllText(Path.Combine(folder, "tone.mva"), "");
+            Exception second = null;
+
+            bool completed = RunInBackground(done => converter.CompressAudioFilesInDirectoryAsync(new[] { "tone.wav" }, folder, folder,
+                ACPVoiceCompressOverwriteOptions.PROMPT_BEFORE_OVERWRITE, null, request =>
+                {
+                    second = Record.Exception(() => converter.CompressAudioFilesInDirectoryAsync(new[] { "tone.wav" }, folder, folder,
+                        ACPVoiceCompressOverwriteOptions.OVERWRITE_ALL_FILES, null, null, c => { }));
+                    request.ActionToTake = ACPVoiceCompressPromptResponse.OVERWRITE_FILE;
+                }, c => done.Set()));
+
+            Assert.True(completed);
+            Assert.IsType<InvalidOperationException>(second);
+            Assert.Equal(1000, ACPFentevexVoiceAnnouncementFileClass.LoadFromFile(Path.Combine(folder, "tone.mva")).VoiceDurationMS);
+        }
+
+        [Fact]
         public void VoiceDataInMemoryIsWrittenToMvaFilesInTheBackground()
         {
             string wav = Path.Combine(folder, "tone.wav"), mva = Path.Combine(folder, "tone.mva");
