@@ -174,6 +174,13 @@ namespace Security.Tests.Compile
         }
 
         [Fact]
+        public void NullWriterTakesWritesAndDropsThem()
+        {
+            BL.Compile.Core.Ish.ByteBufferStreamWriter.Null.Write((ushort)7);
+            BL.Compile.Core.Ish.ByteBufferStreamWriter.Null.Flush();
+        }
+
+        [Fact]
         public void BcdCharUnpacksToItsDigit()
         {
             var reader = new BL.Compile.Core.Ish.ByteBufferStreamReader(new BL.Compile.Core.Ish.ByteBufferStream(new byte[] { 0x57 }), false);

@@ -28,7 +28,7 @@ namespace BL.Compile.Core.Ish
             }
         }
 
-        protected ByteBufferStream OutStream;
+        protected Stream OutStream;
         
         static ByteBufferStreamWriter()
         {
@@ -38,7 +38,7 @@ namespace BL.Compile.Core.Ish
         protected ByteBufferStreamWriter()
         {
             this.tmpOneCharBuffer = new char[1];
-            this.OutStream = Stream.Null as ByteBufferStream;
+            this.OutStream = Stream.Null;
             this.buffer = new byte[0x10];
             this.encoding = new UTF8Encoding(false, true);
             this.encoder = this.encoding.GetEncoder();
