@@ -181,6 +181,17 @@ namespace Security.Tests.Compile
         }
 
         [Fact]
+        public void ListEntriesAfterADeletedOneMoveUpInPlace()
+        {
+            var record = new BL.Compile.Definitions.CPElement.CPRecord(new BL.Compile.Definitions.CPElement.CPBlockType(null, 0));
+            record.AppendDefaultListEntries(3);
+            record.DelListEntry(0);
+
+            Assert.Equal(new[] { 0, 1 }, record.CPListEntries.Select(e => e.Index));
+            Assert.Null(record.CPListEntries[1].Next());
+        }
+
+        [Fact]
         public void BcdCharUnpacksToItsDigit()
         {
             var reader = new BL.Compile.Core.Ish.ByteBufferStreamReader(new BL.Compile.Core.Ish.ByteBufferStream(new byte[] { 0x57 }), false);

@@ -28,6 +28,11 @@ namespace BL.Compile.Definitions.CPElement
             _idx = -1;
         }
 
+        internal void ResetIndex(int idx)
+        {
+            _idx = idx;
+        }
+
         public void CopyFields(ICPListEntry entry)
         {
             foreach (var field in entry)

@@ -192,6 +192,10 @@ namespace BL.Compile.Definitions.CPElement
                 throw new Exception("not found!!");
             }
             _cpListEntries.RemoveAt(index);
+            for (int i = index; i < _cpListEntries.Count; i++)
+            {
+                (_cpListEntries[i] as CPListEntry).ResetIndex(i);
+            }
         }
 
 
