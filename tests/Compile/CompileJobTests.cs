@@ -192,6 +192,32 @@ namespace Security.Tests.Compile
         }
 
         [Fact]
+        public void V2ListletWithItsChecksumIsPackedAtItsComputedSize()
+        {
+            const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            var assembly = typeof(BL.Compile.Core.Ish.ByteBufferStream).Assembly;
+            object context = Activator.CreateInstance(assembly.GetType("BL.Compile.Core.PackUnpackContext"), true);
+            context.GetType().GetField("validateChecksum", any).SetValue(context, true);
+            object handler = Activator.CreateInstance(assembly.GetType("BL.Compile.Core.CPHandler.ISHV2BlockHandler"), any, null, new[] { context }, null);
+            var layout = (BL.Compile.Core.Ish.Layouts.ListLayout)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(BL.Compile.Core.Ish.Layouts.ListLayout));
+            layout.GetType().GetField("listEntrySize", any).SetValue(layout, 4);
+            int size = (int)handler.GetType().GetMethod("CalculateListItemDataSize").Invoke(handler, new object[] { BL.Compile.Core.Ish.ItemStructureType.ListListlet, layout, 1 });
+
+            var stream = new BL.Compile.Core.Ish.ByteBufferStream();
+            var provider = new BL.Compile.Core.Ish.PartitionIOProvider(PartitionType.Normal, new BL.Compile.Core.Ish.ByteBufferStreamReader(stream, true),
+                new BL.Compile.Core.Ish.ByteBufferStreamWriter(stream, true), null);
+            object item = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(assembly.GetType("BL.Compile.Core.IshItemContext"));
+            item.GetType().GetField("ioProvider", any).SetValue(item, provider);
+            var log = new BL.Compile.Core.Utility.LogHelper();
+            log.GetType().GetField("LogEnabled", any).SetValue(log, false);
+            handler.GetType().GetMethod("BeginItemPack_Internal", any).Invoke(handler, new object[] { item, log, "Listlet", 1, 0, size, BL.Compile.Core.Ish.ItemStructureType.ListListlet });
+            provider.Writer.Write(new byte[6 + 4]); // the listlet header and its one entry
+            handler.GetType().GetMethod("EndItemPack").Invoke(handler, new object[] { item, log, new BL.Compile.Core.Ish.Crc16Generator() });
+
+            Assert.Equal(6 + 6 + 4 + 2, stream.Length);
+        }
+
+        [Fact]
         public void BcdCharUnpacksToItsDigit()
         {
             var reader = new BL.Compile.Core.Ish.ByteBufferStreamReader(new BL.Compile.Core.Ish.ByteBufferStream(new byte[] { 0x57 }), false);

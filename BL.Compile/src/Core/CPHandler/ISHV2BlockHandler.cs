@@ -73,6 +73,11 @@ namespace BL.Compile.Core.CPHandler
 
             itemDataSize += layout.ListEntrySize * listEntries;
 
+            if (this.Context.validateChecksum == true)
+            {
+                itemDataSize += 2; // CRC
+            }
+
             return itemDataSize;
         }
 
