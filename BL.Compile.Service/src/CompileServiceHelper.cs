@@ -56,12 +56,12 @@ namespace BL.Compile.Service
                 foreach (Partition ptn in codeplug.Partitions)
                 {
                     // partition header: 14 bytes
-                    // PARTITION + 1 byte partition type + 4 bytes image data length
+                    // PARTITION + 1 byte partition type (less one, as the load reads it) + 4 bytes image data length
                     byte[] partitionHeader = new byte[14];
                     string strPartition = "PARTITION";
                     byte[] strPByte = new ASCIIEncoding().GetBytes(strPartition);
                     Array.Copy(strPByte, partitionHeader, strPByte.Length);
-                    partitionHeader[strPByte.Length] = Convert.ToByte(ptn.PartitionType, CultureInfo.InvariantCulture);
+                    partitionHeader[strPByte.Length] = Convert.ToByte((int)ptn.PartitionType - 1, CultureInfo.InvariantCulture);
                     byte[] arrayLenth = BitConverter.GetBytes((int)ptn.Image.Length);
                     if (BitConverter.IsLittleEndian)
                     {

@@ -239,5 +239,23 @@ namespace Security.Tests.Compile
             DataPartition partition = Assert.Single(pba.CodeplugData.DataPartitions);
             Assert.Equal("PARTITION!", Encoding.ASCII.GetString(Assert.Single(partition.DataBlocks).PacketValue));
         }
+
+        [Fact]
+        public void SavedByteArrayFileLoadsWithItsPartitionTypes()
+        {
+            Type helper = typeof(CompileServiceSingleton).Assembly.GetType("BL.Compile.Service.CompileServiceHelper");
+            var codeplug = new BL.Compile.Core.Ish.Codeplug(CPLayout_Standard.CPLayoutV1);
+            foreach (PartitionType type in new[] { PartitionType.Secure, PartitionType.Factory })
+            {
+                codeplug.Partitions.Add(new BL.Compile.Core.Ish.Partition(type, AccessRights.ReadOnly, new BL.Compile.Core.Ish.ByteBufferStream(new byte[] { 1, 2 }, 0, 2, true, true), false));
+            }
+            helper.GetMethod("SavePackedByteArray", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { "saved.bin", codeplug, false });
+
+            var loaded = (BL.Compile.Core.Ish.Codeplug)helper.GetMethod("GetCodePlugforByteArrayFile", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(null, new object[] { "saved.bin", false });
+
+            Assert.Equal(new[] { PartitionType.Secure, PartitionType.Factory }, loaded.Partitions.Select(p => p.PartitionType).ToArray());
+            Assert.Equal(AccessRights.RW_Private, loaded.Partitions[1].AccessRight);
+        }
     }
 }
