@@ -270,6 +270,10 @@ namespace BL.Compile.Service
                     {
                         writer.Write(writeBuffer);
                     }
+                    else
+                    {
+                        writer.Write(Encrypt(writeBuffer));
+                    }
                 }
             }
             catch (Exception)

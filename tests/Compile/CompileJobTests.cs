@@ -257,5 +257,24 @@ namespace Security.Tests.Compile
             Assert.Equal(new[] { PartitionType.Secure, PartitionType.Factory }, loaded.Partitions.Select(p => p.PartitionType).ToArray());
             Assert.Equal(AccessRights.RW_Private, loaded.Partitions[1].AccessRight);
         }
+
+        [Fact]
+        public void EncryptedSaveIsNotReportedDoneWithAnEmptyFile()
+        {
+            var codeplug = new BL.Compile.Core.Ish.Codeplug(CPLayout_Standard.CPLayoutV1);
+            codeplug.Partitions.Add(new BL.Compile.Core.Ish.Partition(PartitionType.Normal, AccessRights.ReadWrite, new BL.Compile.Core.Ish.ByteBufferStream(new byte[] { 1, 2 }, 0, 2, true, true), false));
+            bool saved;
+            try
+            {
+                saved = (bool)typeof(CompileServiceSingleton).Assembly.GetType("BL.Compile.Service.CompileServiceHelper")
+                    .GetMethod("SavePackedByteArray", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { "encrypted.bin", codeplug, true });
+            }
+            catch (System.Reflection.TargetInvocationException)
+            {
+                saved = false;
+            }
+
+            Assert.True(!saved || new System.IO.FileInfo("encrypted.bin").Length > 0);
+        }
     }
 }
