@@ -228,7 +228,7 @@ namespace BL.Compile.Service
                 return listInt;
             }
 
-            for (int i = 0; i < srcBytes.Length - searchBytes.Length; ++i)
+            for (int i = 0; i <= srcBytes.Length - searchBytes.Length; ++i)
             {
                 if (srcBytes[i] != searchBytes[0])
                 {

@@ -276,5 +276,15 @@ namespace Security.Tests.Compile
 
             Assert.True(!saved || new System.IO.FileInfo("encrypted.bin").Length > 0);
         }
+
+        [Fact]
+        public void ByteSearchFindsAMatchThatEndsTheArray()
+        {
+            var found = (List<int>)typeof(CompileServiceSingleton).Assembly.GetType("BL.Compile.Service.CompileServiceHelper")
+                .GetMethod("IndexOf", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(null, new object[] { Encoding.ASCII.GetBytes("PARTITION1PARTITION"), Encoding.ASCII.GetBytes("PARTITION") });
+
+            Assert.Equal(new[] { 0, 10 }, found);
+        }
     }
 }
