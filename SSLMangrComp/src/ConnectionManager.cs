@@ -10,7 +10,7 @@ namespace SSLMangrComp
 {
     public class ConnectionManager
      {
-         static AutoResetEvent signalPacket = new AutoResetEvent(false);
+         AutoResetEvent signalPacket = new AutoResetEvent(false);
          public PresenceInfo_CallBack m_pCB;
          public ReportOnError_CallBack m_eCB;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using IACustomException;
@@ -105,6 +106,28 @@ namespace Security.Tests.Presence
                 Assert.Equal(PresenceState.Present, presence.PresenceState);
                 Assert.Equal("1001:192.0.2.11", presence.DeviceId + ":" + presence.IPAddr);
                 Assert.Equal(3, server.Received.Single().MessageID);
+            }
+        }
+
+        [Fact]
+        public void ManagerMadeWhileAnotherWaitsLeavesThatOneItsNotify()
+        {
+            using (var pn = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                pn.Client.ReceiveTimeout = 10000;
+                PresenceNotification presence;
+                int result = 0;
+                var first = new Thread(() => result = Subscribe(Config(SubscriptionType.Unreliable, ((IPEndPoint)pn.Client.LocalEndPoint).Port, 10), out presence));
+                first.Start();
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                Subscription subscription = Subscription.Decode(pn.Receive(ref from));
+                Thread.Sleep(500);  // the first manager waits for its notify
+                new ConnectionManager(Config(SubscriptionType.Unreliable, 0, 10), false);
+                byte[] notify = PNServer.Notify(false, subscription, "192.0.2.11");
+                pn.Send(notify, notify.Length, from);
+
+                Assert.True(first.Join(4000));
+                Assert.Equal((int)RetVal.Success, result);
             }
         }
 

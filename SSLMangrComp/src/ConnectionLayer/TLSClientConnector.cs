@@ -10,7 +10,7 @@
   {
       class TLSClientConnector : SSLMangrComp.Connectors.IClientConnector
       {
-          static TcpClient client;
+          TcpClient client;
           SslStream sslStream;
 
           public TLSClientConnector()

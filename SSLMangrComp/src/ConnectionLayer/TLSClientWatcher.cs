@@ -12,7 +12,7 @@
   {
       class TLSClientWatcher : IClientWatcher
       {
-          static TcpClient client;
+          TcpClient client;
           SslStream sslStream;
           SecureClientConfiguration clientConfig;
 
