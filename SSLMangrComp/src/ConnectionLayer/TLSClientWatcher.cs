@@ -138,16 +138,14 @@
                       validate = false;
                       throw new IACommonException(IACommonErrorCode.TLSCertificateVerificationException2);
                   case VerifyResult.X509_V_ERR_DEPTH_ZERO_SELF_SIGNED_CERT:
-                      validate = CheckCert(cert, chain);
-                      if (validate == false)
-                          throw new IACommonException(IACommonErrorCode.TLSCertificateVerificationException3);
-                      break;
+                      validate = false;
+                      throw new IACommonException(IACommonErrorCode.TLSCertificateVerificationException3);
                   case VerifyResult.X509_V_ERR_UNABLE_TO_GET_ISSUER_CERT:
                   case VerifyResult.X509_V_ERR_SELF_SIGNED_CERT_IN_CHAIN:
                   case VerifyResult.X509_V_ERR_UNABLE_TO_GET_ISSUER_CERT_LOCALLY:
                   case VerifyResult.X509_V_ERR_UNABLE_TO_VERIFY_LEAF_SIGNATURE:
                   case VerifyResult.X509_V_ERR_CERT_UNTRUSTED:
-                      validate = CheckCert(cert, chain);
+                      validate = false;
                       break;
 
                   case VerifyResult.X509_V_ERR_CRL_NOT_YET_VALID:
