@@ -163,23 +163,20 @@
                         validate = false;
                         break;
                     case VerifyResult.X509_V_ERR_DEPTH_ZERO_SELF_SIGNED_CERT:
-                        validate = CheckCert(cert, chain);
-                        if (validate == false)
+                        error.ErrCat = 400;
+                        error.ErrorID = 1087;
+                        if (tmp.ErrorReceived != null)
                         {
-                            error.ErrCat = 400;
-                            error.ErrorID = 1087;
-                            if (tmp.ErrorReceived != null)
-                            {
-                                tmp.ErrorReceived(error);
-                            }
-                          }
+                            tmp.ErrorReceived(error);
+                        }
+                        validate = false;
                         break;
                     case VerifyResult.X509_V_ERR_UNABLE_TO_GET_ISSUER_CERT:
                     case VerifyResult.X509_V_ERR_SELF_SIGNED_CERT_IN_CHAIN:
                     case VerifyResult.X509_V_ERR_UNABLE_TO_GET_ISSUER_CERT_LOCALLY:
                     case VerifyResult.X509_V_ERR_UNABLE_TO_VERIFY_LEAF_SIGNATURE:
                     case VerifyResult.X509_V_ERR_CERT_UNTRUSTED:
-                        validate = CheckCert(cert, chain);
+                        validate = false;
                         break;
                     //Don't err on these OpenSSL error codes
                     case VerifyResult.X509_V_ERR_CRL_NOT_YET_VALID:
