@@ -503,30 +503,16 @@ namespace SSLMangrComp.ConnectionLayer
                     m_validationResult = false;
                     break;
                 case VerifyResult.X509_V_ERR_DEPTH_ZERO_SELF_SIGNED_CERT:
-                    if (CheckCert(cert, chain))
+                    report.ErrCat = (uint)ErrorReportCategory.Security;
+                    report.ErrorID = (uint)IACommonErrorCode.Ssl_UnableToGetCertIssue;
+                    if (null != TLSSInstance.ErrorReceived)
                     {
-                        m_validationResult = true;
+                        TLSSInstance.ErrorReceived(report);
                     }
-                    else
-                    {
-                        report.ErrCat = (uint)ErrorReportCategory.Security;
-                        report.ErrorID = (uint)IACommonErrorCode.Ssl_UnableToGetCertIssue;
-                        if (null != TLSSInstance.ErrorReceived)
-                        {
-                            TLSSInstance.ErrorReceived(report);
-                        }
-
-                    }
+                    m_validationResult = false;
                     break;
                 case VerifyResult.X509_V_ERR_SELF_SIGNED_CERT_IN_CHAIN:
-                    if (CheckCert(cert, chain))
-                    {
-                        m_validationResult = true;
-                    }
-                    else
-                    {
-                        m_validationResult = false;
-                    }
+                    m_validationResult = false;
                     break;
                 case VerifyResult.X509_V_ERR_UNABLE_TO_GET_ISSUER_CERT:
                 case VerifyResult.X509_V_ERR_UNABLE_TO_GET_ISSUER_CERT_LOCALLY:
