@@ -1,12 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using BL.Constructor.Interface;
+using BL.Constructor.ModelTiering;
+using BL.Constructor.ModelTiering.Engine;
 using BL.Constructor.Service;
 using BL.Core.Interface;
 using BL.Operations;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using Pritatro.CommonCPS.Server.EntityModel;
 using Xunit;
+using TierField = BL.Constructor.ModelTiering.Field;
+using TierRecord = BL.Constructor.ModelTiering.Record;
 
 namespace Security.Tests.Constructor
 {
@@ -69,6 +74,36 @@ namespace Security.Tests.Constructor
             };
 
             Assert.Equal(new[] { "MCS" }, handler.RadioOptionCheck(arg).Select(f => f.OptionID));
+        }
+
+        [Fact]
+        public void FPSDefaultsOfEmbeddedRecordsAreKeptUnderTheirOwnRecord()
+        {
+            Func<int, string, EmbeddedRecord> embedded = (number, value) => new EmbeddedRecord
+            {
+                number = number,
+                DefaultValueEmbeddedRecord = new List<MTFSetting> { new MTFSetting { option = "MCS", Value = value, IsFPSOptionControl = true } }
+            };
+            Func<int, EmbeddedRecord, TierRecord> record = (number, child) => new TierRecord
+            {
+                number = number,
+                DefaultValueRecord = new List<MTFSetting>(),
+                EmbeddedRecord = new List<EmbeddedRecord> { child }
+            };
+            var field = new TierField
+            {
+                name = "FPSField",
+                DefaultValuePerRecords = new DefaultValuePerRecords
+                {
+                    DefaultValuePerRecord = new DefaultValuePerRecord { Record = new List<TierRecord> { record(1, embedded(1, "A")), record(2, embedded(1, "B")) } }
+                }
+            };
+            var data = new CModelTieringData("R02.00.00", new Dictionary<string, bool> { { "MCS", true } }, new Fields { Field = new List<TierField> { field } }, new Recordsets());
+
+            data.GetData("FPSField", false);
+
+            Assert.Equal(new[] { "A" }, data.PossibleFPSDefaultValue[1]);
+            Assert.Equal(new[] { "B" }, data.PossibleFPSDefaultValue[2]);
         }
 
         [Fact]

@@ -1106,7 +1106,11 @@ namespace BL.Constructor.ModelTiering.Engine
                     }
                     if (vals.Count > 0)
                     {
-                        ret.Add(EmbeddedRecordNumber, vals);
+                        if (!ret.ContainsKey(RecordNumber))
+                        {
+                            ret.Add(RecordNumber, new List<string>());
+                        }
+                        ret[RecordNumber].AddRange(vals);
                     }
                 }
             }
