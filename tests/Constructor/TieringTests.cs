@@ -107,6 +107,16 @@ namespace Security.Tests.Constructor
         }
 
         [Fact]
+        public void SupportedVersionsAreReadFromTheResourceOfEachPrefix()
+        {
+            var getSupportedVersions = typeof(CModelTieringData).Assembly.GetType("BL.Constructor.ModelTiering.Engine.SupportedVersionAccessor").GetMethod("GetSupportedVersions");
+            Func<string, object> read = prefix => getSupportedVersions.Invoke(null, new object[] { prefix, PACType.TELTERA });
+
+            Assert.Null(read("TELTERA.Metadata.NoSuchFolder."));
+            Assert.NotNull(read("TELTERA.Metadata.ModelTiering."));
+        }
+
+        [Fact]
         public void ModelsOfAnAliasAreInItsAliasMapAndNoOthers()
         {
             IConstructorOperations operations = OperationFactory.Instance;

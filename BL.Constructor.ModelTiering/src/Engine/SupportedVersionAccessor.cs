@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Pritatro.CommonCPS.Server.CommonDBConstants;
 using BL.RFHooks;
@@ -8,11 +9,10 @@ namespace BL.Constructor.ModelTiering.Engine
 	internal class SupportedVersionAccessor
 	{
 		/// <summary>
-		/// Keyed by PACType only. The prefix is not part of the key, so the first prefix loaded for
-		/// a type serves every later call for that type. A null load result is cached as well and
-		/// never retried.
+		/// Keyed by PACType and prefix, which together select the resource. A null load result is
+		/// cached as well and never retried.
 		/// </summary>
-		private static Dictionary<PACType, SupportedVersions> _cache = new Dictionary<PACType, SupportedVersions>();
+		private static Dictionary<Tuple<PACType, string>, SupportedVersions> _cache = new Dictionary<Tuple<PACType, string>, SupportedVersions>();
 
 		public static SupportedVersions GetSupportedVersions(string resPerfixName, PACType targetPACType)
 		{
@@ -30,15 +30,16 @@ namespace BL.Constructor.ModelTiering.Engine
 
 		private static SupportedVersions GetRealSupportedVersion(string resPerfixName, PACType targetPACType)
 		{
-			if (!_cache.ContainsKey(targetPACType))
+			Tuple<PACType, string> key = Tuple.Create(targetPACType, resPerfixName);
+			if (!_cache.ContainsKey(key))
 			{
 				// The resource name is the prefix plus a fixed suffix, e.g. prefix "Abc" reads
 				// "AbcSupportedVersions.xml".
-				_cache[targetPACType] = RFHandlerFactory.Instance().GetRepositoryManager(targetPACType)
+				_cache[key] = RFHandlerFactory.Instance().GetRepositoryManager(targetPACType)
 														.GetResourceData<SupportedVersions>(resPerfixName + "SupportedVersions.xml");
 			}
 
-			return _cache[targetPACType];
+			return _cache[key];
 		}
 
 		private static SupportedVersions GetFakeSupportedVersion()
