@@ -795,14 +795,14 @@ namespace BL.Constructor.ModelTiering
                 CPField fieldAttribute = BLAttrService.Instance(CurPac).GetFieldAttribute(item.Key, item.Value);
                 if (!GetFieldMTFData(item.Key,item.Value) || string.IsNullOrEmpty(mte.ModelTieringData.DefaultValue))
                 {
-                    mtfData.DefaultValue = fieldAttribute.DefaultValue;
+                    mtfData.DefaultValue = fieldAttribute != null ? fieldAttribute.DefaultValue : null;
                 }
                 else
                 {
                     mtfData.DefaultValue = mte.ModelTieringData.DefaultValue;
                 }
 
-                if (fieldAttribute.ProductFamily != (int)ProductFamily.Unknown
+                if (fieldAttribute != null && fieldAttribute.ProductFamily != (int)ProductFamily.Unknown
                     && (fieldAttribute.ProductFamily & (int)ProductFamily) == (int)ProductFamily.Unknown)
                 {
                     mtfData.TieredOut = true;
@@ -812,7 +812,7 @@ namespace BL.Constructor.ModelTiering
                 {
                     if (!GetFieldMTFData(item.Key,item.Value))
                     {
-                        mtfData.Visibility = fieldAttribute.Visible;
+                        mtfData.Visibility = fieldAttribute != null && fieldAttribute.Visible;
                     }
                     else
                     {

@@ -117,6 +117,15 @@ namespace Security.Tests.Constructor
         }
 
         [Fact]
+        public void MTFDataOfAFieldWithoutAttributesHasNoDefault()
+        {
+            var data = handler.GetMTFData(new Dictionary<string, string> { { "Wifi", "NoSuchField" } }, StoredConfiguration.Mvo("HK2062A"));
+
+            Assert.Null(data["Wifi.NoSuchField"].DefaultValue);
+            Assert.False(data["Wifi.NoSuchField"].TieredOut);
+        }
+
+        [Fact]
         public void ModelsOfAnAliasAreInItsAliasMapAndNoOthers()
         {
             IConstructorOperations operations = OperationFactory.Instance;
