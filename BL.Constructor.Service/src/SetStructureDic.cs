@@ -52,11 +52,11 @@ namespace BL.Constructor.Service
                         this.Add(key, retVal);                        
                         return retVal;
                     }
-                }
 
-                DBNode node = null;
-                this.TryGetValue(key, out node);
-                return node;
+                    DBNode node = null;
+                    this.TryGetValue(key, out node);
+                    return node;
+                }
             }
 
             set
