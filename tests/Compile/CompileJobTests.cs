@@ -61,6 +61,15 @@ namespace Security.Tests.Compile
         }
 
         /// <summary>
+        /// Calls a static method of the internal CompileServiceHelper, which the save and load of byte array files go through.
+        /// </summary>
+        private static object CallCompileServiceHelper(string name, params object[] args)
+        {
+            return typeof(CompileServiceSingleton).Assembly.GetType("BL.Compile.Service.CompileServiceHelper")
+                .GetMethod(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, args);
+        }
+
+        /// <summary>
         /// The values a document holds: its model number and each network's SSID, encryption and password.
         /// </summary>
         private static List<string> Values(IBLDocument doc)
@@ -243,16 +252,14 @@ namespace Security.Tests.Compile
         [Fact]
         public void SavedByteArrayFileLoadsWithItsPartitionTypes()
         {
-            Type helper = typeof(CompileServiceSingleton).Assembly.GetType("BL.Compile.Service.CompileServiceHelper");
             var codeplug = new BL.Compile.Core.Ish.Codeplug(CPLayout_Standard.CPLayoutV1);
             foreach (PartitionType type in new[] { PartitionType.Secure, PartitionType.Factory })
             {
                 codeplug.Partitions.Add(new BL.Compile.Core.Ish.Partition(type, AccessRights.ReadOnly, new BL.Compile.Core.Ish.ByteBufferStream(new byte[] { 1, 2 }, 0, 2, true, true), false));
             }
-            helper.GetMethod("SavePackedByteArray", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { "saved.bin", codeplug, false });
+            CallCompileServiceHelper("SavePackedByteArray", "saved.bin", codeplug, false);
 
-            var loaded = (BL.Compile.Core.Ish.Codeplug)helper.GetMethod("GetCodePlugforByteArrayFile", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(null, new object[] { "saved.bin", false });
+            var loaded = (BL.Compile.Core.Ish.Codeplug)CallCompileServiceHelper("GetCodePlugforByteArrayFile", "saved.bin", false);
 
             Assert.Equal(new[] { PartitionType.Secure, PartitionType.Factory }, loaded.Partitions.Select(p => p.PartitionType).ToArray());
             Assert.Equal(AccessRights.RW_Private, loaded.Partitions[1].AccessRight);
@@ -266,8 +273,7 @@ namespace Security.Tests.Compile
             bool saved;
             try
             {
-                saved = (bool)typeof(CompileServiceSingleton).Assembly.GetType("BL.Compile.Service.CompileServiceHelper")
-                    .GetMethod("SavePackedByteArray", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { "encrypted.bin", codeplug, true });
+                saved = (bool)CallCompileServiceHelper("SavePackedByteArray", "encrypted.bin", codeplug, true);
             }
             catch (System.Reflection.TargetInvocationException)
             {
@@ -280,9 +286,7 @@ namespace Security.Tests.Compile
         [Fact]
         public void ByteSearchFindsAMatchThatEndsTheArray()
         {
-            var found = (List<int>)typeof(CompileServiceSingleton).Assembly.GetType("BL.Compile.Service.CompileServiceHelper")
-                .GetMethod("IndexOf", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(null, new object[] { Encoding.ASCII.GetBytes("PARTITION1PARTITION"), Encoding.ASCII.GetBytes("PARTITION") });
+            var found = (List<int>)CallCompileServiceHelper("IndexOf", Encoding.ASCII.GetBytes("PARTITION1PARTITION"), Encoding.ASCII.GetBytes("PARTITION"));
 
             Assert.Equal(new[] { 0, 10 }, found);
         }
