@@ -10,7 +10,7 @@ namespace SSLMangrComp
 {
     public class ConnectionManager
      {
-         AutoResetEvent signalPacket = new AutoResetEvent(false);
+         AutoResetEvent signalPacket;
          public PresenceInfo_CallBack m_pCB;
          public ReportOnError_CallBack m_eCB;
 
