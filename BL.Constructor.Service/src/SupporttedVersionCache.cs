@@ -27,17 +27,9 @@ namespace BL.Constructor.Service
             {
                 if (!MaxSupporttedVersion.ContainsKey(productFamily))
                 {
-                    lock (lockObj)
-                    {
-                        if (!MaxSupporttedVersion.ContainsKey(productFamily))
-                        {
-                            BLVersion supporttedVersion = MVOHandlerFactory.Instance(productFamily.Convert()).GetMaxSupportedVersion(productFamily);
-                            MaxSupporttedVersion.Add(productFamily, supporttedVersion);
-                            return supporttedVersion;
-                        }
-
-                        return MaxSupporttedVersion[productFamily];
-                    }
+                    BLVersion supporttedVersion = MVOHandlerFactory.Instance(productFamily.Convert()).GetMaxSupportedVersion(productFamily);
+                    MaxSupporttedVersion.Add(productFamily, supporttedVersion);
+                    return supporttedVersion;
                 }
 
                 return MaxSupporttedVersion[productFamily];
