@@ -20,7 +20,7 @@ namespace BL.Operations.Utility
                 {
                     ReplaceGuidForRecord(e, guidMapDic);
                 }
-                //update ref fields again once every record has its new guid
+                //update all ref fields once every record has its new guid
                 foreach (var e in root.ChildNodesList.Where(child => child is Record).Cast<Record>())
                 {
                     UpdateRefFields(e, guidMapDic);
@@ -64,7 +64,6 @@ namespace BL.Operations.Utility
                 if (record.ChildNodesList != null && record.ChildNodesList.Count > 0)
                 {
                     var refsets = record.ChildNodesList.Where(child => child is RefSet);
-                    var refFields = record.ChildNodesList.Where(child => child is DBRefField);
                     //go through refsets
                     foreach (var e in refsets)
                     {
@@ -74,16 +73,6 @@ namespace BL.Operations.Utility
                             {
                                 ReplaceGuidForRecord(e1 as Record, guidMapDic);
                             }
-                        }
-                    }
-                    //update all ref fields
-                    foreach (var e in refFields)
-                    {
-                        var refField = e as DBRefField;
-                        Guid oldGuid = Guid.Empty;
-                        if (refField != null && Guid.TryParse(refField.Value, out oldGuid) && guidMapDic.ContainsKey(oldGuid))
-                        {
-                            refField.Value = guidMapDic[oldGuid].ToString();
                         }
                     }
                 }
