@@ -290,5 +290,28 @@ namespace Security.Tests.Compile
 
             Assert.Equal(new[] { 0, 10 }, found);
         }
+    
+
+        [Fact]
+        public void ConverterOfAFieldIsTheLatestVersionThatAppliesWhenAnotherFamilySitsBeside()
+        {
+            var assembly = typeof(CompileServiceSingleton).Assembly;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+            Type identifierType = assembly.GetType("BL.Compile.Service.Callback.CallbackIdentifier");
+            Func<ProductFamily, string, object> identifier = (family, version) =>
+            {
+                object id = Activator.CreateInstance(identifierType, true);
+                identifierType.GetProperty("ProductFamily", flags).SetValue(id, family);
+                identifierType.GetProperty("CPVersion", flags).SetValue(id, version);
+                return id;
+            };
+            Type converters = assembly.GetType("BL.Compile.Service.Callback.CallbackWithIdentifier`1").MakeGenericType(typeof(string));
+            object map = Activator.CreateInstance(converters, flags, null, new object[] { "field" }, null);
+            foreach (var converter in new[] { Tuple.Create(ProductFamily.XTSSeries, "R02.00.00"), Tuple.Create(ProductFamily.P25Portable, "R02.00.00"),
+                Tuple.Create(ProductFamily.XTSSeries, "R04.00.00"), Tuple.Create(ProductFamily.XTSSeries, "R01.00.00") })
+                converters.GetMethod("AddCallback", flags).Invoke(map, new[] { identifier(converter.Item1, converter.Item2), converter.Item1 + " " + converter.Item2 });
+
+            Assert.Equal("XTSSeries R02.00.00", converters.GetMethod("GetCallback", flags).Invoke(map, new[] { identifier(ProductFamily.XTSSeries, "R03.00.00") }));
+        }
     }
 }

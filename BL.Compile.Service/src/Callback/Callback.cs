@@ -402,7 +402,6 @@ namespace BL.Compile.Service.Callback
     {
         public int Compare(CallbackIdentifier x, CallbackIdentifier y)
         {
-            var minDescendingValue = -1;
             if (object.ReferenceEquals(x, y))
             {
                 return 0;
@@ -417,7 +416,7 @@ namespace BL.Compile.Service.Callback
             }
             else
             {
-                return minDescendingValue;
+                return x.ProductFamily.CompareTo(y.ProductFamily);
             }
         }
     }
