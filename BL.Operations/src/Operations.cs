@@ -1933,8 +1933,10 @@ namespace BL.Operations
 
         public SyncData GetSyncDataFromConfiguration(Configuration config, DataUsageEnum dataUsageOption)
         {
-            IBLDocument doc = OpenConfiguration(config, null);
-            return RadioDataTransporter.CreateInstance(doc.ProductLine.Convert()).GetSyncDataFromConfiguration(doc, dataUsageOption);
+            using (IBLDocument doc = OpenConfiguration(config, null))
+            {
+                return RadioDataTransporter.CreateInstance(doc.ProductLine.Convert()).GetSyncDataFromConfiguration(doc, dataUsageOption);
+            }
         }
 
         public Configuration GetConfigColumn_SyncDataUpdated(IBLDocument doc, DataUsageEnum dataUsageOption)
