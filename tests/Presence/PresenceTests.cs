@@ -16,7 +16,7 @@ namespace Security.Tests.Presence
 {
     // The PN server is the example's stand-in (PNServer), on 127.0.0.1. The certificates under certs/ were made once
     // with the openssl CLI: ca.cer (the CA the client trusts), server.pfx and client.pfx issued by it, rogue.pfx
-    // issued by another CA; PKCS#12 passphrase "secret", valid 2000-2099.
+    // issued by another CA, valid 2000-2099; selfsigned.pfx issued by itself, valid to 2099; PKCS#12 passphrase "secret".
     public class PresenceTests
     {
         private static readonly string Certs = Path.Combine(Path.GetDirectoryName(typeof(PresenceTests).Assembly.Location), "..", "tests", "Presence", "certs");
@@ -203,6 +203,34 @@ namespace Security.Tests.Presence
                 Assert.Equal(3, server.Received.Single().MessageID);
                 Assert.Equal((uint)ErrorCategory.LinkEstablishmentError, reported.Single().ErrCat);
                 Assert.Equal((uint)IACommonErrorCode.Ssl_SSLListenerError, reported.Single().ErrorID);
+            }
+        }
+
+        [Fact]
+        public void WatcherRefusesASelfSignedNotifyCertificateAndReportsItThroughErrorReporter()
+        {
+            using (PNServer server = TlsServer("selfsigned.pfx"))
+            {
+                // one radio: each subscription clears the report that the one before left
+                var watcher = new ConnectionManagerWatcher { ServerInfo = TlsConfig(SubscriptionType.Notify, server.Port, 6) };
+                var reported = new List<ErrorReport>();
+                try
+                {
+                    watcher.RegisterAsWatcher(new List<string> { "1001" });
+                    for (int waited = 0; waited < 5000 && reported.Count == 0; waited += 100)
+                    {
+                        Thread.Sleep(100);
+                        ErrorReporter.Instance.SendReportOnError((ref ErrorReport report) => reported.Add(report));
+                    }
+                }
+                finally
+                {
+                    watcher.closePN();
+                    watcher.closePN();
+                }
+
+                Assert.Equal((uint)ErrorCategory.CertificateError, reported.Single().ErrCat);
+                Assert.Equal(1087u, reported.Single().ErrorID);
             }
         }
 

@@ -50,7 +50,7 @@
                             //Wait till a client connects to the server
                             client = m_listener.AcceptTcpClient();
                             Thread.Sleep(500);
-                            TLSWorker w = new TLSWorker(serverConfiguration, cert, caChain, dh, client);
+                            TLSWorker w = new TLSWorker(serverConfiguration, cert, caChain, dh, client, ValidateRemoteCert);
                             w.ReadPacketReceived += new PacketRecivedHandle(OnWorkerPacket);
                             Thread thread = new Thread(new ThreadStart(w.Read));
                             thread.Start();
@@ -131,11 +131,11 @@
                 return certificateSelected;
             }
 
-            public static bool ValidateRemoteCert(object obj, X509Certificate cert, X509Chain chain, int depth, VerifyResult result)
+            public bool ValidateRemoteCert(object obj, X509Certificate cert, X509Chain chain, int depth, VerifyResult result)
             {
                 bool validate = false;
                 ErrorReport error = new ErrorReport();
-                TLSServerWatcher tmp = new TLSServerWatcher();
+                TLSServerWatcher tmp = this;
                 
                 switch (result)
                 {

@@ -17,6 +17,7 @@ namespace SSLMangrComp.ConnectionLayer
         X509Chain caChain;
         DH dh;
         TcpClient tcpClient;
+        RemoteCertificateValidationHandler validateRemoteCert;
 
         public byte[] errNotifyPacket = new byte[] {28, 0, 4, 0x01, 0x00, 0x03, 0x01, 0x02, 0x01, 
                                                     0x04, 0x00, 0xAE, 0xD1, 0x7F, 0x0A,0x06,0x31,0x00,
@@ -26,13 +27,14 @@ namespace SSLMangrComp.ConnectionLayer
         public event PacketRecivedHandle ReadPacketReceived;
         public event ErrorReceivedHandle ErrorReceived;
 
-        public TLSWorker(SecureServerConfiguration serverConfig, X509Certificate certificate, X509Chain certificateChain, DH dhparams, TcpClient client)
+        public TLSWorker(SecureServerConfiguration serverConfig, X509Certificate certificate, X509Chain certificateChain, DH dhparams, TcpClient client, RemoteCertificateValidationHandler remoteCertificateValidation)
         {
             serverConfiguration = serverConfig;
             cert = certificate;
             caChain = certificateChain;
             dh = dhparams;
             tcpClient = client;
+            validateRemoteCert = remoteCertificateValidation;
         }
         public void Read()
         {
@@ -47,7 +49,7 @@ namespace SSLMangrComp.ConnectionLayer
 
             // Certificate verification
             SslStream sslSt = new SslStream(tcpClient.GetStream(), false,
-                          new RemoteCertificateValidationHandler(TLSServerWatcher.ValidateRemoteCert),
+                          validateRemoteCert,
                           new LocalCertificateSelectionHandler(TLSServerWatcher.clientCertificateSelectionCallback));
 
             if (!AuthenticateClient(sslSt))
