@@ -290,7 +290,6 @@ namespace Security.Tests.Compile
 
             Assert.Equal(new[] { 0, 10 }, found);
         }
-    
 
         [Fact]
         public void ConverterOfAFieldIsTheLatestVersionThatAppliesWhenAnotherFamilySitsBeside()

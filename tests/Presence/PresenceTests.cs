@@ -131,17 +131,17 @@ namespace Security.Tests.Presence
             }
         }
 
-        // registers a watcher for radios 1001 and 1002 as the program does and gives "radio:IP state" of each radio it
+        // registers a watcher for the given radios as the program does and gives "radio:IP state" of each radio it
         // reports, then cancels the subscriptions and stops its listener
-        private static IEnumerable<string> Watch(PNConnectionInfo info)
+        private static IEnumerable<string> Watch(PNConnectionInfo info, params string[] radios)
         {
             var found = new List<PresenceNotification>();
             var watcher = new ConnectionManagerWatcher { ServerInfo = info };
             watcher.RadioFound += pn => { lock (found) found.Add(pn); };
             try
             {
-                watcher.RegisterAsWatcher(new List<string> { "1001", "1002" });
-                for (int waited = 0; waited < 10000 && found.Count < 2; waited += 100)
+                watcher.RegisterAsWatcher(radios.ToList());
+                for (int waited = 0; waited < 10000 && found.Count < radios.Length; waited += 100)
                     Thread.Sleep(100);
 
                 lock (found)
@@ -158,14 +158,14 @@ namespace Security.Tests.Presence
         public void WatcherForTwoRadiosRaisesRadioFoundForEachNotify()
         {
             using (PNServer server = TlsServer("server.pfx"))
-                Assert.Equal(new[] { "1001:192.0.2.11 Present", "1002:192.0.2.12 Present" }, Watch(TlsConfig(SubscriptionType.Notify, server.Port, 6)));
+                Assert.Equal(new[] { "1001:192.0.2.11 Present", "1002:192.0.2.12 Present" }, Watch(TlsConfig(SubscriptionType.Notify, server.Port, 6), "1001", "1002"));
         }
 
         [Fact]
         public void ReliableWatcherSubscribesOverUdpAndTakesEachRadiosNotifyOnItsTcpListener()
         {
             using (var server = new PNServer(Radios))
-                Assert.Equal(new[] { "1001:192.0.2.11 Present", "1002:192.0.2.12 Present" }, Watch(Config(SubscriptionType.Reliable, server.Port, 5)));
+                Assert.Equal(new[] { "1001:192.0.2.11 Present", "1002:192.0.2.12 Present" }, Watch(Config(SubscriptionType.Reliable, server.Port, 5), "1001", "1002"));
         }
 
         [Fact]
@@ -212,22 +212,9 @@ namespace Security.Tests.Presence
             using (PNServer server = TlsServer("selfsigned.pfx"))
             {
                 // one radio: each subscription clears the report that the one before left
-                var watcher = new ConnectionManagerWatcher { ServerInfo = TlsConfig(SubscriptionType.Notify, server.Port, 6) };
+                Assert.Equal(new[] { "1001: Absent" }, Watch(TlsConfig(SubscriptionType.Notify, server.Port, 6), "1001"));
                 var reported = new List<ErrorReport>();
-                try
-                {
-                    watcher.RegisterAsWatcher(new List<string> { "1001" });
-                    for (int waited = 0; waited < 5000 && reported.Count == 0; waited += 100)
-                    {
-                        Thread.Sleep(100);
-                        ErrorReporter.Instance.SendReportOnError((ref ErrorReport report) => reported.Add(report));
-                    }
-                }
-                finally
-                {
-                    watcher.closePN();
-                    watcher.closePN();
-                }
+                ErrorReporter.Instance.SendReportOnError((ref ErrorReport report) => reported.Add(report));
 
                 Assert.Equal((uint)ErrorCategory.CertificateError, reported.Single().ErrCat);
                 Assert.Equal(1087u, reported.Single().ErrorID);
